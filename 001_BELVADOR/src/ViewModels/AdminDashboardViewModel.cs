@@ -1,0 +1,14 @@
+using BELVADOR.Model;
+using System.Timers;
+using BELVADOR.Enum;
+
+namespace BELVADOR.ViewModels
+{
+    /// <summary>
+    /// Screen model for the admin dashboard view. It declares no members of its own.
+    /// </summary>
+    public class AdminDashboardViewModel : BaseViewModel
+    {
+
+    }
+}

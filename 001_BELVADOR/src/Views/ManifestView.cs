@@ -1,0 +1,24 @@
+using Microsoft.Maui.Controls;
+
+using BELVADOR.Services;
+using BELVADOR.Services.Dtos;
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Messaging;
+using BELVADOR.Services.Messages;
+using System.Runtime.CompilerServices;
+
+namespace BELVADOR.Views;
+
+public partial class ManifestView : ContentView
+{
+    /// <summary>
+    /// Empty holder private to this view; the explicit constructor takes no arguments and does
+    /// nothing.
+    /// </summary>
+    private sealed class ManifestState
+    {
+        public ManifestState()
+        {
+        }
+    }
+}

@@ -1,0 +1,17 @@
+#region Usings
+
+using BELVADOR.Enum;
+using BELVADOR.Extensions;
+using BELVADOR.Model;
+using BELVADOR.Services;
+
+#endregion
+
+namespace BELVADOR.Views;
+
+public partial class ReportsView : Microsoft.Maui.Controls.ContentView
+{
+    private sealed partial class rs
+    {
+    }
+}

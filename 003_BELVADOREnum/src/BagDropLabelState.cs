@@ -1,0 +1,14 @@
+using SQLite;
+
+namespace BELVADOR.Enum;
+
+/// <summary>
+/// Stored by name through StoreAsText, so renaming a member breaks rows already saved.
+/// </summary>
+[StoreAsText]
+[Serializable]
+public enum BagDropLabelState
+{
+    Printed,
+    Uploaded
+}

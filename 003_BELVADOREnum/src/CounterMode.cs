@@ -1,0 +1,16 @@
+using System;
+
+namespace BELVADOR.Enum
+{
+    /// <summary>
+    /// Implicit ordinals: Counter is 0, BagDrop 1, Collect 2.
+    /// </summary>
+    public enum CounterMode
+    {
+        Counter,
+
+        BagDrop,
+
+        Collect
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace BELVADOR.Enum
+{
+    /// <summary>
+    /// Same members and ordinals as MemberNonMember, but a distinct type.
+    /// </summary>
+    public enum MemberOrNonMember
+    {
+        Member,
+        NonMember
+    }
+}

@@ -1,0 +1,34 @@
+using System;
+
+namespace BELVADOR.Models.Sqlite
+{
+    /// <summary>
+    /// TransactionSummary model.
+    /// Used for historical reporting on amounts paid out to CRP and Schemes over time
+    /// </summary>
+    [SQLite.Table("TransactionSummary")]
+    public class TransactionSummary
+    {
+        /// <summary>
+        /// The local Id for the TransactionSummary
+        /// </summary>
+        [SQLite.PrimaryKey, SQLite.AutoIncrement]
+        public long Id { get; set; }
+
+        /// <summary>
+        /// Total CRP Payment
+        /// </summary>
+        public decimal CrpPaid { get; set; }
+
+        /// <summary>
+        /// Total Scheme payment
+        /// </summary>
+        public decimal SchemePaid { get; set; }
+
+        /// <summary>
+        /// The date this transaction occured
+        /// </summary>
+        public DateTime TransactionDate { get; set; }
+
+    }
+}
