@@ -2,7 +2,6 @@ using BELVADOR.Models.APIPayload;
 using BELVADOR.Models.SQLite.StaticData;
 
 using BELVADOR.Models.Sqlite;
-using BELVADOR.Models.Static;
 using Serilog;
 using SQLite;
 using System;

@@ -440,13 +440,13 @@ namespace BELVADOR.Database
         }
         ////Daily Reconciliation
 
-        public List<POS.Models.SQLite.Other.DailyReconciliationDetail> GetDailyReconciliationDetail(DateTime Day)
+        public List<BELVADOR.Models.SQLite.Other.DailyReconciliationDetail> GetDailyReconciliationDetail(DateTime Day)
         {
             try
             {
                 // Matching is exact equality on TransactionDate, so a row stored with a time of
                 // day is found only when Day carries that same time, not when it is just the date.
-                return Task.Run(() => Database.Table<POS.Models.SQLite.Other.DailyReconciliationDetail>().Where(o => o.TransactionDate == Day).ToList()).Result;
+                return Task.Run(() => Database.Table<BELVADOR.Models.SQLite.Other.DailyReconciliationDetail>().Where(o => o.TransactionDate == Day).ToList()).Result;
             }
             catch (Exception ex)
             {
@@ -455,13 +455,13 @@ namespace BELVADOR.Database
             }
         }
 
-        public List<POS.Models.SQLite.Other.DailyReconciliationDetail> GetDailyReconciliationDetail(DateTime FromDay, DateTime ToDay)
+        public List<BELVADOR.Models.SQLite.Other.DailyReconciliationDetail> GetDailyReconciliationDetail(DateTime FromDay, DateTime ToDay)
         {
             try
             {
                 // The range is half-open and keeps the times as given. To cover whole days, ToDay
                 // must be midnight after the last day wanted.
-                return Task.Run(() => Database.Table<POS.Models.SQLite.Other.DailyReconciliationDetail>().Where(o => o.TransactionDate >= FromDay && o.TransactionDate < ToDay).ToList()).Result;
+                return Task.Run(() => Database.Table<BELVADOR.Models.SQLite.Other.DailyReconciliationDetail>().Where(o => o.TransactionDate >= FromDay && o.TransactionDate < ToDay).ToList()).Result;
             }
             catch (Exception ex)
             {
@@ -470,12 +470,12 @@ namespace BELVADOR.Database
             }
         }
 
-        public List<POS.Models.SQLite.Other.DailyReconciliationSummary> GetDailyReconciliationSummary()
+        public List<BELVADOR.Models.SQLite.Other.DailyReconciliationSummary> GetDailyReconciliationSummary()
         {
             try
             {
                 // Newest transaction date comes first.
-                return Task.Run(() => Database.Table<POS.Models.SQLite.Other.DailyReconciliationSummary>().OrderByDescending(o => o.TransactionDate).ToList()).Result;
+                return Task.Run(() => Database.Table<BELVADOR.Models.SQLite.Other.DailyReconciliationSummary>().OrderByDescending(o => o.TransactionDate).ToList()).Result;
             }
             catch (Exception ex)
             {
@@ -488,7 +488,7 @@ namespace BELVADOR.Database
         /// A null item is skipped but still reports true, so true does not prove anything was
         /// stored.
         /// </summary>
-        public bool AddDailyReconciliationSummary(POS.Models.SQLite.Other.DailyReconciliationSummary item)
+        public bool AddDailyReconciliationSummary(BELVADOR.Models.SQLite.Other.DailyReconciliationSummary item)
         {
             try
             {
@@ -509,14 +509,14 @@ namespace BELVADOR.Database
         /// Items are inserted one by one with no transaction, so a failure leaves the earlier rows
         /// in place. A null list returns true.
         /// </summary>
-        public bool AddDailyReconciliationSummarys(List<POS.Models.SQLite.Other.DailyReconciliationSummary> items)
+        public bool AddDailyReconciliationSummarys(List<BELVADOR.Models.SQLite.Other.DailyReconciliationSummary> items)
         {
             try
             {
                 if (items != null)
                 {
 
-                    foreach (POS.Models.SQLite.Other.DailyReconciliationSummary item in items)
+                    foreach (BELVADOR.Models.SQLite.Other.DailyReconciliationSummary item in items)
                     {
                         Database.Insert(item);
                     }
@@ -530,7 +530,7 @@ namespace BELVADOR.Database
             }
         }
 
-        public bool UpdateDailyReconciliationSummary(POS.Models.SQLite.Other.DailyReconciliationSummary item)
+        public bool UpdateDailyReconciliationSummary(BELVADOR.Models.SQLite.Other.DailyReconciliationSummary item)
         {
             try
             {
@@ -550,13 +550,13 @@ namespace BELVADOR.Database
             }
         }
 
-        public POS.Models.SQLite.Other.DailyReconciliationSummary GetDailyReconciliationSummary(DateTime TransactionDate)
+        public BELVADOR.Models.SQLite.Other.DailyReconciliationSummary GetDailyReconciliationSummary(DateTime TransactionDate)
         {
             try
             {
                 // Matching is exact on TransactionDate, and only the first match is returned; null
                 // means no summary exists for that value.
-                return Task.Run(() => Database.Table<POS.Models.SQLite.Other.DailyReconciliationSummary>().Where(i => i.TransactionDate == TransactionDate).FirstOrDefault()).Result;
+                return Task.Run(() => Database.Table<BELVADOR.Models.SQLite.Other.DailyReconciliationSummary>().Where(i => i.TransactionDate == TransactionDate).FirstOrDefault()).Result;
             }
             catch (Exception ex)
             {
@@ -565,11 +565,11 @@ namespace BELVADOR.Database
             }
         }
 
-        public List<POS.Models.SQLite.Other.DailyReconciliationDetail> GetDailyReconciliationDetail()
+        public List<BELVADOR.Models.SQLite.Other.DailyReconciliationDetail> GetDailyReconciliationDetail()
         {
             try
             {
-                return Task.Run(() => Database.Table<POS.Models.SQLite.Other.DailyReconciliationDetail>().ToList()).Result;
+                return Task.Run(() => Database.Table<BELVADOR.Models.SQLite.Other.DailyReconciliationDetail>().ToList()).Result;
             }
             catch (Exception ex)
             {
@@ -578,7 +578,7 @@ namespace BELVADOR.Database
             }
         }
 
-        public bool AddDailyReconciliationDetail(POS.Models.SQLite.Other.DailyReconciliationDetail item)
+        public bool AddDailyReconciliationDetail(BELVADOR.Models.SQLite.Other.DailyReconciliationDetail item)
         {
             try
             {
@@ -595,14 +595,14 @@ namespace BELVADOR.Database
             }
         }
 
-        public bool AddDailyReconciliationDetails(List<POS.Models.SQLite.Other.DailyReconciliationDetail> items)
+        public bool AddDailyReconciliationDetails(List<BELVADOR.Models.SQLite.Other.DailyReconciliationDetail> items)
         {
             try
             {
                 if (items != null)
                 {
 
-                    foreach (POS.Models.SQLite.Other.DailyReconciliationDetail item in items)
+                    foreach (BELVADOR.Models.SQLite.Other.DailyReconciliationDetail item in items)
                     {
                         Database.Insert(item);
                     }
@@ -616,7 +616,7 @@ namespace BELVADOR.Database
             }
         }
 
-        public bool UpdateDailyReconciliationDetail(POS.Models.SQLite.Other.DailyReconciliationDetail item)
+        public bool UpdateDailyReconciliationDetail(BELVADOR.Models.SQLite.Other.DailyReconciliationDetail item)
         {
             try
             {
@@ -634,7 +634,7 @@ namespace BELVADOR.Database
             }
         }
 
-        public List<POS.Models.SQLite.Other.DailyReconciliationDetail> GetDailyReconciliationDetail(DateTime FromDate, DateTime ToDate, string MaterialTypeName)
+        public List<BELVADOR.Models.SQLite.Other.DailyReconciliationDetail> GetDailyReconciliationDetail(DateTime FromDate, DateTime ToDate, string MaterialTypeName)
         {
             try
             {
@@ -650,14 +650,14 @@ namespace BELVADOR.Database
                 // every material type.
                 if (MaterialTypeName != string.Empty)
                 {
-                    return Task.Run(() => Database.Table<POS.Models.SQLite.Other.DailyReconciliationDetail>().Where(i => i.TransactionDate > startDate && i.TransactionDate < endDate && i.MaterialTypeName == MaterialTypeName).ToList()).Result;
+                    return Task.Run(() => Database.Table<BELVADOR.Models.SQLite.Other.DailyReconciliationDetail>().Where(i => i.TransactionDate > startDate && i.TransactionDate < endDate && i.MaterialTypeName == MaterialTypeName).ToList()).Result;
                 }
                 else
                 {
                     // Without a material type filter, rows are ordered by MaterialTypeName so that
                     // rows of one type come back together; the filtered branch returns rows in
                     // table order.
-                    return Task.Run(() => Database.Table<POS.Models.SQLite.Other.DailyReconciliationDetail>().Where(i => i.TransactionDate > startDate && i.TransactionDate < endDate).OrderBy(o => o.MaterialTypeName).ToList()).Result;
+                    return Task.Run(() => Database.Table<BELVADOR.Models.SQLite.Other.DailyReconciliationDetail>().Where(i => i.TransactionDate > startDate && i.TransactionDate < endDate).OrderBy(o => o.MaterialTypeName).ToList()).Result;
                 }
             }
             catch (Exception ex)
@@ -667,7 +667,7 @@ namespace BELVADOR.Database
             }
         }
 
-        public List<POS.Models.SQLite.Other.DailyReconciliationDetail> deleted_GetDailyReconciliationDetail(DateTime FromDate, DateTime ToDate, string MaterialTypeName)
+        public List<BELVADOR.Models.SQLite.Other.DailyReconciliationDetail> deleted_GetDailyReconciliationDetail(DateTime FromDate, DateTime ToDate, string MaterialTypeName)
         {
             try
             {
@@ -677,11 +677,11 @@ namespace BELVADOR.Database
                     // The FromDate.Date to ToDate.Date range is half-open and drops the time of
                     // day, so rows on ToDate itself are excluded: 3 March to 5 March returns 3 and
                     // 4 March only.
-                    return Task.Run(() => Database.Table<POS.Models.SQLite.Other.DailyReconciliationDetail>().Where(i => i.TransactionDate >= FromDate.Date && i.TransactionDate < ToDate.Date && i.MaterialTypeName == MaterialTypeName).ToList()).Result;
+                    return Task.Run(() => Database.Table<BELVADOR.Models.SQLite.Other.DailyReconciliationDetail>().Where(i => i.TransactionDate >= FromDate.Date && i.TransactionDate < ToDate.Date && i.MaterialTypeName == MaterialTypeName).ToList()).Result;
                 }
                 else
                 {
-                    return Task.Run(() => Database.Table<POS.Models.SQLite.Other.DailyReconciliationDetail>().Where(i => i.TransactionDate >= FromDate.Date && i.TransactionDate < ToDate.Date).OrderBy(o => o.MaterialTypeName).ToList()).Result;
+                    return Task.Run(() => Database.Table<BELVADOR.Models.SQLite.Other.DailyReconciliationDetail>().Where(i => i.TransactionDate >= FromDate.Date && i.TransactionDate < ToDate.Date).OrderBy(o => o.MaterialTypeName).ToList()).Result;
                 }
             }
             catch (Exception ex)
@@ -690,13 +690,13 @@ namespace BELVADOR.Database
                 throw;
             }
         }
-        public POS.Models.SQLite.Other.DailyReconciliationDetail GetDailyReconciliationDetail(DateTime TransactionDate, string MaterialTypeName)
+        public BELVADOR.Models.SQLite.Other.DailyReconciliationDetail GetDailyReconciliationDetail(DateTime TransactionDate, string MaterialTypeName)
         {
             try
             {
                 // Returns the first row matching both date and material type, or null when none
                 // matches; other duplicates are ignored.
-                var RR = Task.Run(() => Database.Table<POS.Models.SQLite.Other.DailyReconciliationDetail>().Where(i => i.TransactionDate == TransactionDate && i.MaterialTypeName == MaterialTypeName).FirstOrDefault()).Result;
+                var RR = Task.Run(() => Database.Table<BELVADOR.Models.SQLite.Other.DailyReconciliationDetail>().Where(i => i.TransactionDate == TransactionDate && i.MaterialTypeName == MaterialTypeName).FirstOrDefault()).Result;
                 return RR;
             }
             catch (Exception ex)
@@ -706,11 +706,11 @@ namespace BELVADOR.Database
             }
         }
         ////Weekly Reconciliation
-        public List<POS.Models.SQLite.Other.WeeklyReconciliationDetail> GetWeeklyReconciliationDetail(string YearWeek)
+        public List<BELVADOR.Models.SQLite.Other.WeeklyReconciliationDetail> GetWeeklyReconciliationDetail(string YearWeek)
         {
             try
             {
-                return Task.Run(() => Database.Table<POS.Models.SQLite.Other.WeeklyReconciliationDetail>().Where(o => o.YearWeek == YearWeek).ToList()).Result;
+                return Task.Run(() => Database.Table<BELVADOR.Models.SQLite.Other.WeeklyReconciliationDetail>().Where(o => o.YearWeek == YearWeek).ToList()).Result;
             }
             catch (Exception ex)
             {
@@ -719,13 +719,13 @@ namespace BELVADOR.Database
             }
         }
 
-        public List<POS.Models.SQLite.Other.WeeklyReconciliationSummary> GetWeeklyReconciliationSummary()
+        public List<BELVADOR.Models.SQLite.Other.WeeklyReconciliationSummary> GetWeeklyReconciliationSummary()
         {
             try
             {
                 // Ordering uses CreatedTime, not the week key, so the newest created summary comes
                 // first.
-                return Task.Run(() => Database.Table<POS.Models.SQLite.Other.WeeklyReconciliationSummary>().OrderByDescending(o => o.CreatedTime).ToList()).Result;
+                return Task.Run(() => Database.Table<BELVADOR.Models.SQLite.Other.WeeklyReconciliationSummary>().OrderByDescending(o => o.CreatedTime).ToList()).Result;
             }
             catch (Exception ex)
             {
@@ -734,7 +734,7 @@ namespace BELVADOR.Database
             }
         }
 
-        public bool AddWeeklyReconciliationSummary(POS.Models.SQLite.Other.WeeklyReconciliationSummary item)
+        public bool AddWeeklyReconciliationSummary(BELVADOR.Models.SQLite.Other.WeeklyReconciliationSummary item)
         {
             try
             {
@@ -751,14 +751,14 @@ namespace BELVADOR.Database
             }
         }
 
-        public bool AddWeeklyReconciliationSummarys(List<POS.Models.SQLite.Other.WeeklyReconciliationSummary> items)
+        public bool AddWeeklyReconciliationSummarys(List<BELVADOR.Models.SQLite.Other.WeeklyReconciliationSummary> items)
         {
             try
             {
                 if (items != null)
                 {
 
-                    foreach (POS.Models.SQLite.Other.WeeklyReconciliationSummary item in items)
+                    foreach (BELVADOR.Models.SQLite.Other.WeeklyReconciliationSummary item in items)
                     {
                         Database.Insert(item);
                     }
@@ -772,7 +772,7 @@ namespace BELVADOR.Database
             }
         }
 
-        public bool UpdateWeeklyReconciliationSummary(POS.Models.SQLite.Other.WeeklyReconciliationSummary item)
+        public bool UpdateWeeklyReconciliationSummary(BELVADOR.Models.SQLite.Other.WeeklyReconciliationSummary item)
         {
             try
             {
@@ -790,12 +790,12 @@ namespace BELVADOR.Database
             }
         }
 
-        public POS.Models.SQLite.Other.WeeklyReconciliationSummary GetWeeklyReconciliationSummary(string YearWeek)
+        public BELVADOR.Models.SQLite.Other.WeeklyReconciliationSummary GetWeeklyReconciliationSummary(string YearWeek)
         {
             try
             {
                 // Returns the first summary for the week key, or null; the key must match exactly.
-                return Task.Run(() => Database.Table<POS.Models.SQLite.Other.WeeklyReconciliationSummary>().Where(i => i.YearWeek == YearWeek).FirstOrDefault()).Result;
+                return Task.Run(() => Database.Table<BELVADOR.Models.SQLite.Other.WeeklyReconciliationSummary>().Where(i => i.YearWeek == YearWeek).FirstOrDefault()).Result;
             }
             catch (Exception ex)
             {
@@ -804,11 +804,11 @@ namespace BELVADOR.Database
             }
         }
 
-        public List<POS.Models.SQLite.Other.WeeklyReconciliationDetail> GetWeeklyReconciliationDetail()
+        public List<BELVADOR.Models.SQLite.Other.WeeklyReconciliationDetail> GetWeeklyReconciliationDetail()
         {
             try
             {
-                return Task.Run(() => Database.Table<POS.Models.SQLite.Other.WeeklyReconciliationDetail>().ToList()).Result;
+                return Task.Run(() => Database.Table<BELVADOR.Models.SQLite.Other.WeeklyReconciliationDetail>().ToList()).Result;
             }
             catch (Exception ex)
             {
@@ -817,7 +817,7 @@ namespace BELVADOR.Database
             }
         }
 
-        public bool AddWeeklyReconciliationDetail(POS.Models.SQLite.Other.WeeklyReconciliationDetail item)
+        public bool AddWeeklyReconciliationDetail(BELVADOR.Models.SQLite.Other.WeeklyReconciliationDetail item)
         {
             try
             {
@@ -834,14 +834,14 @@ namespace BELVADOR.Database
             }
         }
 
-        public bool AddWeeklyReconciliationDetails(List<POS.Models.SQLite.Other.WeeklyReconciliationDetail> items)
+        public bool AddWeeklyReconciliationDetails(List<BELVADOR.Models.SQLite.Other.WeeklyReconciliationDetail> items)
         {
             try
             {
                 if (items != null)
                 {
 
-                    foreach (POS.Models.SQLite.Other.WeeklyReconciliationDetail item in items)
+                    foreach (BELVADOR.Models.SQLite.Other.WeeklyReconciliationDetail item in items)
                     {
                         Database.Insert(item);
                     }
@@ -855,7 +855,7 @@ namespace BELVADOR.Database
             }
         }
 
-        public bool UpdateWeeklyReconciliationDetail(POS.Models.SQLite.Other.WeeklyReconciliationDetail item)
+        public bool UpdateWeeklyReconciliationDetail(BELVADOR.Models.SQLite.Other.WeeklyReconciliationDetail item)
         {
             try
             {
@@ -873,13 +873,13 @@ namespace BELVADOR.Database
             }
         }
 
-        public POS.Models.SQLite.Other.WeeklyReconciliationDetail GetWeeklyReconciliationDetail(string YearWeek, string MaterialTypeName)
+        public BELVADOR.Models.SQLite.Other.WeeklyReconciliationDetail GetWeeklyReconciliationDetail(string YearWeek, string MaterialTypeName)
         {
             try
             {
                 // Lookup is exact on both week key and material type; only the first match is
                 // returned, or null.
-                return Task.Run(() => Database.Table<POS.Models.SQLite.Other.WeeklyReconciliationDetail>().Where(i => i.YearWeek == YearWeek && i.MaterialTypeName == MaterialTypeName).FirstOrDefault()).Result;
+                return Task.Run(() => Database.Table<BELVADOR.Models.SQLite.Other.WeeklyReconciliationDetail>().Where(i => i.YearWeek == YearWeek && i.MaterialTypeName == MaterialTypeName).FirstOrDefault()).Result;
             }
             catch (Exception ex)
             {
@@ -888,11 +888,11 @@ namespace BELVADOR.Database
             }
         }
         ////Monthly Reconciliation
-        public List<POS.Models.SQLite.Other.MonthlyReconciliationDetail> GetMonthlyReconciliationDetail(string YearMonth)
+        public List<BELVADOR.Models.SQLite.Other.MonthlyReconciliationDetail> GetMonthlyReconciliationDetail(string YearMonth)
         {
             try
             {
-                var RR = Task.Run(() => Database.Table<POS.Models.SQLite.Other.MonthlyReconciliationDetail>().Where(o => o.YearMonth == YearMonth).ToList()).Result;
+                var RR = Task.Run(() => Database.Table<BELVADOR.Models.SQLite.Other.MonthlyReconciliationDetail>().Where(o => o.YearMonth == YearMonth).ToList()).Result;
                 return RR;
             }
             catch (Exception ex)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using SQLite;
 using System.Threading.Tasks;
-using BELVADOR.ModelsV420;
 using System.Linq;
 using BELVADOR.Models.SQLite.StaticData;
 using BELVADOR.Enum;
@@ -22,7 +21,7 @@ namespace BELVADOR.Database
         /// unreadable as the same values. Every call returns a new connection, and the caller owns
         /// it.
         /// </summary>
-        public static SQLiteConnection GetLocalDb(bool attemptCipherV4Migration) 
+        public static SQLiteConnection GetLocalDb(bool attemptCipherV4Migration = false)
         {
             return new SQLiteConnection(
                 new SQLiteConnectionString(

@@ -8,6 +8,8 @@ namespace BELVADOR.Enum
     public enum AccessRequirement
     {
         Administrator,
-        Transaction
+        Transaction,
+        Either,
+        Operator
     }
 }

@@ -15,5 +15,7 @@ public enum AuthenticationMode
 
     VersionCheck,
 
-    Wizard
+    Wizard,
+
+    Both
 }

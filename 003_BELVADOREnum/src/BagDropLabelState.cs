@@ -10,5 +10,6 @@ namespace BELVADOR.Enum;
 public enum BagDropLabelState
 {
     Printed,
-    Uploaded
+    Uploaded,
+    New
 }

@@ -14,6 +14,8 @@ namespace BELVADOR.Enum
         Close,
         Delete,
 
-        CreateAndActivate
+        CreateAndActivate,
+
+        FullEdit
     }
 }

@@ -11,6 +11,18 @@ namespace BELVADOR.Enum
 
         BagDrop,
 
-        Collect
+        Collect,
+
+        Belrovia,
+        Refund,
+        DropOffRefund,
+        ClickCollect,
+        Normal,
+        ReturnDropOffBag,
+        ReMix,
+        OnlyShipper,
+        DropOff,
+        Both,
+        ApplicableCategory
     }
 }

@@ -8,6 +8,8 @@ namespace BELVADOR.Enum
     public enum MemberOrNonMember
     {
         Member,
-        NonMember
+        NonMember,
+        Yes = Member,
+        No = NonMember
     }
 }

@@ -7,5 +7,11 @@ public enum MemberSearchMode
 {
     Member,
     Charity,
-    Mobile
+    Mobile,
+    Search,
+    General,
+    Causes,
+    Anonymous,
+    CommunityGroup,
+    MobileNumber
 }

@@ -41,5 +41,7 @@ public enum OptionSelected
     Logging,
     BinsAndBays,
     Transactions,
-    Collect
+    Collect,
+
+    UserPanel = User
 }

@@ -13,5 +13,9 @@ public enum PayMethod
     EFT,
     Donation,
     Voucher,
-    Group
+    Group,
+    OtherPayment,
+    DonationRefund,
+    CASH = Cash,
+    VOUCHER = Voucher
 }

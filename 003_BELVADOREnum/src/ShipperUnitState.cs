@@ -18,5 +18,12 @@ public enum ShipperUnitState
 
     QuantityUpdate,
 
-    StatusUpdate
+    StatusUpdate,
+
+    Created,
+    Removed,
+    Manifested,
+    Replaced,
+    Redeemed,
+    Pickup
 }

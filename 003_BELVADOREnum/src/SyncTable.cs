@@ -44,5 +44,9 @@ public enum SyncTable
 
     RelationshipsDelta,
 
-    ProductDelta
+    ProductDelta,
+
+    POSConfig,
+
+    Customers = Customer
 }

@@ -17,5 +17,11 @@ public enum WizardTask
 
     Printer,
 
-    Display
+    Display,
+
+    TextEntry,
+    Picker,
+    NumberEntry,
+    ListSelection,
+    Label
 }

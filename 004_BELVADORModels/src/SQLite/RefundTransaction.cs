@@ -5,13 +5,13 @@ namespace BELVADOR.Models.Sqlite
     /// <summary>
     /// RefundTransaction model.
     /// </summary>
-    [SQLite.Table("RefundTransaction")]
+    [global::SQLite.Table("RefundTransaction")]
     public class RefundTransaction
     {
         /// <summary>
         /// The local Id for the RefundTransaction
         /// </summary>
-        [SQLite.PrimaryKey, SQLite.AutoIncrement]
+        [global::SQLite.PrimaryKey, global::SQLite.AutoIncrement]
         public long Id { get; set; }
 
         /// <summary>

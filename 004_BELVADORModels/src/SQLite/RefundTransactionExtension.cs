@@ -5,13 +5,13 @@ namespace BELVADOR.Models.Sqlite
     /// Used for extra information for a refund transaction.
     /// Used for reporting on additional items.
     /// </summary>
-    [SQLite.Table("RefundTransactionExtension")]
+    [global::SQLite.Table("RefundTransactionExtension")]
     public class RefundTransactionExtension
     {
         /// <summary>
         /// The local Id for the RefundTransactionExtension
         /// </summary>
-        [SQLite.PrimaryKey, SQLite.AutoIncrement]
+        [global::SQLite.PrimaryKey, global::SQLite.AutoIncrement]
         public long Id { get; set; }
 
         /// <summary>

@@ -14,7 +14,7 @@ namespace BELVADOR.Models.Sqlite
         /// <summary>
         /// The local Id for the ShipperUnitBay
         /// </summary>
-        [SQLite.PrimaryKey, SQLite.AutoIncrement]
+        [global::SQLite.PrimaryKey, global::SQLite.AutoIncrement]
         public long Id { get; set; }
 
 

@@ -9,7 +9,7 @@ namespace BELVADOR.Models.Sqlite
         /// <summary>
         /// The local Id for the ShippingUnitQuantity
         /// </summary>
-        [SQLite.PrimaryKey, SQLite.AutoIncrement]
+        [global::SQLite.PrimaryKey, global::SQLite.AutoIncrement]
         public long Id { get; set; }
 
         /// <summary>

@@ -10,7 +10,7 @@ namespace BELVADOR.Models.Sqlite
         /// <summary>
         /// The local Id for the TransactionLoyaltyProgram
         /// </summary>
-        [SQLite.PrimaryKey, SQLite.AutoIncrement]
+        [global::SQLite.PrimaryKey, global::SQLite.AutoIncrement]
         public long Id { get; set; }
 
         /// <summary>

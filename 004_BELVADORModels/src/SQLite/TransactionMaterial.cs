@@ -15,7 +15,7 @@ namespace BELVADOR.Models.Sqlite
         /// <summary>
         /// The local Id for the TransactionMaterial
         /// </summary>
-        [SQLite.PrimaryKey, SQLite.AutoIncrement]
+        [global::SQLite.PrimaryKey, global::SQLite.AutoIncrement]
         public long Id { get; set; }
 
         /// <summary>

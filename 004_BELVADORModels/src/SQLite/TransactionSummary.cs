@@ -6,13 +6,13 @@ namespace BELVADOR.Models.Sqlite
     /// TransactionSummary model.
     /// Used for historical reporting on amounts paid out to CRP and Schemes over time
     /// </summary>
-    [SQLite.Table("TransactionSummary")]
+    [global::SQLite.Table("TransactionSummary")]
     public class TransactionSummary
     {
         /// <summary>
         /// The local Id for the TransactionSummary
         /// </summary>
-        [SQLite.PrimaryKey, SQLite.AutoIncrement]
+        [global::SQLite.PrimaryKey, global::SQLite.AutoIncrement]
         public long Id { get; set; }
 
         /// <summary>
