@@ -1,33 +1,29 @@
 using AsyncAwaitBestPractices;
 using BELVADOR.App.Controls;
-using BELVADOR.App.Messages;
-using BELVADOR.App.Services;
-using BELVADOR.App.States;
 using BELVADOR.App.UI;
 using BELVADOR.App.UI.Services;
-using BELVADOR.App.UI.Services.Signalling;
-using BELVADOR.App.UI.Utils;
-using BELVADOR.App.UI.Views;
 using BELVADOR.Database;
 using BELVADOR.Database.Constants;
 using BELVADOR.Enum;
 using BELVADOR.Model.Models;
 using BELVADOR.Models;
-using BELVADOR.Models.Responses;
 using BELVADOR.Models.Sqlite;
-using BELVADOR.Mongo.Models;
 using BELVADOR.Services;
 using BELVADOR.Setting;
 using BELVADOR.ViewModels;
 using BELVADOR.Views.Popups;
 using CommunityToolkit.Maui.Core.Extensions;
+#if WINDOWS
 using Microsoft.UI.Xaml;
+#endif
 using Newtonsoft.Json.Serialization;
 using Sentry;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.Net.WebSockets;
+#if WINDOWS
 using Windows.Security.Credentials.UI;
+#endif
 using ILogger = Serilog.ILogger;
 using ILoggerFactory = Microsoft.Extensions.Logging.ILoggerFactory;
 using ISettings = Plugin.Settings.Abstractions.ISettings;

@@ -1,7 +1,4 @@
 using BELVADOR.App.Controls;
-using BELVADOR.App.DeviceRegistration;
-using BELVADOR.App.Preferences;
-using BELVADOR.App.UI.ViewModels;
 using BELVADOR.Enum;
 using BELVADOR.Model.DTO;
 using BELVADOR.Services;
@@ -13,7 +10,6 @@ using Sentry;
 using static BELVADOR.App.UI.Services.Utils;
 using VocabularyServiceFactory = BELVADOR.App.UI.Services.VocabularyServiceFactory;
 using Settings = BELVADOR.Setting.Settings;
-using Setup_AdminPage = BELVADOR.App.Views.Setup.Setup_AdminPage;
 
 namespace BELVADOR.App;
 

@@ -1,8 +1,10 @@
 using System;
 using System.Threading.Tasks;
+#if WINDOWS
 using Microsoft.UI.Xaml;
 using ApplicationEx = Microsoft.UI.Xaml.Application;
 using ExceptionHandledEventArgs = Microsoft.UI.Xaml.UnhandledExceptionEventArgs;
+#endif
 using UnhandledExceptionEventArgs = System.UnhandledExceptionEventArgs;
 using UnhandledExceptionEventHandler = System.UnhandledExceptionEventHandler;
 namespace BELVADOR.App
@@ -51,6 +53,7 @@ namespace BELVADOR.App
                 _lastFirstChanceException = args.Exception;
             };
 
+#if WINDOWS
             ApplicationEx.Current.UnhandledException += (sender, args) =>
             {
                 Exception ex = args.Exception;
@@ -62,6 +65,7 @@ namespace BELVADOR.App
                 // An exception that no WinUI handler marked as Handled is reported as terminating.
                 UnhandledException?.Invoke(sender, new UnhandledExceptionEventArgs(ex, isTerminating: !args.Handled));
             };
+#endif
         }
     }
 }

@@ -1,4 +1,3 @@
-using BELVADOR.App.UI.Messages;
 using BELVADOR.App.UI.Services;
 using BELVADOR.Enum;
 using BELVADOR.Models.Sqlite;

@@ -1,9 +1,6 @@
 using Append.Blazor.Printing;
 using AsyncAwaitBestPractices.MVVM;
-using BELVADOR.App.States;
-using BELVADOR.App.UI.Resources;
 using BELVADOR.App.UI.Services;
-using BELVADOR.App.Utils;
 using BELVADOR.App.Views.DeviceRegistration;
 using BELVADOR.Services;
 using CommunityToolkit.Maui;
@@ -14,16 +11,28 @@ using MauiPopup;
 using MauiPopup.Views;
 using ZXing.Net.Maui.Controls;
 using BELVADOR.Database;
+#if WINDOWS
 using static Microsoft.Maui.LifecycleEvents.WindowsLifecycle;
+#endif
+#if WINDOWS
 using BELVADOR.App.UI.Handlers;
+#endif
 using System.Runtime.ExceptionServices;
+#if WINDOWS
 using Microsoft.UI.Xaml;
+#endif
 using BELVADOR.Setting;
+#if WINDOWS
 using WinRT.Interop;
+#endif
+#if WINDOWS
 using Microsoft.UI.Win32;
+#endif
 using UnhandledExceptionEventArgs = System.UnhandledExceptionEventArgs;
 using UnhandledExceptionEventHandler = System.UnhandledExceptionEventHandler;
+#if WINDOWS
 using WinUIApplication = Microsoft.UI.Xaml.Application;
+#endif
 
 namespace BELVADOR.App;
 
@@ -49,7 +58,9 @@ public static class MauiProgram
             })
             .ConfigureMauiHandlers(handlers =>
             {
+#if WINDOWS
                 handlers.AddHandler(typeof(Views.DeviceRegistration.HybridWebView), typeof(HybridWebViewHandler));
+#endif
             })
 
         .UseSentry(options =>
@@ -94,6 +105,7 @@ public static class MauiProgram
         builder.Services.AddSingleton<IDialogService, DialogService>();
         builder.Services.AddSingleton<IPopupService>(new UI.PopupService());
 
+#if WINDOWS
         builder.ConfigureLifecycleEvents(events =>
         {
             events.AddWindows(wndLifeCycleBuilder =>
@@ -115,6 +127,7 @@ public static class MauiProgram
                 });
             });
         });
+#endif
 
         registerPlatformSpecifics(builder);
         var app = builder.Build();

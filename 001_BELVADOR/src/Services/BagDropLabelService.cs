@@ -1,7 +1,6 @@
 using BELVADOR.App;
 using BELVADOR.Database;
 using BELVADOR.Enum;
-using BELVADOR.HardwareModels;
 using BELVADOR.Models;
 using BELVADOR.Models.Sqlite;
 using BELVADOR.Setting;

@@ -174,7 +174,7 @@ namespace BELVADOR.Services
                 type = "RefundTransactionEntryMaterialTypeEntry";
                 head = ret.IndexOf("<X>".Replace("X", type)) + "<X>".Replace("X", type).Length;
                 tail = ret.LastIndexOf("</X>".Replace("X", type));
-                var refundTransactionMaterials = JsonConvert.DeserializeObject<List<POS.Models.APIPayload.RefundTransactionEntryMaterialTypeEntry>>(ret[head..tail].Decrypt("BACKUP_KEY_PLACEHOLDER"));
+                var refundTransactionMaterials = JsonConvert.DeserializeObject<List<BELVADOR.Models.APIPayload.RefundTransactionEntryMaterialTypeEntry>>(ret[head..tail].Decrypt("BACKUP_KEY_PLACEHOLDER"));
                 App.App.Database.AddTransactions(refundTransactionMaterials);
 
                 // Blocks are found by tag name, not by position, so the restore order does not
@@ -182,37 +182,37 @@ namespace BELVADOR.Services
                 type = "DailyReconciliationSummary";
                 head = ret.IndexOf("<X>".Replace("X", type)) + "<X>".Replace("X", type).Length;
                 tail = ret.LastIndexOf("</X>".Replace("X", type));
-                var dailySummary = JsonConvert.DeserializeObject<List<POS.Models.SQLite.Other.DailyReconciliationSummary>>(ret[head..tail].Decrypt("BACKUP_KEY_PLACEHOLDER"));
+                var dailySummary = JsonConvert.DeserializeObject<List<BELVADOR.Models.SQLite.Other.DailyReconciliationSummary>>(ret[head..tail].Decrypt("BACKUP_KEY_PLACEHOLDER"));
                 App.App.Database.AddDailyReconciliationSummarys(dailySummary);
 
                 type = "DailyReconciliationDetail";
                 head = ret.IndexOf("<X>".Replace("X", type)) + "<X>".Replace("X", type).Length;
                 tail = ret.LastIndexOf("</X>".Replace("X", type));
-                var dailyDetails = JsonConvert.DeserializeObject<List<POS.Models.SQLite.Other.DailyReconciliationDetail>>(ret[head..tail].Decrypt("BACKUP_KEY_PLACEHOLDER"));
+                var dailyDetails = JsonConvert.DeserializeObject<List<BELVADOR.Models.SQLite.Other.DailyReconciliationDetail>>(ret[head..tail].Decrypt("BACKUP_KEY_PLACEHOLDER"));
                 App.App.Database.AddDailyReconciliationDetails(dailyDetails);
 
                 type = "WeeklyReconciliationSummary";
                 head = ret.IndexOf("<X>".Replace("X", type)) + "<X>".Replace("X", type).Length;
                 tail = ret.LastIndexOf("</X>".Replace("X", type));
-                var weeklySummary = JsonConvert.DeserializeObject<List<POS.Models.SQLite.Other.WeeklyReconciliationSummary>>(ret[head..tail].Decrypt("BACKUP_KEY_PLACEHOLDER"));
+                var weeklySummary = JsonConvert.DeserializeObject<List<BELVADOR.Models.SQLite.Other.WeeklyReconciliationSummary>>(ret[head..tail].Decrypt("BACKUP_KEY_PLACEHOLDER"));
                 App.App.Database.AddWeeklyReconciliationSummarys(weeklySummary);
 
                 type = "WeeklyReconciliationDetail";
                 head = ret.IndexOf("<X>".Replace("X", type)) + "<X>".Replace("X", type).Length;
                 tail = ret.LastIndexOf("</X>".Replace("X", type));
-                var weeklyDetails = JsonConvert.DeserializeObject<List<POS.Models.SQLite.Other.WeeklyReconciliationDetail>>(ret[head..tail].Decrypt("BACKUP_KEY_PLACEHOLDER"));
+                var weeklyDetails = JsonConvert.DeserializeObject<List<BELVADOR.Models.SQLite.Other.WeeklyReconciliationDetail>>(ret[head..tail].Decrypt("BACKUP_KEY_PLACEHOLDER"));
                 App.App.Database.AddWeeklyReconciliationDetails(weeklyDetails);
 
                 type = "MonthlyReconciliationSummary";
                 head = ret.IndexOf("<X>".Replace("X", type)) + "<X>".Replace("X", type).Length;
                 tail = ret.LastIndexOf("</X>".Replace("X", type));
-                var monthlySummary = JsonConvert.DeserializeObject<List<POS.Models.SQLite.Other.MonthlyReconciliationSummary>>(ret[head..tail].Decrypt("BACKUP_KEY_PLACEHOLDER"));
+                var monthlySummary = JsonConvert.DeserializeObject<List<BELVADOR.Models.SQLite.Other.MonthlyReconciliationSummary>>(ret[head..tail].Decrypt("BACKUP_KEY_PLACEHOLDER"));
                 App.App.Database.AddMonthlyReconciliationSummarys(monthlySummary);
 
                 type = "MonthlyReconciliationDetail";
                 head = ret.IndexOf("<X>".Replace("X", type)) + "<X>".Replace("X", type).Length;
                 tail = ret.LastIndexOf("</X>".Replace("X", type));
-                var monthlyDetails = JsonConvert.DeserializeObject<List<POS.Models.SQLite.Other.MonthlyReconciliationDetail>>(ret[head..tail].Decrypt("BACKUP_KEY_PLACEHOLDER"));
+                var monthlyDetails = JsonConvert.DeserializeObject<List<BELVADOR.Models.SQLite.Other.MonthlyReconciliationDetail>>(ret[head..tail].Decrypt("BACKUP_KEY_PLACEHOLDER"));
                 App.App.Database.AddMonthlyReconciliationDetails(monthlyDetails);
 
                 type = "Manifest";

@@ -2,7 +2,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using BELVADOR.Model.Models;
 using BELVADOR.Setting;
-using BELVADOR.App.Services;
 using BELVADOR.Model.DTO;
 using BELVADOR.Models;
 using BELVADOR.Views.Popups;

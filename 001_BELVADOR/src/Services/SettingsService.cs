@@ -1,6 +1,5 @@
 using BELVADOR.App;
 using BELVADOR.Enum;
-using BELVADOR.Interfaces;
 using BELVADOR.Models;
 using System;
 using System.Text.Json;

@@ -1,12 +1,54 @@
 using BELVADOR.Database;
-using BELVADOR.Database.Services;
-using Sentry;
+using BELVADOR.Services;
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
 using System.Text.Json;
-using BELVADOR.ApiRestHost;
 
 namespace BELVADOR.ViewModels
 {
+    /// <summary>
+    /// Base of the view models: change notification, the page title, and the helpers they share.
+    /// </summary>
     public partial class BaseViewModel : INotifyPropertyChanged
-    { }
+    {
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public string Title { get; set; }
+
+        protected void OnPropertyChanged([CallerMemberName] string propertyName = null)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+
+        /// <summary>
+        /// "6.1.0" gives 6100; anything that is not three numbers gives 0.
+        /// </summary>
+        public int VersionValue(string VersionString)
+        {
+            try
+            {
+                string[] VersionArray = VersionString.Split('.');
+                if (VersionArray.Length == 3)
+                {
+                    return (Convert.ToInt32(VersionArray[0]) * 1000) + (Convert.ToInt32(VersionArray[1]) * 100) + Convert.ToInt32(VersionArray[2]);
+                }
+                return 0;
+            }
+            catch (Exception ex)
+            {
+                ServiceLocator.Logger.Error(ex, "VersionValue method failed");
+                return 0;
+            }
+        }
+
+        public void ShowUserError(string title, string message, string button)
+        {
+            MainThread.BeginInvokeOnMainThread(async () =>
+                await Application.Current.Windows[0].Page.DisplayAlert(title, message, button));
+        }
+
+        protected virtual void SelectionPopup_Disappearing(object sender, EventArgs e)
+        {
+        }
+    }
 }

@@ -1,5 +1,4 @@
 using BELVADOR.Enum;
-using BELVADOR.Interfaces;
 using BELVADOR.Models.Sqlite;
 using BELVADOR.Models.UIModels;
 using BELVADOR.Services;

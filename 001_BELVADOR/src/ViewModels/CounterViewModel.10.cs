@@ -1,4 +1,3 @@
-using BELVADOR.Interface;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Networking;
 using System;

@@ -1,8 +1,4 @@
-using BELVADOR.Database.SQLite;
 using BELVADOR.Enum;
-using BELVADOR.Extensions;
-using BELVADOR.Helper;
-using BELVADOR.Hw.Interface;
 using BELVADOR.Models;
 using BELVADOR.Models.Sqlite;
 using BELVADOR.Services;
@@ -10,7 +6,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using BELVADOR.Database;
-using BELVADOR.App.UI.ViewModels;
 using BELVADOR.Setting;
 using BELVADOR.App.UI.Services;
 using Microsoft.Maui.Platform;

@@ -3,8 +3,6 @@ using System.Text.Json;
 using AsyncAwaitBestPractices.MVVM;
 using AsyncAwaitBestPractices;
 using BELVADOR.Enum;
-using BELVADOR.Helpers;
-using BELVADOR.Helpers.Interfaces;
 using BELVADOR.Models;
 using BELVADOR.Models.Sqlite;
 using BELVADOR.Services;
@@ -14,7 +12,6 @@ using Microsoft.Maui.Networking;
 using Newtonsoft.Json;
 using BELVADOR.Views.Popups;
 using MauiPopup;
-using BELVADOR.Models.Pocos;
 using CommunityToolkit.Mvvm.Input;
 using Sentry;
 

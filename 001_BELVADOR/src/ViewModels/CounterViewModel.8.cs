@@ -1,10 +1,6 @@
-using BELVADOR.Api;
 using BELVADOR.App.UI.Services;
-using BELVADOR.App.UI.Views;
-using BELVADOR.App.UI.Views.Counter;
 using BELVADOR.Database;
 using BELVADOR.Enum;
-using BELVADOR.External;
 using BELVADOR.Models;
 using BELVADOR.Models.Sqlite;
 using BELVADOR.Services;

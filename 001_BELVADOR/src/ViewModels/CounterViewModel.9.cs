@@ -1,14 +1,10 @@
 using System.Text;
-using BELVADOR.Common;
-using BELVADOR.Common.Extensions;
-using BELVADOR.Common.PrintModels;
 using BELVADOR.Database;
 using BELVADOR.Enum;
 using BELVADOR.Models;
 using BELVADOR.Models.Sqlite;
 using BELVADOR.Services;
 using BELVADOR.Setting;
-using BELVADOR.Utilities;
 using BELVADOR.Views;
 using BELVADOR.Views.Popups;
 using Newtonsoft.Json;

@@ -1,3 +1,13 @@
+using System.Globalization;
+using BELVADOR.Enum;
+using BELVADOR.Models;
+using BELVADOR.Models.Sqlite;
+using BELVADOR.Models.SQLite.StaticData;
+using BELVADOR.Services;
+using BELVADOR.Setting;
+using BELVADOR.Views.Popups;
+using Sqlite = BELVADOR.Models.Sqlite;
+
 namespace BELVADOR.ViewModels;
 
 public partial class CounterViewModel

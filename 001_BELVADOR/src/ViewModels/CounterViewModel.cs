@@ -1,17 +1,13 @@
-using BELVADOR.Helpers;
 using BELVADOR.Models.Sqlite;
 using System.Collections.Generic;
 using System.Windows;
 using Microsoft.Maui.Graphics;
 using BELVADOR.Services;
 using MauiPopup;
-using BELVADOR.Pages.PopUps;
-using BELVADOR.Enums;
 using Microsoft.Maui.Platform;
 using NodaTime.Extensions;
-using BELVADOR.Pages;
 using NodaTime;
-using Constants=BELVADOR.Helpers.Constants;
+
 using Microsoft.Maui.ApplicationModel;
 using System.Net.Sockets;
 

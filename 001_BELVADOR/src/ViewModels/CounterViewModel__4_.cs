@@ -6,9 +6,6 @@ using AsyncAwaitBestPractices;
 using AsyncAwaitBestPractices.MVVM;
 using BELVADOR.Enum;
 using BELVADOR.Model;
-using BELVADOR.Models.Settings;
-using BELVADOR.Service;
-using BELVADOR.Model.DAPRx;
 using BELVADOR.Models;
 using BELVADOR.Models.Sqlite;
 
@@ -821,7 +818,6 @@ public partial class CounterViewModel : BaseViewModel
     ICommand DonationRefundCommand;
     ICommand SchemeIdCommand;
     ICommand ClearCommand;
-    ICommand BagIssueCommand;
     ICommand BagDropCommand;
     ICommand PostcodeCommand;
     ICommand NoPostcodeCommand;

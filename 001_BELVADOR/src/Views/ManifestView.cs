@@ -1,10 +1,8 @@
 using Microsoft.Maui.Controls;
 
 using BELVADOR.Services;
-using BELVADOR.Services.Dtos;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
-using BELVADOR.Services.Messages;
 using System.Runtime.CompilerServices;
 
 namespace BELVADOR.Views;

@@ -11,14 +11,6 @@ namespace BELVADOR.Views
         /// in column 0, the summary and transaction frames sharing columns 1-4, and report buttons
         /// along row 1.
         /// </summary>
-        public ReportsView()
-        {
-            InitializeComponent();
-            // Replaces the context set inside InitializeComponent, so every binding resolves
-            // against this second view model instance.
-            BindingContext = new POS.ViewModels.ReportsViewModel();            
-        }
-
         private void InitializeComponent()
         {
             BindingContext = new POS.ViewModels.ReportsViewModel();

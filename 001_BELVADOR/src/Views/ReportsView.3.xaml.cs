@@ -1,7 +1,6 @@
 #region Usings
 
 using BELVADOR.Enum;
-using BELVADOR.Extensions;
 using BELVADOR.Model;
 using BELVADOR.Services;
 

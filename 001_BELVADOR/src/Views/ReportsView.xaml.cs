@@ -4,7 +4,6 @@ using BELVADOR.Models.UIModels;
 using BELVADOR.Services;
 using BELVADOR.Setting;
 using BELVADOR.ViewModels;
-using BELVADOR.Views.Controls;
 
 namespace BELVADOR.Views;
 

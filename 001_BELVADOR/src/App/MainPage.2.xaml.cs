@@ -1,0 +1,34 @@
+namespace BELVADOR.App;
+
+/// <summary>
+/// The main menu page's named elements (built in InitializeComponent) and its menu handlers,
+/// each running the matching command of MainPageViewModel.
+/// </summary>
+public partial class MainPage
+{
+    private Grid gridMainScreen, gridOptions, ContentViews;
+    private ImageButton imgDashboard, imgCounter, imgBagDrop, imgCollect, imgBins, imgManifest, imgReports, imgSync, imgSettings, imgUser;
+    private Label boxCounter, boxBagdrop, boxCollect, boxBins, boxManifest, boxReports, boxSync, boxSettings, boxUser;
+    private Label labelCounter, labelBagdrop, labelCollect, labelBins, labelManifest, labelReports, labelSync, labelSettings, labelUser;
+    private Frame FrameDashboardView, FrameCounterView, FrameBagDropView, FrameCollectView, FrameBinsView, FrameManifestView,
+        FrameReportsView, FrameSyncView, FrameSettingsView, FrameSupportView, FrameUserView;
+    private global::BELVADOR.Views.DashboardView DashboardView;
+
+    public MainPage()
+    {
+        InitializeComponent();
+    }
+
+    private MainPageViewModel ViewModel => (MainPageViewModel)BindingContext;
+
+    private void imgDashboard_Clicked(object sender, EventArgs e) => ViewModel.DashboardPressedCommand.Execute(null);
+    private void imgCounter_Clicked(object sender, EventArgs e) => ViewModel.CounterPressedCommand.Execute(null);
+    private void imgBagDrop_Clicked(object sender, EventArgs e) => ViewModel.BagDropPressedCommand.Execute(null);
+    private void imgCollect_Clicked(object sender, EventArgs e) => ViewModel.CollectPressedCommand.Execute(null);
+    private void imgBins_Clicked(object sender, EventArgs e) => ViewModel.BinsPressedCommand.Execute(null);
+    private void imgManifest_Clicked(object sender, EventArgs e) => ViewModel.ManifestPressedCommand.Execute(null);
+    private void imgReports_Clicked(object sender, EventArgs e) => ViewModel.ReportsPressedCommand.Execute(null);
+    private void imgSync_Clicked(object sender, EventArgs e) => ViewModel.SyncPressedCommand.Execute(null);
+    private void imgSettings_Clicked(object sender, EventArgs e) => ViewModel.SettingsPressedCommand.Execute(null);
+    private void imgUser_Clicked(object sender, EventArgs e) => ViewModel.UserPressedCommand.Execute(null);
+}

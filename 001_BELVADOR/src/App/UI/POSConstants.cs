@@ -1,0 +1,8 @@
+namespace BELVADOR.App.UI;
+
+/// <summary>
+/// Constants shared by the setting services (none are read yet).
+/// </summary>
+public static class POSConstants
+{
+}

@@ -1,0 +1,24 @@
+using BELVADOR.Services;
+
+namespace BELVADOR.App.UI.Services;
+
+public interface IDialogService
+{
+    void DisplayError(Exception exception);
+}
+
+/// <summary>
+/// Shows an unexpected error to the user on the page on top.
+/// </summary>
+public class DialogService : IDialogService
+{
+    public void DisplayError(Exception exception)
+    {
+        MainThread.BeginInvokeOnMainThread(async () =>
+        {
+            var page = Application.Current?.Windows.FirstOrDefault()?.Page;
+            if (page != null)
+                await page.DisplayAlert("Error", exception?.Message, "OK");
+        });
+    }
+}
