@@ -24,15 +24,7 @@ public static class Screen
         PlatformServices.Install();
         Directory.CreateDirectory(PrinterFolder);
         foreach (var f in Directory.EnumerateFiles(PrinterFolder, "*", SearchOption.AllDirectories)) Printed[f] = File.GetLastWriteTimeUtc(f);
-        PlatformServices.Invoke(() =>
-        {
-            var app = create();
-            var application = app.Services.GetRequiredService<IApplication>();
-            if (application is Application a) Application.Current = a;
-            _window = (Window)application.CreateWindow(new ActivationState(new MauiContext(app.Services)));
-            ((IWindow)_window).Created();
-            ((IWindow)_window).Activated();
-        });
+        _window = PlatformServices.StartApp(create);
         Console.WriteLine("Started. " + Help);
         string line;
         while ((line = input.ReadLine()) != null)

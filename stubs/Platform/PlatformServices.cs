@@ -85,6 +85,18 @@ public static class PlatformServices
     /// <summary>Waits until the work already posted to the UI thread has run.</summary>
     public static void Settle() => Invoke(() => { });
 
+    /// <summary>Does the host's part of a start on the UI thread: builds the app, creates its window and raises Created and Activated.</summary>
+    public static Window StartApp(Func<MauiApp> create) => Invoke(() =>
+    {
+        var app = create();
+        var application = app.Services.GetRequiredService<IApplication>();
+        if (application is Application a) Application.Current = a;
+        var window = (Window)application.CreateWindow(new ActivationState(new MauiContext(app.Services)));
+        ((IWindow)window).Created();
+        ((IWindow)window).Activated();
+        return window;
+    });
+
     static void Internal(Type type, string method, params object[] args) =>
         type.GetMethod(method, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)!.Invoke(null, args);
 

@@ -1,35 +1,53 @@
 using BELVADOR.Database;
-using BELVADOR.Services;
+using BELVADOR.Stubs;
 
 namespace BELVADOR.Tests;
 
 /// <summary>
-/// Points the data folder (LocalApplicationData) at a fresh temporary folder and opens the
-/// database there, as the app does at start-up.
+/// Starts the app once for the test run, as the host does (platform services, MauiProgram, its
+/// window), on a fresh temporary data folder, and waits until its start-up has opened the
+/// database.
 /// </summary>
 public static class TestData
 {
     public static readonly string Folder = Path.Combine(Path.GetTempPath(), "belvador-tests-" + Guid.NewGuid().ToString("N"));
-    private static POSDatabase _db;
+    private static Window _window;
 
-    static TestData()
-    {
-        Directory.CreateDirectory(Folder);
-        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Folder);
-        ServiceLocator.LogManager ??= new LoggingService();
-        ServiceLocator.Logger ??= ServiceLocator.LogManager;
-    }
-
-    public static POSDatabase Db
+    public static Window Window
     {
         get
         {
-            if (_db == null)
+            if (_window == null)
             {
-                _db = new POSDatabase(POSDatabase.GetLocalDb());
-                _db.CheckData();
+                Directory.CreateDirectory(Folder);
+                Environment.SetEnvironmentVariable("XDG_DATA_HOME", Folder);
+                PlatformServices.Install(Folder);
+                _window = PlatformServices.StartApp(() => BELVADOR.App.MauiProgram.CreateMauiApp(_ => { }));
+                WaitFor(() => BELVADOR.App.App.Database != null && PlatformServices.Invoke(() => Page) is not BELVADOR.App.LoadingPage);
             }
-            return _db;
+            return _window;
+        }
+    }
+
+    public static POSDatabase Db => Window != null ? BELVADOR.App.App.Database : null;
+
+    /// <summary>
+    /// The page a person sees: the popup on top, else the page in the window's navigation.
+    /// </summary>
+    public static Page Page => _window.Navigation.ModalStack.LastOrDefault()
+                               ?? (_window.Page is NavigationPage n ? n.CurrentPage : _window.Page);
+
+    /// <summary>
+    /// Lets the UI thread run until the condition holds (at most ten seconds).
+    /// </summary>
+    public static void WaitFor(Func<bool> condition)
+    {
+        var until = DateTime.Now.AddSeconds(10);
+        while (!condition())
+        {
+            if (DateTime.Now > until) throw new TimeoutException("The app did not get there in time.");
+            Thread.Sleep(50);
+            PlatformServices.Settle();
         }
     }
 }
