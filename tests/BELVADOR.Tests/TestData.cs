@@ -13,6 +13,11 @@ public static class TestData
     public static readonly string Folder = Path.Combine(Path.GetTempPath(), "belvador-tests-" + Guid.NewGuid().ToString("N"));
     private static Window _window;
 
+    /// <summary>
+    /// The page the app showed first on the fresh data folder.
+    /// </summary>
+    public static Type FirstPage { get; private set; }
+
     public static Window Window
     {
         get
@@ -24,6 +29,8 @@ public static class TestData
                 PlatformServices.Install(Folder);
                 _window = PlatformServices.StartApp(() => BELVADOR.App.MauiProgram.CreateMauiApp(_ => { }));
                 WaitFor(() => BELVADOR.App.App.Database != null && PlatformServices.Invoke(() => Page) is not BELVADOR.App.LoadingPage);
+                FirstPage = PlatformServices.Invoke(() => Page).GetType();
+                BELVADOR.App.App.Database.CheckData();
             }
             return _window;
         }

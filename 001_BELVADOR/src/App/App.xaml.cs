@@ -347,9 +347,9 @@ public partial class App : Microsoft.Maui.Controls.Application
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception ex)
             {
-                Log.Error(e, "Exception during StartPINTimer: {Message}", e.Message);
+                Log.Error(ex, "Exception during StartPINTimer: {Message}", ex.Message);
             }
         };
         timer.Start();

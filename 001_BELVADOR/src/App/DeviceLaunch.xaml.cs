@@ -310,7 +310,7 @@ public partial class DeviceLaunch : ExtendedContentPage
 
                 // Records how long the whole download took, in seconds. This is only recorded on
                 // the online path.
-                SentrySdk.Metrics.Distribution("EnrolmentSyncDuration", stopwatch.Elapsed.TotalSeconds,
+                SentrySdk.Metrics.EmitDistribution("EnrolmentSyncDuration", stopwatch.Elapsed.TotalSeconds,
                     MeasurementUnit.Duration.Second);
             }
         }

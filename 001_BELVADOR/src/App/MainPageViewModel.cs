@@ -965,7 +965,7 @@ public class MainPageViewModel : BaseViewModel
             else
             {
                 Settings.DeviceEnrolled = false;
-                _ = SettingsService.SaveSettings();
+                SettingsService.SaveSettings();
                 Utils.ExitApp("User opted to terminate after invalid credentials");
             }
         }

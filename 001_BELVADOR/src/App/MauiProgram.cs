@@ -1,5 +1,6 @@
 using Append.Blazor.Printing;
 using AsyncAwaitBestPractices.MVVM;
+using BELVADOR.App.UI;
 using BELVADOR.App.UI.Services;
 using BELVADOR.App.Views.DeviceRegistration;
 using BELVADOR.Services;
@@ -245,7 +246,7 @@ public class POSAppSentryEventEnricher : Sentry.Extensibility.ISentryEventProces
         @event.Environment = "Release-" + Settings.POSEnvironment;
         @event.User = new Sentry.SentryUser()
         {
-            Id = Settings.CurrentEmployeeId, Username = Settings.CurrentEmployeeName, Segment = Settings.CurrentEmployeeAccess
+            Id = Settings.CurrentEmployeeId, Username = Settings.CurrentEmployeeName, Other = { ["Segment"] = Settings.CurrentEmployeeAccess }
 
         };
 

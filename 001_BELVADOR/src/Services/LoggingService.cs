@@ -84,6 +84,11 @@ namespace BELVADOR.Services
                 .OrderBy(f => f.FileDate).ToList();
         }
 
+        public void Information(string messageTemplate)
+        {
+            _logger.Information(messageTemplate);
+        }
+
         public void LogNavigation(string destination)
         {
             _logger.Information("Navigation: {Destination}", destination);

@@ -375,6 +375,8 @@ namespace BELVADOR.ViewModels
                 OnPropertyChanged("VersionCheckCommand");
             }
         }
+        public System.Windows.Input.ICommand MainPagePOSwizardPressedCommand { get; set; }
+        public System.Windows.Input.ICommand RatePressedCommand { get; set; }
         public System.Windows.Input.ICommand SelectCRPCommand
         {
             get { return _SelectCRPCommand; }
