@@ -1,6 +1,6 @@
 using BELVADOR.App;
 using BELVADOR.App.Controls;
-using BELVADOR.Models.SQLite.StaticData;
+using BELVADOR.Models.Sqlite;
 using BELVADOR.Services;
 using BELVADOR.Setting;
 using BELVADOR.Stubs;
