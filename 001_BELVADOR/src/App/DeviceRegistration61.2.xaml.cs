@@ -25,9 +25,8 @@ public partial class DeviceRegistration61 : global::Microsoft.Maui.Controls.Cont
 			// Rows 0 and 2 are Auto and hold nothing, so they collapse to zero height and only
 			// this row takes space.
 			nameLabel.SetValue(global::Microsoft.Maui.Controls.Grid.RowProperty, 1);
-			// The path is matched by name against the entry's properties. A path that matches none
-			// leaves the caption empty.
-			nameLabel.SetBinding(global::Microsoft.Maui.Controls.Label.TextProperty, "name");
+			// The caption is the return point's display name.
+			nameLabel.SetBinding(global::Microsoft.Maui.Controls.Label.TextProperty, "DisplayName");
 			layoutGrid.Children.Add(nameLabel);
 			cardFrame.Content = layoutGrid;
 			return cardFrame;

@@ -21,6 +21,7 @@ using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using Plugin.Settings;
+using Constants = BELVADOR.App.Enrolment;
 
 
 namespace BELVADOR.App;
@@ -100,6 +101,7 @@ public partial class DeviceRegistration61 : ContentPage
 
 
 #endif
+        _ = LoadEnrolmentSettingsAsync();
     }
 
     private void InitializeComponent()
@@ -431,7 +433,7 @@ public partial class DeviceRegistration61 : ContentPage
         listParticipants.SetBinding(ItemsView.ItemsSourceProperty, "Participants");
         listParticipants.SetBinding(SelectableItemsView.SelectedItemProperty, "SelectedParticipant", BindingMode.TwoWay);
         listParticipants.SelectionChanged += listParticipants_SelectionChanged;
-        tempFramename = new DataTemplate();
+        tempFramename = new DataTemplate(new vo().LoadDataTemplate);
         listParticipants.ItemTemplate = tempFramename;
 
         DRContactUsView = new Label
