@@ -1,0 +1,190 @@
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using BELVADOR.App;
+using BELVADOR.Dtos.ResponseDtos;
+using BELVADOR.Model.Network.Util;
+using BELVADOR.Services;
+using BELVADOR.Setting;
+using BELVADOR.Stubs;
+using Microsoft.Maui.Controls;
+
+namespace BELVADOR.Tests;
+
+/// <summary>
+/// Runs the scheme server stand-in (stubs/SchemeServer with its seed file) on a free port for the tests of this
+/// class; the app reaches it through Settings.ServerIP.
+/// </summary>
+public sealed class SchemeServerFixture : IDisposable
+{
+    private readonly Process process;
+
+    public string Url { get; }
+
+    public SchemeServerFixture()
+    {
+        var root = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(root, "BELVADOR.sln")))
+            root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar)) ?? throw new InvalidOperationException("BELVADOR.sln not found");
+        var folder = Path.Combine(root, "stubs", "SchemeServer");
+
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        Url = $"http://127.0.0.1:{port}/";
+
+        process = Process.Start(new ProcessStartInfo("dotnet")
+        {
+            ArgumentList = { "run", "--project", Path.Combine(folder, "SchemeServer.csproj"), "--no-launch-profile", "--", port.ToString(), Path.Combine(folder, "seed.json") },
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            UseShellExecute = false
+        })!;
+        process.OutputDataReceived += (_, _) => { };
+        process.ErrorDataReceived += (_, _) => { };
+        process.BeginOutputReadLine();
+        process.BeginErrorReadLine();
+
+        using var http = new HttpClient { Timeout = TimeSpan.FromSeconds(2) };
+        var until = DateTime.Now.AddMinutes(3);
+        while (true)
+        {
+            try
+            {
+                if (http.GetAsync(Url + "uploads?kind=none").Result.IsSuccessStatusCode) break;
+            }
+            catch (Exception) when (DateTime.Now < until && !process.HasExited)
+            {
+                Thread.Sleep(250);
+            }
+        }
+    }
+
+    public void Dispose()
+    {
+        if (!process.HasExited) process.Kill(entireProcessTree: true);
+        process.Dispose();
+    }
+}
+
+/// <summary>
+/// Device login, the reference download and the enrolment (J1, J3) against the scheme server stand-in.
+/// </summary>
+[Collection("app")]
+public class EnrolmentTests : IClassFixture<SchemeServerFixture>
+{
+    private readonly SchemeServerFixture server;
+
+    public EnrolmentTests(SchemeServerFixture server)
+    {
+        this.server = server;
+        _ = TestData.Window;
+        // The enrolment page the app starts with loads the scheme settings (and their server) first.
+        TestData.WaitFor(() => !string.IsNullOrEmpty(Settings.ServerIP));
+        Settings.ServerIP = server.Url;
+    }
+
+    private static void UseSeededDevice(string secret = "eastvale-counter-secret")
+    {
+        Settings.POSID = "POS-1001-01";
+        Settings.Secret = secret;
+    }
+
+    [Fact]
+    public async Task LoginTurnsRefundsOnAndRefusedCredentialsTurnThemOff()
+    {
+        UseSeededDevice();
+        Settings.Token = "";
+        Settings.RefundsEnabled = false;
+
+        var accepted = await SyncTransactionService.PostRefundTransactionRequest("[]", "");
+
+        Assert.True(accepted.Result);
+        Assert.True(Settings.RefundsEnabled);
+        Assert.False(string.IsNullOrEmpty(Settings.Token));
+
+        UseSeededDevice("not-the-secret");
+        var refused = await SyncTransactionService.PostRefundTransactionRequest("[]", "");
+
+        Assert.False(refused.Result);
+        Assert.Equal("Invalid credentials", refused.ErrorMessage);
+        Assert.False(Settings.RefundsEnabled);
+    }
+
+    [Fact]
+    public async Task EmployeeDownloadFillsTheEmployeeTable()
+    {
+        UseSeededDevice();
+
+        Assert.True(await SyncReferenceDataService.GetEmployeesAsync());
+
+        var employees = TestData.Db.GetEmployees();
+        Assert.Contains(employees, e => e.posPin == "1111" && e.userName == "Sam Admin");
+        Assert.Equal(3, employees.Count);
+    }
+
+    [Fact]
+    public void EnrolmentStoresTheDeviceAndMarksItEnrolled()
+    {
+        var page = SignOn("manager@returnpoint.test", "Deposit-2024");
+        var list = Field<CollectionView>(page, "listParticipants");
+        TestData.WaitFor(() => PlatformServices.Invoke(() => list.ItemsSource is List<Participant> { Count: 2 } && list.SelectedItem == null));
+
+        Click(page, "btnContinue");
+        Assert.True(PlatformServices.Invoke(() => list.IsVisible));
+        PlatformServices.Invoke(() => list.SelectedItem = ((List<Participant>)list.ItemsSource).Single(p => p.ExternalReference == "CRP-1002"));
+        TestData.WaitFor(() => PlatformServices.Invoke(() => TestData.Page) is DeviceLaunch);
+
+        Assert.StartsWith("POS-1002-", Settings.POSID);
+        Assert.False(string.IsNullOrEmpty(Settings.Secret));
+        Assert.Equal("CRP-1002", Settings.ContainerReturnPoint);
+        Assert.Equal(server.Url, Settings.ServerIP);
+        Assert.True(SettingsService.IsDeviceEnrolled());
+        Assert.Equal(Settings.POSID, TestData.Db.GetPOSSetting("POSID").SettingValue);
+        Assert.Equal("OK", HttpClientUtil.ProcessLoginAsync(Settings.POSID, Settings.Secret).Result);
+    }
+
+    [Fact]
+    public void WrongPasswordIsRefusedAtEnrolment()
+    {
+        var page = SignOn("manager@returnpoint.test", "not-the-password");
+        var message = Field<Label>(page, "lblProgressMessage1");
+        TestData.WaitFor(() => PlatformServices.Invoke(() => message.Text ?? "").Contains("Installation did not work as expected"));
+
+        Assert.Equal("Invalid credentials", PlatformServices.Invoke(() => Field<Label>(page, "PasswordError").Text));
+        Assert.False(PlatformServices.Invoke(() => Field<Button>(page, "btnContinue").IsEnabled));
+        Assert.IsType<DeviceRegistration61>(PlatformServices.Invoke(() => TestData.Page));
+    }
+
+    /// <summary>
+    /// A new enrolment page as the app shows it: the licence accepted, then the e-mail and password entered.
+    /// </summary>
+    private static DeviceRegistration61 SignOn(string email, string password)
+    {
+        var page = PlatformServices.Invoke(() =>
+        {
+            var p = new DeviceRegistration61();
+            Application.Current!.MainPage = new NavigationPage(p);
+            return p;
+        });
+        TestData.WaitFor(() => PlatformServices.Invoke(() => Field<Grid>(page, "gridChooseState").IsVisible));
+
+        PlatformServices.Invoke(() => Field<CheckBox>(page, "agreeswitch").IsChecked = true);
+        Click(page, "btnContinue");
+        PlatformServices.Invoke(() =>
+        {
+            Field<Entry>(page, "UserName").Text = email;
+            Field<Entry>(page, "Password").Text = password;
+        });
+        Click(page, "btnContinue");
+        return page;
+    }
+
+    private static T Field<T>(object page, string name) =>
+        (T)page.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)!.GetValue(page)!;
+
+    private static void Click(object page, string name) =>
+        PlatformServices.Invoke(() => ((IButtonController)Field<Button>(page, name)).SendClicked());
+}
