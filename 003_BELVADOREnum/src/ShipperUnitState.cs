@@ -20,10 +20,12 @@ public enum ShipperUnitState
 
     StatusUpdate,
 
-    Created,
-    Removed,
-    Manifested,
-    Replaced,
     Redeemed,
-    Pickup
+
+    // Other names the code gives to the states above.
+    Created = Closed,
+    Manifested = Closed,
+    Replaced = Full,
+    Pickup = Active,
+    Removed = Deleted
 }
