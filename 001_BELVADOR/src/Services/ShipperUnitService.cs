@@ -4,6 +4,7 @@ using BELVADOR.Enum;
 using BELVADOR.Models;
 using BELVADOR.Models.Sqlite;
 using BELVADOR.Setting;
+using BELVADOR.ViewModels;
 using System;
 using System.Threading.Tasks;
 using static BELVADOR.App.UI.POSConstants;
@@ -144,7 +145,7 @@ namespace BELVADOR.Services
                 if (App.App.Database.AddShipperUnit(newBin) == 1)
                 {
 
-                    ShipperUnit testinsert = App.App.Database.GetShipperUnit(newBin.AssetId);
+                    var testinsert = App.App.Database.GetShipperUnit(newBin.AssetId);
 
                     if (Settings.OnlineCSEnabled == true)
                     {

@@ -1,0 +1,15 @@
+using MauiPopup.Views;
+
+namespace BELVADOR.Views.Popups;
+
+/// <summary>
+/// Popup bound to its ReplaceBinPopupViewModel (declared in the XAML); the bins screen reads the view model when the
+/// popup disappears.
+/// </summary>
+public partial class ReplaceBinPopupView : BasePopupPage
+{
+    public ReplaceBinPopupView()
+    {
+        InitializeComponent();
+    }
+}
