@@ -13,16 +13,21 @@ namespace BELVADOR.Enum
 
         Collect,
 
-        Belrovia,
-        Refund,
-        DropOffRefund,
-        ClickCollect,
-        Normal,
-        ReturnDropOffBag,
-        ReMix,
-        OnlyShipper,
-        DropOff,
-        Both,
-        ApplicableCategory
+        // Names the counter code uses for the same three screens (the values are the screens'):
+        // the bag-drop service and its drop-off / re-mix variants are Bag drop, the refund and
+        // "normal" counter names are Counter, click & collect is Collect. The three
+        // mode-message handlers (Counter, Bag drop, Collect selected) test ApplicableCategory,
+        // OnlyShipper and Both in that order.
+        Belrovia = BagDrop,
+        Refund = Counter,
+        DropOffRefund = BagDrop,
+        ClickCollect = Collect,
+        Normal = Counter,
+        ReturnDropOffBag = BagDrop,
+        ReMix = BagDrop,
+        OnlyShipper = BagDrop,
+        DropOff = BagDrop,
+        Both = Collect,
+        ApplicableCategory = Counter
     }
 }

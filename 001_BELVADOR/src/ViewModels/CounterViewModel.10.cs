@@ -10,6 +10,7 @@ using AsyncAwaitBestPractices;
 using BELVADOR.DTO;
 using BELVADOR.Enum;
 using BELVADOR.Model.Models;
+using BELVADOR.Models.APIPayload;
 using BELVADOR.Services;
 using BELVADOR.Setting;
 using CommunityToolkit.Mvvm.Input;
@@ -46,7 +47,7 @@ namespace BELVADOR.ViewModels
 
                 // The service fee check applies only to Counter mode with an agreement of type
                 // TOTAL. Other agreement types and modes skip it.
-                if ((CounterBagDropMode == CounterMode.Counter) && (AgreementID != string.Empty) && (AgreementType == "TOTAL"))
+                if ((CounterBagDropMode == CounterMode.ClickCollect) && (AgreementID != string.Empty) && (AgreementType == "TOTAL"))
                 {
                     // The fee must be recalculated before it is compared, because the refund total
                     // may have changed since it was last shown.
@@ -78,13 +79,13 @@ namespace BELVADOR.ViewModels
                 // A Counter transaction with no agreement needs explicit confirmation.
                 // Page_DisappearingCollect sets NoAgreementOverridden and calls Print again, so
                 // this branch is passed on the second run.
-                if ((CounterBagDropMode == CounterMode.Counter) && (AgreementID == string.Empty) && (!NoAgreementOverridden))
+                if ((CounterBagDropMode == CounterMode.ClickCollect) && (AgreementID == string.Empty) && (!NoAgreementOverridden))
                 {
                     Settings.ShowingPopup = true;
                     var schemeVoc = App.UI.Services.VocabularyServiceFactory.GetInstance().GetVocabularyForState(Settings.POSStateAbbrev);
                     // The scheme's wording for this kind of transaction comes from the vocabulary
                     // for the configured state.
-                    var popup = new Views.Popups.YesNoPopupView($"You are about to submit a {schemeVoc.ClickAndCollect} transaction with no Agreement ID.", "A service fee cannot be charged for this transaction.", "Press OK to continue or Cancel to go back", "OK", "Cancel");
+                    var popup = new Views.Popups.YesNoPopupView($"You are about to submit a {schemeVoc.Collect} transaction with no Agreement ID.", "A service fee cannot be charged for this transaction.", "Press OK to continue or Cancel to go back", "OK", "Cancel");
                     popup.Disappearing += new EventHandler(Page_DisappearingCollect);
                     Enablepaymentsbtn();
                     await ServiceLocator.PopupService.Display(popup);
@@ -158,7 +159,7 @@ namespace BELVADOR.ViewModels
                 InvoiceId = Guid.NewGuid().ToString().Replace("-", "").ToUpper();
 
                 // Refund method validation for Belrovia and Counter
-                if ((CounterBagDropMode == CounterMode.Belrovia) || (CounterBagDropMode == CounterMode.Counter))
+                if ((CounterBagDropMode == CounterMode.Belrovia) || (CounterBagDropMode == CounterMode.ClickCollect))
                 {
                     // Belrovia and Counter refunds must be EFT or donation. Anything else,
                     // including cash or other, is forced to EFT.
@@ -228,7 +229,7 @@ namespace BELVADOR.ViewModels
                         break;
 
                     // Counter CounterBagDropMode mode
-                    case CounterMode.Counter:
+                    case CounterMode.ClickCollect:
                         if (String.IsNullOrEmpty(SchemeEntrytxt))
                         {
                             SchemeValid = false;
@@ -325,7 +326,7 @@ namespace BELVADOR.ViewModels
                 case CounterMode.Belrovia:
                     // Not applicable for a bag drop transaction                    
                     return false;
-                case CounterMode.Counter:
+                case CounterMode.ClickCollect:
                     return false;
                 default:
                     return false;
@@ -501,7 +502,7 @@ namespace BELVADOR.ViewModels
                 if (vmUsed.SelectedCustomer != null)
                 {
                     // Outside Counter mode, the member ID itself becomes the scheme entry.
-                    if (CounterBagDropMode != CounterMode.Counter)
+                    if (CounterBagDropMode != CounterMode.ClickCollect)
                     {
                         SchemeEntrytxt = vmUsed.SelectedCustomer.memberId;
                         CustomerName = vmUsed.SelectedCustomer.name;
@@ -513,7 +514,7 @@ namespace BELVADOR.ViewModels
                     // In Counter mode the scheme entry becomes an agreement where one exists. No
                     // agreements leaves the member ID, one agreement uses it directly, and several
                     // open a selection popup.
-                    if (CounterBagDropMode == CounterMode.Counter)
+                    if (CounterBagDropMode == CounterMode.ClickCollect)
                     {
                         CustomerName = vmUsed.SelectedCustomer.name;
                         maskedMobileNumber = vmUsed.SelectedCustomer.maskedMobileNumber;

@@ -89,7 +89,7 @@ public partial class CounterViewModel
         {
             // The failure is logged under the name UpdateSelectedAssetId, so log entries from both
             // methods look alike.
-            _ = ServiceLocator.Logger.Error(ex, nameof(UpdateSelectedAssetId));
+            ServiceLocator.Logger.Error(ex, nameof(UpdateSelectedAssetId));
 
             throw;
         }
@@ -149,7 +149,7 @@ public partial class CounterViewModel
         }
         catch (Exception ex)
         {
-            _ = ServiceLocator.Logger.Error(ex, nameof(UpdateSelectedAssetId));
+            ServiceLocator.Logger.Error(ex, nameof(UpdateSelectedAssetId));
 
             throw;
         }
@@ -162,7 +162,7 @@ public partial class CounterViewModel
     {
         try
         {
-            _ = ServiceLocator.Logger.Information("ClearEntryCells method called");
+            ServiceLocator.Logger.Information("ClearEntryCells method called");
             Entry1txt = string.Empty;
             Entry2txt = string.Empty;
             Entry3txt = string.Empty;
@@ -179,7 +179,7 @@ public partial class CounterViewModel
         }
         catch (Exception ex)
         {
-            _ = ServiceLocator.Logger.Error(ex, nameof(ClearEntryCells));
+            ServiceLocator.Logger.Error(ex, nameof(ClearEntryCells));
 
             throw;
         }
@@ -286,7 +286,7 @@ public partial class CounterViewModel
         }
         catch (Exception ex)
         {
-            _ = ServiceLocator.Logger.Error(ex, nameof(ResetRowEnabled));
+            ServiceLocator.Logger.Error(ex, nameof(ResetRowEnabled));
 
             throw;
         }
@@ -334,7 +334,7 @@ public partial class CounterViewModel
         }
         catch (Exception ex)
         {
-            _ = ServiceLocator.Logger.Error(ex, nameof(SetRowEnabled));
+            ServiceLocator.Logger.Error(ex, nameof(SetRowEnabled));
 
             throw;
         }
@@ -383,7 +383,7 @@ public partial class CounterViewModel
         }
         catch (Exception ex)
         {
-            _ = ServiceLocator.Logger.Error(ex, nameof(SetRowColor));
+            ServiceLocator.Logger.Error(ex, nameof(SetRowColor));
 
             throw;
         }
@@ -427,7 +427,7 @@ public partial class CounterViewModel
         }
         catch (Exception ex)
         {
-            _ = ServiceLocator.Logger.Error(ex, nameof(SetButtonColor));
+            ServiceLocator.Logger.Error(ex, nameof(SetButtonColor));
 
             throw;
         }
@@ -480,14 +480,14 @@ public partial class CounterViewModel
             }
             else
             {
-                _ = ServiceLocator.Logger.Information("*** No material types found ***");
+                ServiceLocator.Logger.Information("*** No material types found ***");
             }
 
             return UITransactionMaterials;
         }
         catch (Exception ex)
         {
-            _ = ServiceLocator.Logger.Error(ex, nameof(GetMaterials));
+            ServiceLocator.Logger.Error(ex, nameof(GetMaterials));
 
             throw;
         }
@@ -515,7 +515,7 @@ public partial class CounterViewModel
         }
         catch (Exception ex)
         {
-            _ = ServiceLocator.Logger.Error(ex, nameof(GetQuantityTotal));
+            ServiceLocator.Logger.Error(ex, nameof(GetQuantityTotal));
 
             throw;
         }
@@ -539,7 +539,7 @@ public partial class CounterViewModel
         }
         catch (Exception ex)
         {
-            _ = ServiceLocator.Logger.Error(ex, nameof(CheckForNegs));
+            ServiceLocator.Logger.Error(ex, nameof(CheckForNegs));
 
             throw;
         }
@@ -564,7 +564,7 @@ public partial class CounterViewModel
         }
         catch (Exception ex)
         {
-            _ = ServiceLocator.Logger.Error(ex, nameof(GetRefundTotal));
+            ServiceLocator.Logger.Error(ex, nameof(GetRefundTotal));
 
             throw;
         }
@@ -593,7 +593,7 @@ public partial class CounterViewModel
         catch (Exception ex)
         {
             // The failure is logged under the name GetRefundTotal.
-            _ = ServiceLocator.Logger.Error(ex, nameof(GetRefundTotal));
+            ServiceLocator.Logger.Error(ex, nameof(GetRefundTotal));
 
             throw;
         }
@@ -664,7 +664,7 @@ public partial class CounterViewModel
         }
         catch (Exception ex)
         {
-            _ = ServiceLocator.Logger.Error(ex, nameof(UpdateTotal));
+            ServiceLocator.Logger.Error(ex, nameof(UpdateTotal));
 
             throw;
         }
@@ -678,7 +678,7 @@ public partial class CounterViewModel
         }
         catch (Exception ex)
         {
-            _ = ServiceLocator.Logger.Error(ex, "GetContainerReturnPoints() method failed");
+            ServiceLocator.Logger.Error(ex, "GetContainerReturnPoints() method failed");
 
             throw;
         }
@@ -697,7 +697,7 @@ public partial class CounterViewModel
         }
         catch (Exception ex)
         {
-            _ = ServiceLocator.Logger.Error(ex, nameof(PrintPDF));
+            ServiceLocator.Logger.Error(ex, nameof(PrintPDF));
 
             return string.Empty;
         }
@@ -792,7 +792,7 @@ public partial class CounterViewModel
         }
         catch (Exception ex)
         {
-            _ = ServiceLocator.Logger.Error(ex, nameof(UpdateMaterialTypeImage));
+            ServiceLocator.Logger.Error(ex, nameof(UpdateMaterialTypeImage));
 
             throw;
         }
@@ -833,7 +833,7 @@ public partial class CounterViewModel
         }
         catch (Exception ex)
         {
-            _ = ServiceLocator.Logger.Error(ex, "method failed");
+            ServiceLocator.Logger.Error(ex, "method failed");
 
             throw;
         }

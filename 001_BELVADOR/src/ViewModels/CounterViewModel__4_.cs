@@ -824,6 +824,9 @@ public partial class CounterViewModel : BaseViewModel
     #endregion
 
     #region Commands
-
+    // Backing fields of the command properties in CounterViewModel.4 and .5.
+    private ICommand ahq, ahr, ahs, aht, ahu, ahv, ahw, ahx, ahy, ahz, aia, aib, aic, aid, aie, aif, aig, aih, aii, aij, aik, ail, aim, ain, aio, aip, aiq, air, ais, ait, aiu, aiv, aiw, aix, aiy, aiz, aja, ajb, ajc, ajd, aje, ajf, ajg, ajh, aji, ajj, ajk, ajl, ajm, ajn, ajo, ajp, ajq, ajr, ajs, ajt, aju, ajv, ajw, ajx, ajy, ajz, aka, akb, akc, akd, ake, akf, akg, akh, aki, akj, akk;
     #endregion Commands
+
+    private bool Cancelled1, printingNow1;
 }

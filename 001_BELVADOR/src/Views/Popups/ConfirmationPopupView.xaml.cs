@@ -5,7 +5,7 @@ namespace BELVADOR.Views.Popups;
 
 public partial class ConfirmationPopupView : BasePopupPage
 {
-    public ConfirmationPopupView(string image, string heading, string subheading, string buttontext, Action closePressedAction = null)
+    public ConfirmationPopupView(string image, string heading, string subheading = "", string buttontext = "OK", Action closePressedAction = null)
     {
         InitializeComponent();
 
