@@ -8,9 +8,10 @@ namespace BELVADOR.Services
     public static class ReceiptUtil
     {
         /// <summary>
-        /// The title line of a receipt: the scheme's name for the kind of transaction (Counter, Bag
-        /// drop or Collect, from the transaction type COUNTER, BAG_DROP or CLICK_AND_COLLECT),
-        /// followed by a space so the document name that follows reads on the same line.
+        /// The title line of a receipt, under the heading: the scheme's name for the kind of
+        /// transaction (Counter, Bag drop or Collect, from the transaction type COUNTER, BAG_DROP or
+        /// CLICK_AND_COLLECT), followed by a space so the document name that follows reads on the
+        /// same line (e.g. "COUNTER TRANSACTION RECEIPT").
         /// </summary>
         public static string GetReceiptTitle(SchemeVocabularyDto vocabulary, string transactionType)
         {
@@ -21,7 +22,7 @@ namespace BELVADOR.Services
                 _ => vocabulary?.Counter
             };
 
-            return string.IsNullOrEmpty(title) ? string.Empty : title.ToUpperInvariant() + " ";
+            return string.IsNullOrEmpty(title) ? "\n" : "\n" + title.ToUpperInvariant() + " ";
         }
     }
 }

@@ -107,6 +107,12 @@ public partial class CounterViewModel : BaseViewModel
             MainThread.BeginInvokeOnMainThread(() =>
             {
                 SetCRPs();
+                // Material types that arrived after the screen was built are loaded now; rows
+                // already on screen keep their quantities.
+                if (UITransactionMaterials.Count == 0)
+                {
+                    UITransactionMaterials = GetMaterials(_selectedBay);
+                }
                 UpdateMaterialTypeEnabled(_selectedBay, "message");
                 UpdateStatuses("message");
                 OnRefreshRequested();

@@ -17,6 +17,7 @@ public partial class CounterView : ContentView
 {
     private const int MaxRows = 12;
     private bool buildingRows;
+    private CounterMode mode;
 
     public CounterViewModel ViewModel { get; }
 
@@ -45,6 +46,7 @@ public partial class CounterView : ContentView
     /// </summary>
     public void SetMode(CounterMode mode)
     {
+        this.mode = mode;
         ViewModel.SetMode(mode);
         var vocabulary = VocabularyServiceFactory.GetInstance().GetVocabularyForState(Settings.POSStateAbbrev);
         lblMode.Text = mode switch
@@ -120,10 +122,34 @@ public partial class CounterView : ContentView
 
     private void entrySchemeId_Completed(object sender, EventArgs e)
     {
-        string schemeId = ViewModel.SchemeEntrytxt ?? string.Empty;
         // A scanned bag-drop or kiosk QR code carries the member ID inside it.
-        ViewModel.CheckQRCode(schemeId);
-        ViewModel.CheckSchemeId(ViewModel.SchemeEntrytxt ?? string.Empty);
+        ViewModel.CheckQRCode(ViewModel.SchemeEntrytxt ?? string.Empty);
+        string schemeId = ViewModel.SchemeEntrytxt ?? string.Empty;
+
+        // In Collect mode the member's service agreement sets the fee: an agreement number
+        // (typed, or put there by the agreement choice) stands for its member, and a member with
+        // one agreement in place collects under it.
+        string agreementNumber = string.Empty;
+        if (mode == CounterMode.Collect && schemeId.Trim() != string.Empty)
+        {
+            var agreement = !string.IsNullOrEmpty(Settings.AgreementStartingChar) && schemeId.StartsWith(Settings.AgreementStartingChar)
+                ? App.App.Database.GetServiceAgreementByAgreementNumber(schemeId)
+                : null;
+            if (agreement != null)
+            {
+                schemeId = agreement.memberNumber;
+                agreementNumber = agreement.agreementNumber;
+                ViewModel.SchemeEntrytxt = schemeId;
+            }
+            else
+            {
+                string memberId = schemeId.StartsWith(Settings.MemberStartingChar) ? schemeId : Settings.MemberStartingChar + schemeId;
+                var agreements = App.App.Database.GetServiceAgreementByMemberNumber(memberId);
+                if (agreements.Count == 1) agreementNumber = agreements[0].agreementNumber;
+            }
+        }
+
+        ViewModel.CheckSchemeId(schemeId, agreementNumber);
     }
 
     private void entryCharityId_Completed(object sender, EventArgs e)
