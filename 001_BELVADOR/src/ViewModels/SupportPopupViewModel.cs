@@ -3,6 +3,7 @@ using BELVADOR.Services;
 using BELVADOR.Setting;
 using BELVADOR.Models.Sqlite;
 using Microsoft.Maui.Graphics;
+using Microsoft.Maui.ApplicationModel.Communication;
 
 
 namespace BELVADOR.ViewModels;
@@ -13,17 +14,35 @@ namespace BELVADOR.ViewModels;
 /// </summary>
 public class SupportPopupViewModel : BaseViewModel
 {
+    /// <summary>
+    /// Opens an e-mail to the support address shown on the e-mail button.
+    /// </summary>
+    public System.Windows.Input.ICommand EmailPressedCommand { get; }
+
     public SupportPopupViewModel()
     {
         try
         {
             Settings.LastActiveTime = DateTime.Now.ToUniversalTime();
             Title = nameof(SupportPopupViewModel);
+            EmailPressedCommand = new Command<string>(async address => await EmailPressedAsync(address));
         }
         catch (Exception ex)
         {
             ServiceLocator.Logger.Error(ex, "failed");
             throw;
+        }
+    }
+    private async Task EmailPressedAsync(string address)
+    {
+        Settings.LastActiveTime = DateTime.Now.ToUniversalTime();
+        try
+        {
+            await Email.Default.ComposeAsync(new EmailMessage { To = new List<string> { address } });
+        }
+        catch (Exception ex)
+        {
+            ServiceLocator.Logger.Error(ex, "E-mail to support " + address + " could not be opened");
         }
     }
     private void Page_Disappearing(object sender, EventArgs e)

@@ -48,7 +48,7 @@ public partial class SupportPopupView
         // open while either says offline.
         if (Settings.SimulateOffline || Connectivity.NetworkAccess != NetworkAccess.Internet)
         {
-            var errorPopup = new ConfirmationPopupView("Internet Connection Error", "An Internet connection is required to perform this action");
+            var errorPopup = new ConfirmationPopupView("", "Internet Connection Error", "An Internet connection is required to perform this action", "OK");
             await ServiceLocator.PopupService.Display(errorPopup);
             return;
         }
@@ -66,7 +66,7 @@ public partial class SupportPopupView
     {
         if (Settings.SimulateOffline || Connectivity.NetworkAccess != NetworkAccess.Internet)
         {
-            var errorPopup = new ConfirmationPopupView("Internet Connection Error", "An Internet connection is required to perform this action");
+            var errorPopup = new ConfirmationPopupView("", "Internet Connection Error", "An Internet connection is required to perform this action", "OK");
             await ServiceLocator.PopupService.Display(errorPopup);
             return;
         }

@@ -1,3 +1,4 @@
+using BELVADOR.Models.Interfaces;
 using BELVADOR.Services;
 using BELVADOR.Setting;
 using MauiPopup.Views;
@@ -133,7 +134,7 @@ public partial class WebPopupView : BasePopupPage
         {
             Settings.LastActiveTime = DateTime.Now.ToUniversalTime();
             PrintPressed = true;
-            var printer = ServiceLocator.GetService<IPrinterService>();
+            var printer = ServiceLocator.GetService<IPrintService>();
             // With the URL constructor ManifestString stays null, so Print receives null from that
             // path.
             printer.Print(ManifestString);
