@@ -568,8 +568,8 @@ public static class SettingsService
         UpdateSetting("bool", "ShowFullSyncWarning", Setting.Settings.ShowFullSyncWarning);
         UpdateSetting("bool", "AutoSync", Setting.Settings.AutoSync);
         UpdateSetting("bool", "SyncCustAllActive", Setting.Settings.SyncCustAllActive);
-        UpdateSetting("int", "64 LastCustUpdateVal", Setting.Settings.LastCustUpdateVal);
-        UpdateSetting("int", "64 LastRelationshipsUpdateVal", Setting.Settings.LastRelationshipsUpdateVal);
+        UpdateSetting("int64", "LastCustUpdateVal", Setting.Settings.LastCustUpdateVal);
+        UpdateSetting("int64", "LastRelationshipsUpdateVal", Setting.Settings.LastRelationshipsUpdateVal);
         UpdateSetting("bool", "InitalSyncAllActive", Setting.Settings.InitalSyncAllActive);
         UpdateSetting("bool", "SyncAllActive", Setting.Settings.SyncAllActive);
         UpdateSetting("bool", "SyncCancelRequested", Setting.Settings.SyncCancelRequested);

@@ -1,0 +1,208 @@
+using BELVADOR.Enum;
+using BELVADOR.Models.APIPayload;
+using BELVADOR.Models.Sqlite;
+using BELVADOR.Services;
+using BELVADOR.Setting;
+using BELVADOR.Stubs;
+using BELVADOR.ViewModels;
+using BELVADOR.Views;
+using BELVADOR.Views.Popups;
+
+namespace BELVADOR.Tests;
+
+[Collection("app")]
+public class MaintenanceTests
+{
+    private static ShipperUnit ActiveBin(string assetId, string bays) => new()
+    {
+        AssetId = assetId, BayDescription = bays, State = (int)ShipperUnitState.Active, Quantity = 40,
+        MaterialTypeDescription = "Glass", CreatedOn = DateTime.Now
+    };
+
+    private static RefundTransaction Transaction(string id, DateTime createdOn) => new()
+    {
+        TransactionId = id, CreatedOn = createdOn, Customername = "Member " + id
+    };
+
+    [Fact]
+    public void BackupRestoredIntoAnEmptiedDatabaseGivesTheSameBinsAndTransactions()
+    {
+        TestData.Db.AddShipperUnit(ActiveBin("BK-BIN-1", "1"));
+        TestData.Db.AddTransaction(Transaction("BK-TX-1", DateTime.Now));
+        TestData.Db.AddTransaction(new RefundTransactionEntryMaterialTypeEntry { TransactionId = "BK-TX-1", MaterialTypeMaterialTypeId = "GL", Quantity = 12 });
+        var bins = TestData.Db.GetAllActiveShipperUnits().Select(b => (b.AssetId, b.State, b.Quantity)).OrderBy(b => b.AssetId).ToList();
+        var transactions = TestData.Db.GetAllRefundTransaction().Select(t => t.TransactionId).Order().ToList();
+        var entries = TestData.Db.GetAllRefundTransactionEntryMaterialTypeEntry().Select(e => (e.TransactionId, e.Quantity)).Order().ToList();
+
+        Assert.True(DataBackupService.BackupData());
+        Assert.True(DataBackupService.DoesBackupExist());
+        TestData.Db.DeleteAllBins();
+        TestData.Db.DeleteAllTransactionData();
+        TestData.WaitFor(() => TestData.Db.GetAllRefundTransaction().Count == 0 && TestData.Db.GetAllRefundTransactionEntryMaterialTypeEntry().Count == 0);
+        Assert.Empty(TestData.Db.GetAllActiveShipperUnits());
+
+        Assert.True(DataBackupService.RestoreData());
+
+        Assert.Equal(bins, TestData.Db.GetAllActiveShipperUnits().Select(b => (b.AssetId, b.State, b.Quantity)).OrderBy(b => b.AssetId).ToList());
+        Assert.Equal(transactions, TestData.Db.GetAllRefundTransaction().Select(t => t.TransactionId).Order().ToList());
+        Assert.Equal(entries, TestData.Db.GetAllRefundTransactionEntryMaterialTypeEntry().Select(e => (e.TransactionId, e.Quantity)).Order().ToList());
+        Assert.Contains("BK-BIN-1", bins.Select(b => b.AssetId));
+    }
+
+    [Fact]
+    public void BackupFileHoldsNoPlainData()
+    {
+        TestData.Db.AddShipperUnit(ActiveBin("BK-PLAIN-7", "2"));
+        Assert.True(DataBackupService.BackupData());
+        var file = File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "POSBackup.dat"));
+        Assert.StartsWith("<ShipperUnit>", file);
+        Assert.Contains("<TransactionHistory>", file);
+        Assert.DoesNotContain("BK-PLAIN-7", file);
+    }
+
+    [Fact]
+    public void SettingsPanelChangesTheReceiptPrinterAndKeepsItAfterRestore()
+    {
+        var view = PlatformServices.Invoke(() => new SettingsView());
+        PlatformServices.Invoke(() =>
+        {
+            view.FindByName<Entry>("entryReceiptPrinter").Text = "Front counter receipts";
+            ((IButtonController)view.FindByName<Button>("btnSaveSettings")).SendClicked();
+        });
+        Settings.SelectedReceiptPrinter = "";
+
+        SettingsService.RestoreSettings();
+
+        Assert.Equal("Front counter receipts", Settings.SelectedReceiptPrinter);
+    }
+
+    [Fact]
+    public void WizardRefusesAShortCoordinationCodeAndFewerBaysWhileBinsAreActive()
+    {
+        _ = TestData.Window;
+        Settings.MaximumNumberOfBays = 12;
+        TestData.Db.AddShipperUnit(ActiveBin("WZ-BIN-1", "1,2,3,4"));
+        var vm = PlatformServices.Invoke(() => new SetupWizardViewModel());
+        void Next() => PlatformServices.InvokeAsync(() => vm.NextPressed());
+
+        PlatformServices.Invoke(() => vm.StepChecked = true);   // use coordination services
+        Next();
+        PlatformServices.Invoke(() => vm.StepChecked = false);  // not the host PC
+        Next();
+        Assert.Equal("CoordinationServicesIPAddress", vm.Step.StepSetting);
+        PlatformServices.Invoke(() => vm.StepValue = "192.168.0.20");
+        Next();
+        PlatformServices.Invoke(() => vm.StepValue = "1234567");
+        Next();
+        Assert.Equal("Coordination Services Code must be 8 characters long", vm.ErrorMessage);
+        Assert.Equal("CoordinationServicesCode", vm.Step.StepSetting);
+        PlatformServices.Invoke(() => vm.StepValue = "12345678");
+        Next();
+        Assert.Equal("TotalNumberOfBays", vm.Step.StepSetting);
+        PlatformServices.Invoke(() => vm.StepValue = "2");
+        Next();
+        Assert.Equal("Cannot reduce number of bays because active bins exist.", vm.ErrorMessage);
+        PlatformServices.Invoke(() => vm.StepValue = "4");
+        Next();
+        Assert.Equal("", vm.ErrorMessage);
+        Assert.Equal("RMVBinsEnabled", vm.Step.StepSetting);
+    }
+
+    [Fact]
+    public void WizardSavesItsStepsIntoTheSettings()
+    {
+        _ = TestData.Window;
+        var vm = PlatformServices.Invoke(() => new SetupWizardViewModel());
+        vm.Step.StepValue = "False";
+        PlatformServices.Invoke(vm.Save);
+        Assert.False(Settings.CoordinationServicesEnabled);
+        Settings.CoordinationServicesEnabled = true;
+        SettingsService.RestoreSettings();
+        Assert.False(Settings.CoordinationServicesEnabled);
+    }
+
+    [Fact]
+    public void CoordinationCodeMustBeEightDigits()
+    {
+        Assert.Equal("Coordination Services Code cannot be blank", SettingValidationService.CheckCSCode("  "));
+        Assert.Equal("Coordination Services Code must be numeric", SettingValidationService.CheckCSCode("12ab5678"));
+        Assert.Equal("", SettingValidationService.CheckCSCode(" 87654321 "));
+    }
+
+    [Fact]
+    public void BayCountMustBeWithinOneAndTheMaximum()
+    {
+        _ = TestData.Window;
+        Settings.MaximumNumberOfBays = 6;
+        Assert.Equal("There must be at least one bay", SettingValidationService.CheckNumberOfBays(0));
+        Assert.Equal("Number of bays cannot exceed 6", SettingValidationService.CheckNumberOfBays(7));
+    }
+
+    [Fact]
+    public void PinPopupAfterTheIdleTimeoutRefusesAWrongPinAndAcceptsTheRightOne()
+    {
+        _ = TestData.Window;
+        TestData.Db.AddEmployee(new Employee { id = "E-MT-1", userName = "Robin Maint", posPin = "4321", access = "Transaction", active = true });
+        try
+        {
+            Settings.DeviceEnrolled = true;
+            Settings.InStartUp = false;
+            Settings.ShowingPopup = false;
+            Settings.InKioskMode = false;
+            Settings.DeviceIdleTimeout = 300;
+            Settings.PINReentryTime = DateTime.Now.AddHours(1);
+            Settings.LastActiveTime = DateTime.Now.ToUniversalTime().AddHours(-1);
+            TestData.WaitFor(() => PlatformServices.Invoke(() => TestData.Page) is AuthenticationPopupView);
+            var popup = (AuthenticationPopupView)PlatformServices.Invoke(() => TestData.Page);
+            var vm = (AuthenticationPopupViewModel)popup.BindingContext;
+
+            PlatformServices.Invoke(() => popup.FindByName<Entry>("entryPassword").Text = "9999");
+            Assert.Equal("Invalid PIN", vm.ErrorMessage);
+            Assert.False(vm.Autheticated);
+
+            PlatformServices.Invoke(() => popup.FindByName<Entry>("entryPassword").Text = "4321");
+            TestData.WaitFor(() => PlatformServices.Invoke(() => TestData.Page) is not AuthenticationPopupView);
+            Assert.True(vm.Autheticated);
+            Assert.Equal("Robin Maint", Settings.CurrentEmployeeName);
+            Assert.False(Settings.ReturnToMain);
+        }
+        finally
+        {
+            Settings.InStartUp = true;
+            Settings.DeviceEnrolled = false;
+        }
+    }
+
+    [Fact]
+    public void LogViewerShowsTodaysLogAndItsErrorsOnly()
+    {
+        _ = TestData.Window;
+        ServiceLocator.Logger.Error("Maintenance test error line");
+        var path = ServiceLocator.LogManager.GetLatestLogFilePath();
+        Assert.Contains(DateTime.Today.ToString("yyyyMMdd"), Path.GetFileName(path));
+
+        var view = PlatformServices.Invoke(() => new TextViewPopupView(path));
+        var vm = view.ViewModel;
+        TestData.WaitFor(() => vm.LogList.Count > 0);
+        Assert.Contains(vm.LogList, line => line.Contains("Maintenance test error line"));
+        Assert.Contains(vm.LogList, line => line.Contains("[INF]"));
+
+        PlatformServices.Invoke(() => vm.ErrorOnlyPressedCommand.Execute(null));
+        Assert.Contains(vm.LogList, line => line.Contains("Maintenance test error line"));
+        Assert.DoesNotContain(vm.LogList, line => line.StartsWith('2') && line.Contains("[INF]"));
+    }
+
+    [Fact]
+    public void PurgeDeletesTransactionsOlderThanTwoMonthsWithTheirEntries()
+    {
+        TestData.Db.AddTransaction(Transaction("PG-OLD-1", DateTime.Now.AddMonths(-3)));
+        TestData.Db.AddTransaction(new RefundTransactionEntryMaterialTypeEntry { TransactionId = "PG-OLD-1", Quantity = 5 });
+        TestData.Db.AddTransaction(Transaction("PG-NEW-1", DateTime.Now.AddDays(-3)));
+
+        DataPurgeService.PurgeRefundTransactions();
+
+        TestData.WaitFor(() => TestData.Db.GetRefundTransaction("PG-OLD-1") == null);
+        Assert.Empty(TestData.Db.GetRefundTransactionDetail("PG-OLD-1"));
+        Assert.NotNull(TestData.Db.GetRefundTransaction("PG-NEW-1"));
+    }
+}
