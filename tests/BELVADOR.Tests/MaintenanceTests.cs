@@ -63,6 +63,7 @@ public class MaintenanceTests
     [Fact]
     public void SettingsPanelChangesTheReceiptPrinterAndKeepsItAfterRestore()
     {
+        _ = TestData.Window;
         var view = PlatformServices.Invoke(() => new SettingsView());
         PlatformServices.Invoke(() =>
         {
