@@ -17,6 +17,11 @@ namespace BELVADOR.Services
             {
                 var dte = DateTime.Now;
 
+                // The transaction, reconciliation, manifest and upload tables are created here
+                // if missing (nothing else creates them on a device's start), so the purge runs
+                // on the real tables.
+                App.App.Database.CheckTransactionData();
+
                 // Transactions and daily reconciliation data are kept for two calendar months.
                 // Manifests and uploads are kept for a fixed 42 days.
                 var d2 = App.App.Database.PurgeGetDailyReconciliationSummary(DateTime.Now.AddMonths(-2));
