@@ -51,6 +51,7 @@ public static class PlatformServices
             Internal(typeof(Connectivity), "SetCurrent", Net);
             Internal(typeof(AppInfo), "SetCurrent", new HostAppInfo());
             Internal(typeof(DeviceInfo), "SetCurrent", new HostDeviceInfo());
+            Internal(typeof(DeviceDisplay), "SetCurrent", new HostDeviceDisplay());
             Internal(typeof(FileSystem), "SetCurrent", new HostFileSystem());
             Internal(typeof(Preferences), "SetDefault", new JsonStore("preferences.json"));
             Internal(typeof(SecureStorage), "SetDefault", new JsonStore("securestorage.json"));
@@ -224,6 +225,13 @@ public static class PlatformServices
         public DevicePlatform Platform => DevicePlatform.WinUI; // the platform the app is written for
         public DeviceIdiom Idiom => DeviceIdiom.Desktop;
         public DeviceType DeviceType => DeviceType.Physical;
+    }
+
+    sealed class HostDeviceDisplay : IDeviceDisplay
+    {
+        public bool KeepScreenOn { get; set; }
+        public DisplayInfo MainDisplayInfo => new(1920, 1080, 1, DisplayOrientation.Landscape, DisplayRotation.Rotation0);
+        public event EventHandler<DisplayInfoChangedEventArgs> MainDisplayInfoChanged { add { } remove { } }
     }
 
     sealed class HostFileSystem : IFileSystem

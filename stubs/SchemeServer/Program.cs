@@ -412,13 +412,13 @@ class Store(JsonObject seed)
             if (bin == null) return null;
             foreach (var (k, v) in body ?? new JsonObject())
                 if (k != "CoordinationId") bin[k] = v?.DeepClone();
-            if (quantity != null) bin["Quantity"] = ((int?)bin["Quantity"] ?? 0) + quantity;
+            if (quantity != null) bin["Quantity"] = action == "close" ? quantity : ((int?)bin["Quantity"] ?? 0) + quantity;
             switch (action)
             {
                 case "activate": bin["State"] = 1; break;
                 case "close": bin["State"] = 3; break;
                 case "delete": bin["State"] = 5; break;
-                case "replace": bin["State"] = 13; break;
+                case "replace": bin["State"] = 2; break;
             }
             bin["Version"] = ((int?)bin["Version"] ?? 0) + 1;
             bin["LastUpdatedOn"] = DateTime.UtcNow.ToString("s");

@@ -359,7 +359,7 @@ public partial class App : Microsoft.Maui.Controls.Application
     {
         // The re-entry clock restarts every time the popup closes, whether or not authentication
         // succeeded.
-        Settings.PINReentryTime = DateTime.Now.AddSeconds(Settings.PINReentryInterval);
+        Settings.PINReentryTime = DateTime.Now.ToUniversalTime().AddSeconds(Settings.PINReentryInterval);
 
         ((AuthenticationPopupView)sender).Disappearing -= AuthenticationPopup_Disappearing;
 

@@ -1,7 +1,9 @@
+using BELVADOR.Enum;
+
 namespace BELVADOR.App;
 
 /// <summary>
-/// The main menu page's named elements (built in InitializeComponent) and its menu handlers,
+/// The main menu page's named elements (built in InitializeComponent) its menu handlers and the views placed in its panels,
 /// each running the matching command of MainPageViewModel.
 /// </summary>
 public partial class MainPage
@@ -17,6 +19,13 @@ public partial class MainPage
     public MainPage()
     {
         InitializeComponent();
+        FrameCounterView.Content = new global::BELVADOR.Views.CounterView(CounterMode.Counter);
+        FrameBagDropView.Content = new global::BELVADOR.Views.CounterView(CounterMode.BagDrop);
+        FrameCollectView.Content = new global::BELVADOR.Views.CounterView(CounterMode.Collect);
+        FrameBinsView.Content = new global::BELVADOR.Views.BinsView();
+        FrameSettingsView.Content = new global::BELVADOR.Views.SettingsView();
+        FrameSupportView.Content = new global::BELVADOR.Views.SupportView();
+        FrameUserView.Content = new global::BELVADOR.Views.UserView();
     }
 
     private MainPageViewModel ViewModel => (MainPageViewModel)BindingContext;

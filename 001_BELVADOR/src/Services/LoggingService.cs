@@ -78,6 +78,7 @@ namespace BELVADOR.Services
                     return new POSLogFile
                     {
                         FileName = f.Name, FullName = f.FullName, Size = f.Length, FileDate = date,
+                        UploadedOn = App.App.Database?.GetPOSLogFile(f.Name)?.UploadedOn,
                         State = date < DateTime.Today ? LogFileState.Complete : LogFileState.InUse
                     };
                 })

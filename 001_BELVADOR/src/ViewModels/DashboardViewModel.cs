@@ -430,6 +430,7 @@ namespace BELVADOR.ViewModels
                 // KioskAsync and VersionCheckAsync escape from the command invocation.
                 MainPageKioskPressedCommand = new Microsoft.Maui.Controls.Command(async () => await KioskAsync(true));
                 VersionCheckCommand = new Microsoft.Maui.Controls.Command(async () => await VersionCheckAsync());
+                MainPagePOSwizardPressedCommand = new Microsoft.Maui.Controls.Command(async () => await ServiceLocator.PopupService.Display(new Views.Popups.SetupWizardPopupView()));
                 
                 // Register for refresh messages
                 MessagingService.Instance.Subscribe<string, string>(
