@@ -105,6 +105,7 @@ public static class MauiProgram
         
         builder.Services.AddSingleton<IDialogService, DialogService>();
         builder.Services.AddSingleton<IPopupService>(new UI.PopupService());
+        builder.Services.AddSingleton<BELVADOR.Models.Interfaces.IPrintService, DocumentPrintService>();
 
 #if WINDOWS
         builder.ConfigureLifecycleEvents(events =>
