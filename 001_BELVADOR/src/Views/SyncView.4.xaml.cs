@@ -1,4 +1,4 @@
-using BELVADOR.ViewModels;
+using BELVADOR.Models.UIModels;
 using CommunityToolkit.Maui.Markup;
 
 namespace BELVADOR.Views;
@@ -6,7 +6,7 @@ namespace BELVADOR.Views;
 public partial class SyncView : ContentView
 {
 	/// <summary>
-	/// Builds one row. Every binding reads a SyncViewModel, so the row's BindingContext must be
+	/// Builds one row. Every binding reads a SyncRefItem, so the row's BindingContext must be
 	/// one. Columns split the width in star units 5:1:72:20; on 490 px the button column gets 100
 	/// px.
 	/// </summary>
@@ -45,7 +45,7 @@ public partial class SyncView : ContentView
 						WidthRequest = 25,
 						VerticalOptions = LayoutOptions.Center,
 						HorizontalOptions = LayoutOptions.Center,
-					}.Bind(Image.SourceProperty, getter: static (SyncViewModel vm) => vm.StatusImage , mode: BindingMode.OneWay)
+					}.Bind(Image.SourceProperty, getter: static (SyncRefItem vm) => vm.StatusImage , mode: BindingMode.OneWay)
 					.Row(1).RowSpan(3)
 					.Assign(out Image Transactionsyncimage),
 					new Label
@@ -56,7 +56,7 @@ public partial class SyncView : ContentView
 						VerticalOptions = LayoutOptions.Center,
 						HorizontalOptions = LayoutOptions.Start,
 					}.Column(2).ColumnSpan(2).Row(0)
-					.Bind(Label.TextProperty, getter: static (SyncViewModel vm) => vm.Name),
+					.Bind(Label.TextProperty, getter: static (SyncRefItem vm) => vm.Name),
 					new Label
 					{
 						LineBreakMode = Microsoft.Maui.LineBreakMode.NoWrap,
@@ -66,7 +66,7 @@ public partial class SyncView : ContentView
 						VerticalOptions = LayoutOptions.Center,
 						HorizontalOptions = LayoutOptions.Start,
 					}.Column(2).ColumnSpan(2).Row(1)
-					.Bind(Label.TextProperty, getter: static (SyncViewModel vm) => vm.ErrorMessage),
+					.Bind(Label.TextProperty, getter: static (SyncRefItem vm) => vm.ErrorMessage),
 
 					new Button
 					{
@@ -78,7 +78,7 @@ public partial class SyncView : ContentView
 						HorizontalOptions = LayoutOptions.FillAndExpand,
 					}.Column(3).Row(0).RowSpan(2)
 					.Assign(out Button Sync).Invoke(btn =>{btn.Clicked += Sync_Clicked; })
-					.Bind(Button.IsVisibleProperty , getter: static (SyncViewModel vm) => vm.AllowSync)
+					.Bind(Button.IsVisibleProperty , getter: static (SyncRefItem vm) => vm.AllowSync)
 				}
 			}
 		}

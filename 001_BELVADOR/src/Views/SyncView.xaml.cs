@@ -1,3 +1,4 @@
+using BELVADOR.Models.UIModels;
 using BELVADOR.ViewModels;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
@@ -247,5 +248,46 @@ public partial class SyncView : ContentView
 		gridSyncpage.Children.Add(frameCheckdatasync);
 
 		this.Content = gridSyncpage;
+	}
+
+	/// <summary>
+	/// The "Waiting to process" rows: the status, type, reference and error row of .3, its error
+	/// text coloured per item.
+	/// </summary>
+	private object LoadAwaitingUploadTemplate() => new SyncItemTemplate().LoadDataTemplate();
+
+	/// <summary>
+	/// The "Recently uploaded" rows: the same row as built by .2.
+	/// </summary>
+	private object LoadUploadedTemplate() => CreateSyncItemTemplate().CreateContent();
+
+	/// <summary>
+	/// The "Reference data" rows, each with its own Sync button (.4).
+	/// </summary>
+	private object LoadReferenceTableTemplate() => LoadDataTemplate();
+
+	/// <summary>
+	/// Downloads the row's table through the sync popup.
+	/// </summary>
+	private async void Sync_Clicked(object sender, EventArgs e)
+	{
+		if (((VisualElement)sender).BindingContext is SyncRefItem item)
+			await ((SyncViewModel)BindingContext).SyncTableAsync(item.TableName);
+	}
+
+	/// <summary>
+	/// Downloads every reference table through the sync popup.
+	/// </summary>
+	private async void SyncAll_Clicked(object sender, EventArgs e)
+	{
+		await ((SyncViewModel)BindingContext).SyncTableAsync("All");
+	}
+
+	/// <summary>
+	/// A tap on a reference row only records activity.
+	/// </summary>
+	private void TapGestureRecognizer_Tapped(object sender, EventArgs e)
+	{
+		BELVADOR.Setting.Settings.LastActiveTime = DateTime.Now.ToUniversalTime();
 	}
 }
