@@ -472,6 +472,11 @@ namespace BELVADOR.ViewModels
 
         private bool _ChkAllChecked;
 
+        /// <summary>
+        /// Which picker the selection popup was opened for; read when it closes.
+        /// </summary>
+        public PickerMode PickerMode { get; set; }
+
         private bool _LicensePlateVisible;
 
         public bool LicensePlateVisible
@@ -1152,25 +1157,25 @@ namespace BELVADOR.ViewModels
                         ServiceLocator.Logger.Information("GetManifests - From date  = " + DateTime.Now.Date.ToString());
                         ServiceLocator.Logger.Information("GetManifests - to   date  = " + DateTime.MaxValue.ToString());
                         // Today runs from local midnight onward.
-                        this.Manifests = App.Database.GetManifests(from: DateTime.Now.Date, to:DateTime.MaxValue);
+                        this.Manifests = App.Database.GetManifests(FromDay: DateTime.Now.Date, ToDay:DateTime.MaxValue);
                         break;
                     case ManifestPeriod.Yesterday:
                         ServiceLocator.Logger.Information("GetManifests - From date  = " + DateTime.Now.Date.AddDays(-1).ToString());
                         ServiceLocator.Logger.Information("GetManifests - to   date  = " + DateTime.Now.Date.ToString());
                         // Yesterday runs from yesterday's midnight to today's midnight.
-                        this.Manifests = App.Database.GetManifests(from: DateTime.Now.Date.AddDays(-1), to:DateTime.Now.Date);
+                        this.Manifests = App.Database.GetManifests(FromDay: DateTime.Now.Date.AddDays(-1), ToDay:DateTime.Now.Date);
                         break;
                     case ManifestPeriod.ThisWeek:
                         ServiceLocator.Logger.Information("GetManifests - From date  = " + DateTime.Now.Date.AddDays(-6).Date.ToString());
                         ServiceLocator.Logger.Information("GetManifests - to   date  = " + DateTime.MaxValue.ToString());
                         // ThisWeek is today plus the six days before it. On a Wednesday it starts
                         // at the previous Thursday's midnight.
-                        this.Manifests = App.Database.GetManifests(from: DateTime.Now.Date.AddDays(-6).Date, to:DateTime.MaxValue);
+                        this.Manifests = App.Database.GetManifests(FromDay: DateTime.Now.Date.AddDays(-6).Date, ToDay:DateTime.MaxValue);
                         break;
                     case ManifestPeriod.All:
                         ServiceLocator.Logger.Information("GetManifests - From date  = " + DateTime.MinValue.Date.ToString());
                         ServiceLocator.Logger.Information("GetManifests - to   date  = " + DateTime.MaxValue.ToString());
-                        this.Manifests = App.Database.GetManifests(from: DateTime.MinValue, to:DateTime.MaxValue);
+                        this.Manifests = App.Database.GetManifests(FromDay: DateTime.MinValue, ToDay:DateTime.MaxValue);
                         break;
                 }
                 
@@ -1813,6 +1818,23 @@ namespace BELVADOR.ViewModels
 
         }
         
+        /// <summary>
+        /// A manifest is a transfer when the processor belongs to the same business as this return
+        /// point: the same supplier number (TransferManifestDerivationMethod SupplierId) or the same
+        /// address (Address). Transfers carry the plate "TRANS" and print the transfer layout.
+        /// </summary>
+        private bool IsTransferManifest(ContainerReturnPoint62 returnPoint, Processor processor)
+        {
+            if (returnPoint == null || processor == null)
+                return false;
+            if (Settings.TransferManifestDerivationMethod == (int)TransferManifestDerivationMethod.Address)
+                return !string.IsNullOrWhiteSpace(processor.addressLine1)
+                       && string.Equals(processor.addressLine1?.Trim(), returnPoint.addressLine1?.Trim(), StringComparison.OrdinalIgnoreCase)
+                       && string.Equals(processor.postCode?.Trim(), returnPoint.postCode?.Trim(), StringComparison.OrdinalIgnoreCase);
+            return !string.IsNullOrWhiteSpace(processor.supplierNumber)
+                   && string.Equals(processor.supplierNumber.Trim(), returnPoint.supplierNumber?.Trim(), StringComparison.OrdinalIgnoreCase);
+        }
+
         /// <summary>
         /// Shared helper that forwards a property name to OnPropertyChanged.
         /// </summary>
