@@ -1,3 +1,0 @@
-namespace BELVADOR.Dtos.RequestDtos { }
-namespace BELVADOR.Dtos.ResponseDtos { }
-namespace BELVADOR.App { public class JsServices { } }
