@@ -23,6 +23,7 @@ public partial class MainPage
         FrameBagDropView.Content = new global::BELVADOR.Views.CounterView(CounterMode.BagDrop);
         FrameCollectView.Content = new global::BELVADOR.Views.CounterView(CounterMode.Collect);
         FrameBinsView.Content = new global::BELVADOR.Views.BinsView();
+        FrameManifestView.Content = new global::BELVADOR.Views.ManifestView();
         FrameSyncView.Content = new global::BELVADOR.Views.SyncView();
         FrameSettingsView.Content = new global::BELVADOR.Views.SettingsView();
         FrameSupportView.Content = new global::BELVADOR.Views.SupportView();
