@@ -1,8 +1,12 @@
 // Stands in for Microsoft.AspNetCore.Components.WebView.Maui (BlazorWebView, RootComponent,
-// AddMauiBlazorWebView). The web view is a renderer: this one only holds its host page and root
-// components (BlazorPopupView.xaml). Its own assembly, named like the package's: MAUI's XAML loader takes
+// AddMauiBlazorWebView). The web view is a renderer: this one holds its host page and root components
+// (BlazorPopupView.xaml) and, when its page appears, renders each root component through the served
+// Microsoft.AspNetCore.Components renderer (no display), so the components' own life cycle runs. Its own assembly, named like the package's: MAUI's XAML loader takes
 // types for the default MAUI xmlns only from assemblies whose names start with Microsoft or System.
 using System.Collections.ObjectModel;
+using Microsoft.AspNetCore.Components.RenderTree;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.Maui.Controls;
 
 [assembly: XmlnsDefinition("http://schemas.microsoft.com/dotnet/2021/maui", "Microsoft.AspNetCore.Components.WebView.Maui")]
@@ -16,6 +20,44 @@ namespace Microsoft.AspNetCore.Components.WebView.Maui
         public string HostPage { get; set; }
 
         public ObservableCollection<RootComponent> RootComponents { get; } = new();
+
+        Page _page;
+
+        protected override void OnParentChanged()
+        {
+            base.OnParentChanged();
+            if (_page != null) _page.Appearing -= Render;
+            _page = GetPage();
+            if (_page != null) _page.Appearing += Render;
+        }
+
+        Page GetPage()
+        {
+            Element e = this;
+            while (e != null && e is not Page) e = e.Parent;
+            return e as Page;
+        }
+
+        async void Render(object sender, EventArgs e)
+        {
+            var renderer = new ComponentRenderer();
+            foreach (var root in RootComponents)
+                await renderer.RenderAsync(root.ComponentType);
+        }
+
+        sealed class ComponentRenderer : Renderer
+        {
+            public ComponentRenderer() : base(new ServiceCollection().BuildServiceProvider(), NullLoggerFactory.Instance) { }
+
+            public override Dispatcher Dispatcher { get; } = Dispatcher.CreateDefault();
+
+            public Task RenderAsync(Type componentType) => Dispatcher.InvokeAsync(() =>
+                RenderRootComponentAsync(AssignRootComponentId(InstantiateComponent(componentType))));
+
+            protected override void HandleException(Exception exception) => Console.Error.WriteLine(exception);
+
+            protected override Task UpdateDisplayAsync(in RenderBatch renderBatch) => Task.CompletedTask;
+        }
     }
 
     /// <summary>A component rendered at the page element matching <see cref="Selector"/>.</summary>
@@ -32,7 +74,7 @@ namespace Microsoft.Extensions.DependencyInjection
     /// <summary>Registers the Blazor web view's services.</summary>
     public static class BlazorWebViewServiceCollectionExtensions
     {
-        /// <summary>Nothing to register: the stand-in view renders nothing.</summary>
+        /// <summary>Nothing to register: the stand-in view renders with its own renderer.</summary>
         public static IServiceCollection AddMauiBlazorWebView(this IServiceCollection services) => services;
     }
 }
