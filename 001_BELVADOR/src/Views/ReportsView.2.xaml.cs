@@ -13,7 +13,7 @@ namespace BELVADOR.Views
         /// </summary>
         private void InitializeComponent()
         {
-            BindingContext = new POS.ViewModels.ReportsViewModel();
+            BindingContext = new BELVADOR.ViewModels.ReportsViewModel();
 
             gridReports = new Grid { BackgroundColor = Colors.White };
             CompressedLayout.SetIsHeadless(gridReports, true);
