@@ -227,7 +227,7 @@ namespace BELVADOR.ViewModels
                     case ReportMode.Month:
                         foreach (var s in App.App.Database.GetMonthlyReconciliationSummary())
                         {
-                            var name = DateTime.TryParseExact(s.YearMonth, "yyyyMM", null, System.Globalization.DateTimeStyles.None, out var month) ? month.ToString("MMMM yyyy") : s.YearMonth;
+                            var name = DateTime.TryParseExact(s.YearMonth, new[] { "yyyyMM", "yyyy-MM" }, null, System.Globalization.DateTimeStyles.None, out var month) ? month.ToString("MMMM yyyy") : s.YearMonth;
                             var row = ToSummaryView(s.CreatedTime, name,
                                 s.CRPPaidQuantity, s.SchemePaidQuantity, s.OtherPaidQuantity, s.CRPPaidValue, s.SchemePaidValue, s.OtherPaidValue, s.CRPPaidGST, s.SchemePaidGST, s.OtherPaidGST);
                             _periodKeys[row] = s.YearMonth;
@@ -410,7 +410,7 @@ namespace BELVADOR.ViewModels
                     RefundAmount = (double)t.TotalPrice,
                     GSTAmount = (double)t.GstAmount,
                     SchemeId = t.SchemeId,
-                    PaymentType = string.IsNullOrEmpty(t.RefundPaymentType) ? t.PaymentMethod : t.RefundPaymentType,
+                    PaymentType = string.IsNullOrEmpty(t.PaymentMethod) ? t.RefundPaymentType : t.PaymentMethod,
                     Name = t.Customername,
                     OriginalTransactionId = t.InvoiceId,
                     Crp = t.crp,
@@ -467,26 +467,36 @@ namespace BELVADOR.ViewModels
                     });
                 }
 
-                var showCustomer = !string.IsNullOrEmpty(refund.CustomerAbn);
+                // The customer's GST status decides the document name and whether the customer and
+                // GST lines are shown, as at the counter.
+                var customer = string.IsNullOrEmpty(refund.SchemeId) ? null : App.App.Database.GetCustomer(refund.SchemeId);
+                var gstRegistered = customer?.gstRegistered?.ToLower() == "true";
+                var gstConcession = customer?.gstConcession?.ToLower() == "true";
+                var documentName = gstConcession ? (gstRegistered ? "TAX INVOICE" : "INVOICE") : "TRANSACTION RECEIPT";
+                var showCustomer = gstRegistered || gstConcession;
+                var recipient = string.IsNullOrEmpty(refund.SchemeEntry) ? null : App.App.Database.GetCustomer(refund.SchemeEntry);
                 var invoiceId = string.IsNullOrEmpty(refund.InvoiceId) ? refund.TransactionId : refund.InvoiceId;
                 var job = new ReceiptPrintJob
                 {
                     InvoiceId = invoiceId,
-                    InvoiceDate = refund.CreatedOn.ToString("dd-MMM-yyyy"),
+                    InvoiceDate = FormatDate(refund.CreatedOn, "dd-MMM-yyyy"),
                     InvoiceTime = refund.CreatedOn.ToString("HH:mm:ss"),
-                    PaymentType = ReceiptPaymentType(string.IsNullOrEmpty(refund.RefundPaymentType) ? refund.PaymentMethod : refund.RefundPaymentType),
+                    PaymentType = ReceiptPaymentType(string.IsNullOrEmpty(refund.PaymentMethod) ? refund.RefundPaymentType : refund.PaymentMethod, refund.SchemeId),
                     Copies = 1,
                     ContainerReturnPoint = App.App.Database.GetContainerReturnPoint(refund.crp) ?? new ContainerReturnPoint62(),
                     SchemeId = refund.SchemeId,
                     ReceiptMessage = Settings.ReceiptMessage,
                     UITransactionMaterials = materials,
                     CutterOption = Settings.CutterOption,
-                    CustomerName = refund.Customername,
-                    CustomerABN = refund.CustomerAbn,
+                    CustomerType = customer?.groupType,
+                    CustomerName = customer?.name ?? refund.Customername,
+                    CustomerABN = customer?.abn ?? refund.CustomerAbn,
                     ShowName = showCustomer,
                     ShowGST = showCustomer,
                     GSTAmount = (double)refund.GstAmount,
-                    DocumentName = showCustomer && refund.GstAmount == 0 ? "TAX INVOICE" : "TRANSACTION RECEIPT"
+                    RecipientId = refund.SchemeEntry,
+                    RecipientName = recipient?.name,
+                    DocumentName = documentName
                 };
 
                 var extension = App.App.Database.GetRefundTransactionExtension(refund.TransactionId);
@@ -517,17 +527,31 @@ namespace BELVADOR.ViewModels
         }
 
         /// <summary>
-        /// The receipt's payment type for a stored pay method, as the counter prints it: cash as
-        /// "Cash", a voucher or other payment as the voucher text, anything paid through the scheme
-        /// as "Scheme".
+        /// A date as the receipts print it: Australian English, month abbreviations without a dot.
         /// </summary>
-        private static string ReceiptPaymentType(string payMethod)
+        private static string FormatDate(DateTime inDate, string fmt = "dd-MMM-yyyy")
+        {
+            var en = new System.Globalization.CultureInfo("en-AU").DateTimeFormat;
+            var custom = (System.Globalization.DateTimeFormatInfo)en.Clone();
+            custom.AbbreviatedMonthNames = en.AbbreviatedMonthNames.Select(m => m.TrimEnd('.')).ToArray();
+            return inDate.ToString(fmt, custom);
+        }
+
+        /// <summary>
+        /// The receipt's payment type for a stored pay method, as the counter prints it: cash as
+        /// "Cash", a voucher or other payment as the voucher text, an EFT or group refund as
+        /// "Scheme" when a scheme id was given (else "Cash"), a donation as "Scheme".
+        /// </summary>
+        private static string ReceiptPaymentType(string payMethod, string schemeId)
         {
             if (string.IsNullOrEmpty(payMethod) || payMethod.Equals(nameof(PayMethod.Cash), StringComparison.OrdinalIgnoreCase))
                 return "Cash";
             if (payMethod.Equals(nameof(PayMethod.OtherPayment), StringComparison.OrdinalIgnoreCase) || payMethod.Equals(nameof(PayMethod.Voucher), StringComparison.OrdinalIgnoreCase)
                 || payMethod == Settings.VoucherPaymentText)
                 return Settings.VoucherPaymentText;
+            if ((payMethod.Equals(nameof(PayMethod.EFT), StringComparison.OrdinalIgnoreCase) || payMethod.Equals(nameof(PayMethod.Group), StringComparison.OrdinalIgnoreCase))
+                && string.IsNullOrEmpty(schemeId))
+                return "Cash";
             return "Scheme";
         }
 
