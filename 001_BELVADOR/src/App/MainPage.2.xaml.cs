@@ -24,6 +24,7 @@ public partial class MainPage
         FrameCollectView.Content = new global::BELVADOR.Views.CounterView(CounterMode.Collect);
         FrameBinsView.Content = new global::BELVADOR.Views.BinsView();
         FrameManifestView.Content = new global::BELVADOR.Views.ManifestView();
+        FrameReportsView.Content = new global::BELVADOR.Views.ReportsView();
         FrameSyncView.Content = new global::BELVADOR.Views.SyncView();
         FrameSettingsView.Content = new global::BELVADOR.Views.SettingsView();
         FrameSupportView.Content = new global::BELVADOR.Views.SupportView();
