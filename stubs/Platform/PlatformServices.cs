@@ -52,6 +52,7 @@ public static class PlatformServices
             Internal(typeof(AppInfo), "SetCurrent", new HostAppInfo());
             Internal(typeof(DeviceInfo), "SetCurrent", new HostDeviceInfo());
             Internal(typeof(DeviceDisplay), "SetCurrent", new HostDeviceDisplay());
+            DependencyService.RegisterSingleton<Microsoft.Maui.Controls.Internals.IFontNamedSizeService>(new HostFontSizes());
             Internal(typeof(FileSystem), "SetCurrent", new HostFileSystem());
             Internal(typeof(Preferences), "SetDefault", new JsonStore("preferences.json"));
             Internal(typeof(SecureStorage), "SetDefault", new JsonStore("securestorage.json"));
@@ -226,6 +227,17 @@ public static class PlatformServices
         public DeviceIdiom Idiom => DeviceIdiom.Desktop;
         public DeviceType DeviceType => DeviceType.Physical;
     }
+
+#pragma warning disable CS0612, CS0618
+    sealed class HostFontSizes : Microsoft.Maui.Controls.Internals.IFontNamedSizeService
+    {
+        public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size switch
+        {
+            NamedSize.Micro => 10, NamedSize.Small => 12, NamedSize.Medium or NamedSize.Default or NamedSize.Body => 14,
+            NamedSize.Large => 18, NamedSize.Title => 24, NamedSize.Header => 20, _ => 14
+        };
+    }
+#pragma warning restore CS0612, CS0618
 
     sealed class HostDeviceDisplay : IDeviceDisplay
     {

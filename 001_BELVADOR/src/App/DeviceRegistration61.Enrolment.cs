@@ -191,6 +191,8 @@ public partial class DeviceRegistration61
         Settings.ServerIP = serverIP;
         Settings.DeviceEnrolled = true;
         SettingsService.SaveSettings();
+        // The reference tables DeviceLaunch downloads the employees into.
+        SyncReferenceDataService.CheckReferenceData();
         ServiceLocator.Logger.Information("Device {POSID} enrolled for {CRP} on {Server}", Settings.POSID, Settings.ContainerReturnPoint, Settings.ServerIP);
 
         lblProgressMessage1.Text = "Enrolment complete";

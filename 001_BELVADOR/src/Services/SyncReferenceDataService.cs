@@ -58,7 +58,15 @@ namespace BELVADOR.Services
                 Db.AddReferenceMetadata(table);
         }
 
-        public static void CheckReferenceData() => Db.CheckReferenceData();
+        /// <summary>
+        /// Builds the database's tables: the reference tables, then the customer and transaction
+        /// tables with their indexes.
+        /// </summary>
+        public static void CheckReferenceData()
+        {
+            Db.CheckReferenceData();
+            Db.CheckData();
+        }
 
         public static void CheckNewtables() => Db.CheckNewTables();
 
