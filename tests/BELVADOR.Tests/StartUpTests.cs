@@ -13,13 +13,34 @@ public class StartUpTests
     [Fact]
     public void StartUpChoosesThePageByTheDeviceEnrolledSetting()
     {
-        _ = TestData.Window;
-        Assert.Equal(typeof(DeviceRegistration61), TestData.FirstPage);
+        var dataFolder = Directory.CreateTempSubdirectory("belvador-start-").FullName;
+        Assert.Contains("== DeviceRegistration61", RunHost(dataFolder));
 
-        SettingsService.UpdateSetting("bool", "DeviceEnrolled", true);
-        var window = PlatformServices.StartApp(() => MauiProgram.CreateMauiApp(_ => { }));
-        TestData.WaitFor(() => PlatformServices.Invoke(() => window.Page) is NavigationPage { CurrentPage: DeviceLaunch });
-        SettingsService.UpdateSetting("bool", "DeviceEnrolled", false);
+        using (var db = new SQLite.SQLiteConnection(Path.Combine(dataFolder, "POS_V420_20200910.db3")))
+            db.Execute("UPDATE POSSettings SET SettingValue = ? WHERE SettingName = ?", "1", "DeviceEnrolled");
+        Assert.Contains("== DeviceLaunch", RunHost(dataFolder));
+    }
+
+    /// <summary>
+    /// Starts the program as the README does (the host stand-in) on the data folder, shows its
+    /// first page and quits.
+    /// </summary>
+    private static string RunHost(string dataFolder)
+    {
+        var root = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(root, "BELVADOR.sln"))) root = Path.GetDirectoryName(root);
+        var start = new System.Diagnostics.ProcessStartInfo("dotnet", Path.Combine(root, "stubs/Host/bin/Debug/net10.0/Host.dll"))
+        {
+            RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true
+        };
+        start.Environment["XDG_DATA_HOME"] = dataFolder;
+        using var host = System.Diagnostics.Process.Start(start);
+        host.StandardInput.WriteLine("wait 3");
+        host.StandardInput.WriteLine("show");
+        host.StandardInput.WriteLine("quit");
+        var output = host.StandardOutput.ReadToEnd();
+        host.WaitForExit();
+        return output;
     }
 
     [Fact]

@@ -30,7 +30,7 @@ public static class TestData
                 _window = PlatformServices.StartApp(() => BELVADOR.App.MauiProgram.CreateMauiApp(_ => { }));
                 WaitFor(() => BELVADOR.App.App.Database != null && PlatformServices.Invoke(() => Page) is not BELVADOR.App.LoadingPage);
                 FirstPage = PlatformServices.Invoke(() => Page).GetType();
-                BELVADOR.App.App.Database.CheckData();
+                BELVADOR.Services.SyncReferenceDataService.CheckReferenceData();
             }
             return _window;
         }
