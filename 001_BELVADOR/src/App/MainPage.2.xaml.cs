@@ -3,8 +3,8 @@ using BELVADOR.Enum;
 namespace BELVADOR.App;
 
 /// <summary>
-/// The main menu page's named elements (built in InitializeComponent) its menu handlers and the views placed in its panels,
-/// each running the matching command of MainPageViewModel.
+/// The main menu page's named elements (built in InitializeComponent), its menu click handlers
+/// and the views placed in its panels.
 /// </summary>
 public partial class MainPage
 {
@@ -31,16 +31,20 @@ public partial class MainPage
         FrameUserView.Content = new global::BELVADOR.Views.UserView();
     }
 
-    private MainPageViewModel ViewModel => (MainPageViewModel)BindingContext;
+    /// <summary>
+    /// Each menu button's command (bound in InitializeComponent) opens its panel; the click
+    /// itself counts as activity.
+    /// </summary>
+    private static void RecordActivity() => BELVADOR.Setting.Settings.LastActiveTime = DateTime.Now.ToUniversalTime();
 
-    private void imgDashboard_Clicked(object sender, EventArgs e) => ViewModel.DashboardPressedCommand.Execute(null);
-    private void imgCounter_Clicked(object sender, EventArgs e) => ViewModel.CounterPressedCommand.Execute(null);
-    private void imgBagDrop_Clicked(object sender, EventArgs e) => ViewModel.BagDropPressedCommand.Execute(null);
-    private void imgCollect_Clicked(object sender, EventArgs e) => ViewModel.CollectPressedCommand.Execute(null);
-    private void imgBins_Clicked(object sender, EventArgs e) => ViewModel.BinsPressedCommand.Execute(null);
-    private void imgManifest_Clicked(object sender, EventArgs e) => ViewModel.ManifestPressedCommand.Execute(null);
-    private void imgReports_Clicked(object sender, EventArgs e) => ViewModel.ReportsPressedCommand.Execute(null);
-    private void imgSync_Clicked(object sender, EventArgs e) => ViewModel.SyncPressedCommand.Execute(null);
-    private void imgSettings_Clicked(object sender, EventArgs e) => ViewModel.SettingsPressedCommand.Execute(null);
-    private void imgUser_Clicked(object sender, EventArgs e) => ViewModel.UserPressedCommand.Execute(null);
+    private void imgDashboard_Clicked(object sender, EventArgs e) => RecordActivity();
+    private void imgCounter_Clicked(object sender, EventArgs e) => RecordActivity();
+    private void imgBagDrop_Clicked(object sender, EventArgs e) => RecordActivity();
+    private void imgCollect_Clicked(object sender, EventArgs e) => RecordActivity();
+    private void imgBins_Clicked(object sender, EventArgs e) => RecordActivity();
+    private void imgManifest_Clicked(object sender, EventArgs e) => RecordActivity();
+    private void imgReports_Clicked(object sender, EventArgs e) => RecordActivity();
+    private void imgSync_Clicked(object sender, EventArgs e) => RecordActivity();
+    private void imgSettings_Clicked(object sender, EventArgs e) => RecordActivity();
+    private void imgUser_Clicked(object sender, EventArgs e) => RecordActivity();
 }

@@ -4,7 +4,8 @@ namespace BELVADOR.Setting
 {
     /// <summary>
     /// The app's settings, held in memory. SettingsService saves them to the POSSettings table
-    /// (SaveSettings) and reads them back at start-up (RestoreSettings).
+    /// (SaveSettings) and reads them back at start-up (RestoreSettings). Refunds and the cash and
+    /// scheme payment methods are on, and a manifest prints once, until a setting says otherwise.
     /// </summary>
     public static class Settings
     {
@@ -25,7 +26,7 @@ namespace BELVADOR.Setting
         public static string CRPOPortalURL { get; set; } = "";
         public static bool CSNetworkCheckOK { get; set; }
         public static bool CaptureSchemeIdForCash { get; set; }
-        public static bool CashPaymentMethod { get; set; }
+        public static bool CashPaymentMethod { get; set; } = true;
         public static bool CollectTransactionType { get; set; }
         public static string ContactUsText { get; set; } = "";
         public static string ContainerReturnPoint { get; set; } = "";
@@ -128,7 +129,7 @@ namespace BELVADOR.Setting
         public static string LoginURL { get; set; } = "";
         public static double Longitude { get; set; }
         public static string MURL { get; set; } = "";
-        public static int ManifestCopies { get; set; }
+        public static int ManifestCopies { get; set; } = 1;
         public static string ManifestDeclaration { get; set; } = "";
         public static string ManifestStyle { get; set; } = "";
         public static bool MaterialTypesChanged { get; set; }
@@ -190,13 +191,13 @@ namespace BELVADOR.Setting
         public static string ReferenceSyncStatus { get; set; } = "";
         public static string ReferencedDataStatus { get; set; } = "";
         public static string RefundContainerReturnPoint { get; set; } = "";
-        public static bool RefundsEnabled { get; set; }
+        public static bool RefundsEnabled { get; set; } = true;
         public static int RejectQuantityTransaction { get; set; }
         public static string RememberedBays { get; set; } = "";
         public static string RenamedShipperUnits { get; set; } = "";
         public static bool ReportPSF { get; set; }
         public static bool ReturnToMain { get; set; }
-        public static bool SchemePaymentMethod { get; set; }
+        public static bool SchemePaymentMethod { get; set; } = true;
         public static string ScreenContext { get; set; } = "";
         public static string Secret { get; set; } = "";
         public static string SelectedBluetoothDevice { get; set; } = "";

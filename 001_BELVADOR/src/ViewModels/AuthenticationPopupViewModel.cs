@@ -15,7 +15,13 @@ public class AuthenticationPopupViewModel : BaseViewModel
     private string _pin;
     private string _errorMessage;
 
-    public AccessRequirement AccessRequirement { get; set; }
+    private AccessRequirement _accessRequirement;
+
+    public AccessRequirement AccessRequirement
+    {
+        get => _accessRequirement;
+        set { _accessRequirement = value; OnPropertyChanged(nameof(UserText)); }
+    }
     public bool Autheticated { get; private set; }
     public bool CloseVisible { get; private set; }
     public string UserText => AccessRequirement == AccessRequirement.Administrator ? "Administrator PIN required" : "Enter your PIN";

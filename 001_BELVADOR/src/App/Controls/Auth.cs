@@ -1,4 +1,5 @@
 using BELVADOR.Enum;
+using BELVADOR.Setting;
 using BELVADOR.ViewModels;
 
 namespace BELVADOR.App.Controls;
@@ -41,6 +42,8 @@ public class Auth : ContentView
         if (AuthenticationPopupViewModel.SignIn(entryPin.Text, AccessRequirement.Either))
         {
             lblError.Text = "";
+            // A sign-in starts the PIN re-entry interval, as a sign-in at the PIN popup does.
+            Settings.PINReentryTime = DateTime.Now.ToUniversalTime().AddSeconds(Settings.PINReentryInterval);
             Autheticated = true;
             OnPropertyChanged(nameof(Autheticated));
         }
