@@ -23,6 +23,12 @@ namespace BELVADOR.Services
     {
         private static POSDatabase Db => App.App.Database;
 
+        /// <summary>
+        /// One table save at a time: DeviceLaunch starts an employee download that it does not await, and the
+        /// sign-in downloads the employees again; two replacements at once would leave both lists in the table.
+        /// </summary>
+        private static readonly object SaveLock = new();
+
         #region Progress and table checks
 
         /// <summary>
@@ -404,7 +410,7 @@ namespace BELVADOR.Services
                 {
                     var json = await GetAsync("reference/" + path + query);
                     rows = json == null ? null : JsonConvert.DeserializeObject<List<T>>(json);
-                    ok = rows != null && save(rows);
+                    lock (SaveLock) ok = rows != null && save(rows);
                 }
                 catch (Exception ex)
                 {
