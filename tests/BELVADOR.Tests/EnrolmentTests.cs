@@ -73,9 +73,10 @@ public sealed class SchemeServerFixture : IDisposable
 /// Device login, the reference download and the enrolment (J1, J3) against the scheme server stand-in.
 /// </summary>
 [Collection("app")]
-public class EnrolmentTests : IClassFixture<SchemeServerFixture>
+public class EnrolmentTests : IClassFixture<SchemeServerFixture>, IDisposable
 {
     private readonly SchemeServerFixture server;
+    private readonly Dictionary<PropertyInfo, object?> savedSettings;
 
     public EnrolmentTests(SchemeServerFixture server)
     {
@@ -83,8 +84,19 @@ public class EnrolmentTests : IClassFixture<SchemeServerFixture>
         _ = TestData.Window;
         // The enrolment page the app starts with loads the scheme settings (and their server) first.
         TestData.WaitFor(() => !string.IsNullOrEmpty(Settings.ServerIP));
+        // Login and enrolment rewrite the device's settings (server, id, secret, token, return point...): the
+        // other classes get them back as they were.
+        savedSettings = typeof(Settings).GetProperties(BindingFlags.Public | BindingFlags.Static)
+            .Where(p => p.CanRead && p.CanWrite).ToDictionary(p => p, p => p.GetValue(null));
         Settings.ServerIP = server.Url;
     }
+
+    public void Dispose() => PlatformServices.Invoke(() =>
+    {
+        foreach (var (property, value) in savedSettings)
+            property.SetValue(null, value);
+        SettingsService.SaveSettings();
+    });
 
     private static void UseSeededDevice(string secret = "eastvale-counter-secret")
     {
