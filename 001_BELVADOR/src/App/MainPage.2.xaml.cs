@@ -19,6 +19,8 @@ public partial class MainPage
     public MainPage()
     {
         InitializeComponent();
+        // The bag drop button is named by the state's vocabulary, as on DeviceLaunch.
+        labelBagdrop.Text = UI.Services.VocabularyServiceFactory.GetInstance().GetVocabularyForCurrentState().BagDrop.ToUpper();
         FrameCounterView.Content = new global::BELVADOR.Views.CounterView(CounterMode.Counter);
         FrameBagDropView.Content = new global::BELVADOR.Views.CounterView(CounterMode.BagDrop);
         FrameCollectView.Content = new global::BELVADOR.Views.CounterView(CounterMode.Collect);
