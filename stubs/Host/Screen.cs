@@ -230,6 +230,21 @@ public static class Screen
             case ListView l: l.SelectedItem = items[index]; l.NotifyRowTapped(index, null); break;
             default: throw new ArgumentException($"cannot pick in a {e.GetType().Name}");
         }
+        TapRow(e, items[index]);
+    }
+
+    /// <summary>A list's rows are never drawn here: a row whose template has a tap gesture is built for the item and tapped, as a finger on it would.</summary>
+    static void TapRow(Element list, object item)
+    {
+        var template = list switch { ItemsView i => i.ItemTemplate, ListView l => l.ItemTemplate, _ => null };
+        if (template is DataTemplateSelector selector) template = selector.SelectTemplate(item, list);
+        if (template?.CreateContent() is not { } content) return;
+        var row = content is ViewCell cell ? cell.View : content as View;
+        if (row == null) return;
+        row.BindingContext = item;
+        row.Parent = list;
+        var tapped = Tree(row).OfType<View>().FirstOrDefault(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
+        if (tapped != null) Tap(tapped);
     }
 
     /// <summary>Lets the UI thread run (timers, background work) while the printer tray is watched.</summary>

@@ -39,6 +39,11 @@ public class BasePopupPage : ContentPage
         set => SetValue(MarginProperty, value);
     }
 
+    /// <summary>Raised when the popup is closed (an overlay: another popup over it does not make it disappear).</summary>
+    public new event EventHandler Disappearing;
+
+    internal void RaiseDisappearing() => Disappearing?.Invoke(this, EventArgs.Empty);
+
     /// <summary>Completed with the popup's result when PopupAction.ClosePopup closes it.</summary>
     internal TaskCompletionSource<object> Result { get; set; }
 }

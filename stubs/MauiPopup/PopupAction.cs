@@ -25,6 +25,7 @@ public static class PopupAction
         if (navigation.ModalStack.LastOrDefault() is not BasePopupPage popup)
             return;
         await navigation.PopModalAsync(false);
+        popup.RaiseDisappearing();
         popup.Result?.TrySetResult(result);
     }
 
