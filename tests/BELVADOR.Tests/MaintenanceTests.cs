@@ -190,7 +190,8 @@ public class MaintenanceTests
 
         PlatformServices.Invoke(() => vm.ErrorOnlyPressedCommand.Execute(null));
         Assert.Contains(vm.LogList, line => line.Contains("Maintenance test error line"));
-        Assert.DoesNotContain(vm.LogList, line => line.StartsWith('2') && line.Contains("[INF]"));
+        // The code marks some information lines "[FTL]" on purpose (no internet access) so that they show here.
+        Assert.DoesNotContain(vm.LogList, line => line.StartsWith('2') && line.Contains("[INF]") && !line.Contains("[FTL]") && !line.Contains("[ERR]"));
     }
 
     [Fact]
