@@ -7,7 +7,8 @@ namespace BELVADOR.Views;
 
 /// <summary>
 /// MainPage's Settings panel: the receipt and label printer choice, saved with SaveSettings,
-/// and the setup wizard's settings listed by section (SettingList of SettingView).
+/// the log viewer, backup and restore of the data, and the setup wizard's settings listed by
+/// section (SettingList of SettingView).
 /// </summary>
 public partial class SettingsView : ContentView
 {
@@ -22,6 +23,7 @@ public partial class SettingsView : ContentView
     {
         entryReceiptPrinter.Text = Settings.SelectedReceiptPrinter;
         entryLabelPrinter.Text = Settings.SelectedLabelPrinter;
+        btnRestore.IsEnabled = DataBackupService.DoesBackupExist();
         listSettings.ItemsSource = SetupWizardService.GetWizardItems()
             .GroupBy(step => step.StepTitle)
             .Select(group =>
@@ -40,5 +42,24 @@ public partial class SettingsView : ContentView
         SettingsService.SaveSettings();
         ServiceLocator.Logger.Information("Printers saved: receipt {Receipt}, label {Label}", Settings.SelectedReceiptPrinter, Settings.SelectedLabelPrinter);
         ShowSettings();
+    }
+
+    private async void btnViewLog_Clicked(object sender, EventArgs e)
+    {
+        Settings.LastActiveTime = DateTime.Now.ToUniversalTime();
+        await ServiceLocator.PopupService.Display(new Popups.TextViewPopupView(ServiceLocator.LogManager.GetLatestLogFilePath()));
+    }
+
+    private void btnBackup_Clicked(object sender, EventArgs e)
+    {
+        Settings.LastActiveTime = DateTime.Now.ToUniversalTime();
+        lblBackup.Text = DataBackupService.BackupData() ? "Backup written" : "Backup failed";
+        btnRestore.IsEnabled = DataBackupService.DoesBackupExist();
+    }
+
+    private void btnRestore_Clicked(object sender, EventArgs e)
+    {
+        Settings.LastActiveTime = DateTime.Now.ToUniversalTime();
+        lblBackup.Text = DataBackupService.RestoreData(true) ? "Backup restored" : "Restore failed";
     }
 }
