@@ -2,16 +2,19 @@
 // A small working replacement, not the real service: it keeps every shipper unit, manifest, quantity and setting the
 // devices post, numbers each with the next Id, and serves them back from an Id on, so each device sees what the others
 // did. Lists are answered as the real service does, as a JSON string holding the JSON list. It listens on 127.0.0.1 only.
-// Usage: CoordinationService [port]   (8525 by default, the port the app adds to Settings.CoordinationServicesIPAddress)
+// Usage: CoordinationService [port] [address]   (8525 and 127.0.0.1 by default). The app always adds :8525 to
+// Settings.CoordinationServicesIPAddress unless the address holds ":8525", so a second service on one machine takes
+// another loopback address (e.g. 127.0.0.2) on port 8525 rather than another port.
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 
 var port = args.Length > 0 ? int.Parse(args[0]) : 8525;
+var address = args.Length > 1 ? System.Net.IPAddress.Parse(args[1]) : System.Net.IPAddress.Loopback;
 var store = new Store();
 
 var builder = WebApplication.CreateSlimBuilder();
-builder.WebHost.UseUrls($"http://127.0.0.1:{port}");
+builder.WebHost.UseUrls($"http://{address}:{port}");
 builder.Logging.SetMinimumLevel(LogLevel.Warning);
 var app = builder.Build();
 
@@ -50,7 +53,7 @@ app.MapPost(Api + "/ShippingUnitQuantity", (HttpRequest request) => Keep(request
 // Settings for every device ({Name, Type, Value} with Value "value|POS name|CS code"), as an administrator sets them.
 app.MapPost(Api + "/PostSetting", (HttpRequest request) => Keep(request, store.Settings));
 
-Console.WriteLine($"Coordination service stand-in listening on http://127.0.0.1:{port}/");
+Console.WriteLine($"Coordination service stand-in listening on http://{address}:{port}/");
 app.Run();
 
 /// <summary>What the devices posted, in the order received; each record gets the next Id of its list. One lock guards it.</summary>

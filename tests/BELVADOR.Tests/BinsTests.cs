@@ -1,3 +1,5 @@
+using System.Diagnostics;
+using System.Net.Sockets;
 using BELVADOR.Enum;
 using BELVADOR.Models.Sqlite;
 using BELVADOR.Models.SQLite.StaticData;
@@ -13,7 +15,8 @@ namespace BELVADOR.Tests;
 
 /// <summary>
 /// The bins screen: each job through its button and popup as a person does it, then the rules the
-/// jobs rest on. Coordination services are off, so only this device's database takes part.
+/// jobs rest on. Coordination services are off, so only this device's database takes part, except in the
+/// last test, which runs the local coordination service stand-in.
 /// </summary>
 [Collection("app")]
 public class BinsTests
@@ -191,5 +194,77 @@ public class BinsTests
         var bin = TestData.Db.GetShipperUnitByAssetId("BT-WEIGHT");
         Assert.Equal(25.00m, bin.ConvertedWeight);
         Assert.Equal(37.50m, bin.Weight);
+    }
+
+    [Fact]
+    public void LocalCoordinationServiceCarriesBinsBetweenDevices()
+    {
+        using var cs = new LocalCoordinationService();
+        var saved = (Settings.LocalCSEnabled, Settings.OnlineCSEnabled, Settings.CoordinationServicesEnabled, Settings.CoordinationServicesIPAddress,
+                     Settings.CoordinationServicesCode, Settings.POSName, Settings.LastShipperUnit, Settings.CoordinationServicesAvailable, Settings.SimulateOffline);
+        try
+        {
+            (Settings.LocalCSEnabled, Settings.OnlineCSEnabled, Settings.CoordinationServicesEnabled, Settings.SimulateOffline) = (true, false, true, false);
+            (Settings.CoordinationServicesIPAddress, Settings.CoordinationServicesCode) = (cs.Address, "12345678");
+            PlatformServices.Invoke(() => SyncCoordinationServiceDataService.ProcessCoordinationServices());
+
+            PlatformServices.InvokeAsync(() => ShipperUnitService.CreateShipperUnitAsync("BT-LAN-MINE", "10", 0, false, false, "", null));
+            Assert.Contains("BT-LAN-MINE", cs.ShipperUnits());
+
+            // Another device at the same return point posts a bin of its own.
+            Settings.POSName = "POS-OTHER";
+            SyncCoordinationServiceDataService.PutShipperUnit(new ShipperUnit { AssetId = "BT-LAN-THEIRS", State = (int)ShipperUnitState.Ready, EmptyWeight = 10, CreatedOn = DateTime.Now });
+            Settings.POSName = saved.POSName;
+
+            PlatformServices.Invoke(() => SyncCoordinationServiceDataService.ProcessCoordinationServices());
+            Assert.NotNull(TestData.Db.GetReadyShipperUnitByAssetId("BT-LAN-THEIRS"));
+        }
+        finally
+        {
+            (Settings.LocalCSEnabled, Settings.OnlineCSEnabled, Settings.CoordinationServicesEnabled, Settings.CoordinationServicesIPAddress,
+             Settings.CoordinationServicesCode, Settings.POSName, Settings.LastShipperUnit, Settings.CoordinationServicesAvailable, Settings.SimulateOffline) = saved;
+        }
+    }
+
+    /// <summary>
+    /// The stand-in of stubs/CoordinationService on port 8525 (the app always adds that port) of a loopback
+    /// address nobody else uses, so that several test runs can have their own at once.
+    /// </summary>
+    sealed class LocalCoordinationService : IDisposable
+    {
+        static readonly HttpClient Client = new() { Timeout = TimeSpan.FromSeconds(2) };
+        readonly Process _server;
+        public string Address { get; }
+
+        public LocalCoordinationService()
+        {
+            var root = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!File.Exists(Path.Combine(root!.FullName, "BELVADOR.sln"))) root = root.Parent;
+            var dll = Path.Combine(root.FullName, "stubs/CoordinationService/bin/Debug/net10.0/CoordinationService.dll");
+            Address = Enumerable.Range(0, 50).Select(_ => $"127.0.{Random.Shared.Next(1, 255)}.{Random.Shared.Next(2, 255)}").First(Free);
+            _server = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" 8525 {Address}") { UseShellExecute = false, RedirectStandardOutput = true });
+            var until = DateTime.Now.AddSeconds(30);
+            while (!Up())
+            {
+                if (DateTime.Now > until) throw new TimeoutException("The coordination service stand-in did not start.");
+                Thread.Sleep(200);
+            }
+        }
+
+        static bool Free(string address)
+        {
+            try { using var probe = new TcpListener(System.Net.IPAddress.Parse(address), 8525); probe.Start(); return true; }
+            catch (SocketException) { return false; }
+        }
+
+        bool Up()
+        {
+            try { return Client.GetAsync($"http://{Address}:8525/api/test_connection").Result.IsSuccessStatusCode; }
+            catch { return false; }
+        }
+
+        public string ShipperUnits() => Client.GetStringAsync($"http://{Address}:8525/api/ZALROVIO.POS.CoordinationService/GetShipperUnitsbyId/0").Result;
+
+        public void Dispose() { try { _server.Kill(true); } catch { } }
     }
 }
