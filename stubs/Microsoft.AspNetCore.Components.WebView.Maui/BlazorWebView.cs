@@ -26,8 +26,23 @@ namespace Microsoft.AspNetCore.Components.WebView.Maui
         protected override void OnParentChanged()
         {
             base.OnParentChanged();
+            HookPage();
+        }
+
+        // XAML adds the view to its grid before the grid is put on the page, so the page is found
+        // only once the page's window reaches the view.
+        protected override void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
+        {
+            base.OnPropertyChanged(propertyName);
+            if (propertyName == nameof(Window)) HookPage();
+        }
+
+        void HookPage()
+        {
+            var page = GetPage();
+            if (page == _page) return;
             if (_page != null) _page.Appearing -= Render;
-            _page = GetPage();
+            _page = page;
             if (_page != null) _page.Appearing += Render;
         }
 

@@ -108,8 +108,19 @@ namespace BELVADOR.Services
                 return Db.SaveList(list);
             }, retries);
 
-        public static Task<bool> GetProcessorsAsync(int retries = 0) =>
-            Download<Processor>("Processor", "processors", null, Db.SaveList, retries);
+        /// <summary>
+        /// The processors, then the material types each takes (which bins a manifest to it can
+        /// ship).
+        /// </summary>
+        public static async Task<bool> GetProcessorsAsync(int retries = 0)
+        {
+            var ok = await Download<Processor>("Processor", "processors", null, Db.SaveList, retries);
+            return ok && await Download<ProcessorMaterialType>("ProcessorMaterialType", "processor-material-types", null, list =>
+            {
+                Db.DeleteAllProcessorMaterialTypes();
+                return list.All(Db.SaveProcessorMaterialType);
+            }, retries);
+        }
 
         public static Task<bool> GetBagIssuesAsync(int retries = 0) =>
             Download<BagDropIssue>("BagDropIssue", "bag-issues", null, Db.SaveList, retries);
