@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Diagnostics;
 using System.Reflection;
 using BELVADOR.Enum;
 using BELVADOR.Models.Sqlite;
@@ -17,15 +16,39 @@ namespace BELVADOR.Tests;
 /// and its view model, as MainPage's Manifest frame shows them.
 /// </summary>
 [Collection("app")]
-public class ManifestTests
+public class ManifestTests : IClassFixture<SchemeServerFixture>, IDisposable
 {
     const string Crp = "CRP-1001";
+
+    /// <summary>The settings these tests set, restored after each test.</summary>
+    static readonly PropertyInfo[] Changed = new[]
+    {
+        nameof(Settings.ServerIP), nameof(Settings.ContainerReturnPoint), nameof(Settings.POSID), nameof(Settings.Secret),
+        nameof(Settings.SelectedDocumentPrinter), nameof(Settings.LocalCSEnabled), nameof(Settings.TransferManifestDerivationMethod),
+        nameof(Settings.ApplicationMainColor), nameof(Settings.ManifestCopies)
+    }.Select(n => typeof(Settings).GetProperty(n)!).ToArray();
+
+    readonly SchemeServerFixture server;
+    readonly object[] saved;
+
+    public ManifestTests(SchemeServerFixture server)
+    {
+        this.server = server;
+        _ = TestData.Window;
+        TestData.WaitFor(() => !string.IsNullOrEmpty(Settings.ServerIP));
+        saved = Changed.Select(p => p.GetValue(null)).ToArray();
+        Settings.ServerIP = server.Url;
+    }
+
+    public void Dispose()
+    {
+        for (var i = 0; i < Changed.Length; i++) Changed[i].SetValue(null, saved[i]);
+    }
 
     [Fact]
     public void CreateAndPrintShipsTheTickedClosedBins()
     {
         var db = Seed("MRF-CP", "Create Print Recovery", "P-CP", "MT-CP", "Create Print Glass");
-        SchemeServer.EnsureRunning();
         var bins = new[] { Bin("CP-BIN-1", "Create Print Glass", 12.5m), Bin("CP-BIN-2", "Create Print Glass", 7m) };
         var view = Open("Create Print Recovery");
 
@@ -45,7 +68,7 @@ public class ManifestTests
         Assert.DoesNotContain(db.GetShipperUnits(ShipperUnitState.Closed), u => u.AssetId.StartsWith("CP-BIN"));
         TestData.WaitFor(() => Ui(() => TestData.Page) is BlazorPopupView);
         TestData.WaitFor(() => Printed(id) == 2);
-        TestData.WaitFor(() => SchemeServer.Uploads("manifests").Contains(id));
+        TestData.WaitFor(() => Uploads("manifests").Contains(id));
         Close();
     }
 
@@ -174,7 +197,7 @@ public class ManifestTests
         Settings.LocalCSEnabled = false;
         Settings.TransferManifestDerivationMethod = 0;
         if (string.IsNullOrEmpty(Settings.ApplicationMainColor)) Settings.ApplicationMainColor = "#2ab67c";
-        db.SaveList(new List<ContainerReturnPoint62> { new() { id = Crp, name = "Eastvale Return Point", addressLine1 = "1 Depot Road", suburb = "Eastvale", postCode = "6999", supplierNumber = "S-1001" } });
+        db.SaveList(new List<ContainerReturnPoint62> { new() { id = Crp, name = "Eastvale Return Point", addressLine1 = "1 Depot Road", suburb = "Eastvale", postCode = "6999", supplierNumber = "S-1001", status = "Active" } });
         db.SaveProcessor(new Processor { id = processorId, name = processorName, supplierNumber = supplierNumber, addressLine1 = "9 " + processorName, postCode = "6997" });
         db.SaveCarrier(new Carrier { id = "CAR-" + processorId, name = "Haulage for " + processorName, supplierNumber = supplierNumber });
         db.SaveList(new List<MaterialType> { new() { id = materialId, name = materialName } });
@@ -258,40 +281,11 @@ public class ManifestTests
             .Invoke(tap, new object[] { row, null });
     }
 
-    /// <summary>The scheme server stand-in at Settings.ServerIP, started from stubs/SchemeServer when it is not up.</summary>
-    static class SchemeServer
+    /// <summary>What the scheme server stand-in was sent, of one kind.</summary>
+    string Uploads(string kind)
     {
-        static readonly HttpClient Client = new() { Timeout = TimeSpan.FromSeconds(2) };
-        static Process _server;
-
-        public static string Uploads(string kind)
-        {
-            try { return Client.GetStringAsync(Settings.ServerIP + "uploads?kind=" + kind).Result; }
-            catch { return string.Empty; }
-        }
-
-        public static void EnsureRunning()
-        {
-            if (Up()) return;
-            var root = new DirectoryInfo(AppContext.BaseDirectory);
-            while (root != null && !File.Exists(Path.Combine(root.FullName, "BELVADOR.sln"))) root = root.Parent;
-            _server = Process.Start(new ProcessStartInfo("dotnet", "run --project stubs/SchemeServer/SchemeServer.csproj")
-            {
-                WorkingDirectory = root!.FullName, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
-            });
-            AppDomain.CurrentDomain.ProcessExit += (_, _) => { try { _server.Kill(true); } catch { } };
-            var until = DateTime.Now.AddSeconds(90);
-            while (!Up())
-            {
-                if (DateTime.Now > until) throw new TimeoutException("The scheme server stand-in did not start.");
-                Thread.Sleep(500);
-            }
-        }
-
-        static bool Up()
-        {
-            try { return Client.GetAsync(Settings.ServerIP + "uploads").Result.IsSuccessStatusCode; }
-            catch { return false; }
-        }
+        using var client = new HttpClient { Timeout = TimeSpan.FromSeconds(2) };
+        try { return client.GetStringAsync(server.Url + "uploads?kind=" + kind).Result; }
+        catch { return string.Empty; }
     }
 }
