@@ -7,9 +7,9 @@ namespace BELVADOR.App.UI.Pages;
 
 /// <summary>
 /// The Razor page BlazorPopupView's web view renders (root component "#app"): it shows the
-/// document HTML the popup put in the BlazorInjector and, once shown, prints it on the document
-/// printer. The desktop manifest HTML holds one copy, so it is printed once per ManifestCopies;
-/// elsewhere the copies are already in the HTML.
+/// document HTML the popup put in the BlazorInjector and, once shown, prints it through the app's
+/// document print service (the selected document printer). The desktop manifest HTML holds one
+/// copy, so it is printed once per ManifestCopies; elsewhere the copies are already in the HTML.
 /// </summary>
 public class Counter : ComponentBase
 {
@@ -34,7 +34,7 @@ public class Counter : ComponentBase
             int copies = DeviceInfo.Idiom == DeviceIdiom.Desktop ? Settings.ManifestCopies : 1;
             for (int i = 0; i < copies; i++)
             {
-                WindowsPrinterService.PrintDocument(html, Settings.SelectedDocumentPrinter, "Manifest");
+                ServiceLocator.GetService<BELVADOR.Models.Interfaces.IPrintService>().Print(html);
             }
             ServiceLocator.Logger.Information("Manifest printed, {Copies} copies", copies);
         }
