@@ -23,11 +23,12 @@ public class ReportsTests : IDisposable
 {
     private const string Printer = "Reports Printer";
     private const string Glass = "RT Glass";
-    private const string MemberA = "C10000001";
-    private const string MemberB = "C10000002";
+    private const string MemberA = "C10000081";
+    private const string MemberB = "C10000082";
     private static bool seeded;
     private static Recorded recorded;
-    private readonly string savedPrinter;
+    private readonly string savedPrinter, savedServer;
+    private readonly DateTime savedPinReentry;
 
     /// <summary>
     /// The two transactions, the figures the summaries showed before them (by mode: the newest
@@ -43,16 +44,40 @@ public class ReportsTests : IDisposable
     public ReportsTests()
     {
         _ = TestData.Window;
-        savedPrinter = PlatformServices.Invoke(() => Settings.SelectedReceiptPrinter);
+        (savedPrinter, savedServer, savedPinReentry) = PlatformServices.Invoke(() => (Settings.SelectedReceiptPrinter, Settings.ServerIP, Settings.PINReentryTime));
         PlatformServices.Invoke(Seed);
-        PlatformServices.Invoke(() => Settings.SelectedReceiptPrinter = Printer);
+        PlatformServices.Invoke(() =>
+        {
+            Settings.SelectedReceiptPrinter = Printer;
+            // The dashboard downloads the POS configuration after each refund, which may change the
+            // receipt message between a receipt and its reprint: no server answers here. The operator
+            // is at work, so the PIN does not come up over the screen.
+            Settings.ServerIP = NoServer();
+            Settings.PINReentryTime = DateTime.Now.ToUniversalTime().AddHours(1);
+            Settings.LastActiveTime = DateTime.Now.ToUniversalTime();
+        });
     }
 
-    public void Dispose() => PlatformServices.Invoke(() => Settings.SelectedReceiptPrinter = savedPrinter);
+    public void Dispose() => PlatformServices.Invoke(() =>
+    {
+        Settings.SelectedReceiptPrinter = savedPrinter;
+        Settings.ServerIP = savedServer;
+        Settings.PINReentryTime = savedPinReentry;
+    });
+
+    /// <summary>The scheme server's address on a free port, where nothing listens.</summary>
+    private static string NoServer()
+    {
+        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return new UriBuilder(Settings.ServerIP) { Port = port }.Uri.ToString();
+    }
 
     /// <summary>
     /// The scheme settings, the return point, a glass material type with an active bin, and two
-    /// members (the first GST registered).
+    /// members (the first GST registered) whose ids the scheme server's customer download does not hold.
     /// </summary>
     private static void Seed()
     {
