@@ -103,12 +103,17 @@ public class CounterTests
             : new List<string>();
     }
 
-    /// <summary>The message of the confirmation popup on top, after which it is closed.</summary>
+    /// <summary>
+    /// The message of the confirmation popup the counter showed, after which it is closed with
+    /// whatever opened over it (the app's PIN timer may put its PIN entry on top meanwhile).
+    /// </summary>
     private static string PopupMessage()
     {
-        TestData.WaitFor(() => PlatformServices.Invoke(() => TestData.Page) is ConfirmationPopupView);
-        var text = PlatformServices.Invoke(() => ((ConfirmationPopupViewModel)TestData.Page.BindingContext).Heading);
-        PlatformServices.InvokeAsync(() => ServiceLocator.PopupService.Close());
+        ConfirmationPopupView popup = null;
+        TestData.WaitFor(() => (popup = PlatformServices.Invoke(() => TestData.Window.Navigation.ModalStack.OfType<ConfirmationPopupView>().LastOrDefault())) != null);
+        var text = PlatformServices.Invoke(() => ((ConfirmationPopupViewModel)popup.BindingContext).Heading);
+        while (PlatformServices.Invoke(() => TestData.Window.Navigation.ModalStack.Contains(popup)))
+            PlatformServices.InvokeAsync(() => ServiceLocator.PopupService.Close());
         return text;
     }
 

@@ -8,13 +8,15 @@ namespace BELVADOR.ViewModels;
 /// </summary>
 public class YesNoPopupViewModel : BaseViewModel
 {
-    public string Heading { get; set; }
-    public string SubHeading { get; set; }
-    public string SubHeading1 { get; set; }
-    public string SubHeading2 { get; set; }
-    public string Image { get; set; }
-    public string YesButtonText { get; set; }
-    public string NoButtonText { get; set; }
+    // The view sets these after the XAML has bound them, so each one tells the view it changed.
+    private string heading, subHeading, subHeading1, subHeading2, image, yesButtonText, noButtonText;
+    public string Heading { get => heading; set { heading = value; OnPropertyChanged(); } }
+    public string SubHeading { get => subHeading; set { subHeading = value; OnPropertyChanged(); } }
+    public string SubHeading1 { get => subHeading1; set { subHeading1 = value; OnPropertyChanged(); } }
+    public string SubHeading2 { get => subHeading2; set { subHeading2 = value; OnPropertyChanged(); } }
+    public string Image { get => image; set { image = value; OnPropertyChanged(); } }
+    public string YesButtonText { get => yesButtonText; set { yesButtonText = value; OnPropertyChanged(); } }
+    public string NoButtonText { get => noButtonText; set { noButtonText = value; OnPropertyChanged(); } }
     public bool NoPressed { get; private set; }
 
     public ICommand YesCommandPressed { get; }
