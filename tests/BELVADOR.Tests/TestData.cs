@@ -32,6 +32,10 @@ public static class TestData
                 FirstPage = PlatformServices.Invoke(() => Page).GetType();
                 BELVADOR.Services.SyncReferenceDataService.CheckReferenceData();
             }
+            // The app's PIN lock (idle timeout, re-entry interval) would cover the screens a test
+            // drives; each test class starts with it an hour away (a PIN test sets its own times).
+            BELVADOR.Setting.Settings.LastActiveTime = DateTime.Now.ToUniversalTime();
+            BELVADOR.Setting.Settings.PINReentryTime = DateTime.Now.ToUniversalTime().AddHours(1);
             return _window;
         }
     }
