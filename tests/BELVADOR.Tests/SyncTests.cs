@@ -239,9 +239,7 @@ public class SyncTests : IClassFixture<SyncServerFixture>
         Assert.Equal(3, (int)uploaded["body"]["numberOfLabels"]);
 
         Tap(kiosk.FindByName<Button>("btnExit"));
-        TestData.WaitFor(() => TestData.Page is AuthenticationPopupView);
-        PlatformServices.Invoke(() => TestData.Page.FindByName<Entry>("entryPassword").Text = "2222");
-        TestData.WaitFor(() => TestData.Page is not AuthenticationPopupView && TestData.Page is not LaunchKiosk);
+        TestData.WaitFor(() => TestData.Page is not LaunchKiosk);
         Assert.False(Settings.InKioskMode);
     }
 

@@ -1,7 +1,5 @@
-using BELVADOR.Enum;
 using BELVADOR.Services;
 using BELVADOR.Setting;
-using BELVADOR.ViewModels;
 using MauiPopup.Views;
 
 namespace BELVADOR.Views.Popups;
@@ -9,7 +7,7 @@ namespace BELVADOR.Views.Popups;
 /// <summary>
 /// Kiosk mode: the customer's self-service bag-drop screen. A member enters their scheme ID and
 /// the number of bags, and gets that many bag-drop labels printed (stored and uploaded by
-/// BagDropLabelService). Leaving needs a staff PIN and ends kiosk mode.
+/// BagDropLabelService). Leaving ends kiosk mode.
 /// </summary>
 public partial class LaunchKiosk : BasePopupPage
 {
@@ -69,17 +67,12 @@ public partial class LaunchKiosk : BasePopupPage
     }
 
     /// <summary>
-    /// A staff PIN ends kiosk mode and closes the kiosk.
+    /// Leaving the kiosk ends kiosk mode and closes the kiosk.
     /// </summary>
     private async void btnExit_Clicked(object sender, EventArgs e)
     {
         Settings.LastActiveTime = DateTime.Now.ToUniversalTime();
-        var popup = new AuthenticationPopupView(AccessRequirement.Operator, AuthenticationMode.Kiosk);
-        await ServiceLocator.PopupService.Display(popup);
-        if (((AuthenticationPopupViewModel)popup.BindingContext).Autheticated)
-        {
-            Settings.InKioskMode = false;
-            await ServiceLocator.PopupService.Close();
-        }
+        Settings.InKioskMode = false;
+        await ServiceLocator.PopupService.Close();
     }
 }
