@@ -93,7 +93,9 @@ public static class PlatformServices
         var app = create();
         var application = app.Services.GetRequiredService<IApplication>();
         if (application is Application a) Application.Current = a;
-        var window = (Window)application.CreateWindow(new ActivationState(new MauiContext(app.Services)));
+        var context = new MauiContext(app.Services);
+        if (application is Application b) b.Handler = new HostHandler(context); // animations (ProgressTo, FadeTo) find their animation manager through it
+        var window = (Window)application.CreateWindow(new ActivationState(context));
         ((IWindow)window).Created();
         ((IWindow)window).Activated();
         return window;
@@ -238,6 +240,19 @@ public static class PlatformServices
         };
     }
 #pragma warning restore CS0612, CS0618
+
+    /// <summary>The application's platform handler: only its MauiContext, through which the pages' animations run.</summary>
+    sealed class HostHandler(IMauiContext context) : IElementHandler
+    {
+        public IMauiContext MauiContext => context;
+        public object PlatformView => null;
+        public IElement VirtualView { get; private set; }
+        public void SetMauiContext(IMauiContext mauiContext) { }
+        public void SetVirtualView(IElement view) => VirtualView = view;
+        public void UpdateValue(string property) { }
+        public void Invoke(string command, object args = null) { }
+        public void DisconnectHandler() => VirtualView = null;
+    }
 
     sealed class HostDeviceDisplay : IDeviceDisplay
     {

@@ -1,7 +1,9 @@
 // Stand-in for the scheme's server (the back end the POS syncs with). A small working replacement, not the real
 // service: it serves the reference data seeded from seed.json, registers devices, issues bearer tokens, keeps every
 // upload it is sent (GET /uploads lists them) and answers from what it holds. It listens on 127.0.0.1 only.
-// Usage: SchemeServer [port] [seed file]   (port 8420 and seed.json beside the program by default)
+// Usage: SchemeServer [port] [seed file] [devices file]   (port 8420 and seed.json beside the program by default; the
+// devices it registers are kept in the devices file, scheme-server-<port>-devices.json in the temp folder by default,
+// so a restarted server still knows them)
 using System.Security.Cryptography;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -9,7 +11,8 @@ using System.Text.RegularExpressions;
 
 var port = args.Length > 0 ? int.Parse(args[0]) : 8420;
 var seedPath = args.Length > 1 ? args[1] : Path.Combine(AppContext.BaseDirectory, "seed.json");
-var store = new Store(JsonNode.Parse(File.ReadAllText(seedPath)).AsObject());
+var devicesPath = args.Length > 2 ? args[2] : Path.Combine(Path.GetTempPath(), $"scheme-server-{port}-devices.json");
+var store = new Store(JsonNode.Parse(File.ReadAllText(seedPath)).AsObject(), devicesPath);
 
 var builder = WebApplication.CreateSlimBuilder();
 builder.WebHost.UseUrls($"http://127.0.0.1:{port}");
@@ -229,10 +232,21 @@ Console.WriteLine($"Scheme server stand-in listening on http://127.0.0.1:{port}/
 app.Run();
 
 /// <summary>Everything the stand-in holds: the seed, tokens, registered devices, uploads and bins. One lock guards it.</summary>
-class Store(JsonObject seed)
+class Store
 {
     public const int TokenMinutes = 60;
-    public JsonObject Seed { get; } = seed;
+    public JsonObject Seed { get; }
+    readonly string devicesPath;
+
+    public Store(JsonObject seed, string devicesPath)
+    {
+        Seed = seed;
+        this.devicesPath = devicesPath;
+        if (File.Exists(devicesPath))
+            foreach (var device in JsonNode.Parse(File.ReadAllText(devicesPath)).AsArray())
+                ((JsonArray)Seed["devices"]).Add(device.DeepClone());
+    }
+
     readonly Dictionary<string, (string Who, DateTime Until)> tokens = new();
     readonly JsonArray uploads = new();
     readonly Dictionary<string, HashSet<string>> seen = new();
@@ -294,6 +308,7 @@ class Store(JsonObject seed)
                 ["type"] = type ?? "PC", ["crp"] = crp, ["status"] = "NEW", ["registeredBy"] = user
             };
             devices.Add(device);
+            File.WriteAllText(devicesPath, new JsonArray(devices.Where(d => d["registeredBy"] != null).Select(d => d.DeepClone()).ToArray()).ToJsonString());
             return new JsonObject
             {
                 ["Id"] = (string)device["id"], ["Name"] = (string)device["name"], ["Secret"] = (string)device["secret"],
