@@ -25,11 +25,12 @@ public class ManifestTests : IClassFixture<SchemeServerFixture>, IDisposable
     {
         nameof(Settings.ServerIP), nameof(Settings.ContainerReturnPoint), nameof(Settings.POSID), nameof(Settings.Secret),
         nameof(Settings.SelectedDocumentPrinter), nameof(Settings.LocalCSEnabled), nameof(Settings.TransferManifestDerivationMethod),
-        nameof(Settings.ApplicationMainColor), nameof(Settings.ManifestCopies)
+        nameof(Settings.ApplicationMainColor), nameof(Settings.ManifestCopies), nameof(Settings.SimulateOffline)
     }.Select(n => typeof(Settings).GetProperty(n)!).ToArray();
 
     readonly SchemeServerFixture server;
     readonly object[] saved;
+    readonly ContainerReturnPoint62 savedReturnPoint;
 
     public ManifestTests(SchemeServerFixture server)
     {
@@ -37,12 +38,18 @@ public class ManifestTests : IClassFixture<SchemeServerFixture>, IDisposable
         _ = TestData.Window;
         TestData.WaitFor(() => !string.IsNullOrEmpty(Settings.ServerIP));
         saved = Changed.Select(p => p.GetValue(null)).ToArray();
+        savedReturnPoint = TestData.Db.GetContainerReturnPoint(Crp);
         Settings.ServerIP = server.Url;
     }
 
     public void Dispose()
     {
         for (var i = 0; i < Changed.Length; i++) Changed[i].SetValue(null, saved[i]);
+        if (savedReturnPoint != null)
+        {
+            TestData.Db.DeleteContainerReturnPoint(Crp);
+            TestData.Db.SaveList(new List<ContainerReturnPoint62> { savedReturnPoint });
+        }
     }
 
     [Fact]
@@ -196,7 +203,11 @@ public class ManifestTests : IClassFixture<SchemeServerFixture>, IDisposable
         Settings.SelectedDocumentPrinter = "Manifest Printer";
         Settings.LocalCSEnabled = false;
         Settings.TransferManifestDerivationMethod = 0;
+        Settings.SimulateOffline = false;
         if (string.IsNullOrEmpty(Settings.ApplicationMainColor)) Settings.ApplicationMainColor = "#2ab67c";
+        // SaveList keeps an existing row's supplier number, so a return point another class saved
+        // without one is replaced whole.
+        db.DeleteContainerReturnPoint(Crp);
         db.SaveList(new List<ContainerReturnPoint62> { new() { id = Crp, name = "Eastvale Return Point", addressLine1 = "1 Depot Road", suburb = "Eastvale", postCode = "6999", supplierNumber = "S-1001", status = "Active" } });
         db.SaveProcessor(new Processor { id = processorId, name = processorName, supplierNumber = supplierNumber, addressLine1 = "9 " + processorName, postCode = "6997" });
         db.SaveCarrier(new Carrier { id = "CAR-" + processorId, name = "Haulage for " + processorName, supplierNumber = supplierNumber });
