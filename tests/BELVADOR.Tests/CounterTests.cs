@@ -18,7 +18,7 @@ namespace BELVADOR.Tests;
 /// Confirm &amp; pay; then the rules they rest on.
 /// </summary>
 [Collection("app")]
-public class CounterTests
+public class CounterTests : IDisposable
 {
     private const string Printer = "Counter Receipt Printer";
     private const string Pet = "CT PET";
@@ -26,12 +26,17 @@ public class CounterTests
     private const string Member = "C12345678";
     private const string CollectMember = "C87654321";
     private static bool seeded;
+    private readonly bool savedOffline;
 
     public CounterTests()
     {
         _ = TestData.Window;
+        savedOffline = Settings.SimulateOffline;
+        Settings.SimulateOffline = true;
         PlatformServices.Invoke(Seed);
     }
+
+    public void Dispose() => Settings.SimulateOffline = savedOffline;
 
     /// <summary>
     /// The scheme settings, a return point, two material types each with an active bin, the
@@ -47,7 +52,6 @@ public class CounterTests
         Settings.CutterOption = "Manual";
         Settings.CurrentEmployeeName = "Operator";
         Settings.POSName = "POS-1001-01";
-        Settings.SimulateOffline = true;
 
         var db = TestData.Db;
         db.SaveList(new List<ContainerReturnPoint62> { new() { id = "CRP-1001", name = "Eastvale Return Point", addressLine1 = "1 Main St", suburb = "Eastvale", stateName = "WA", postCode = "6000", phoneNumber = "0800 000", abn = "11 111 111 111", status = "Active" } });

@@ -29,6 +29,7 @@ public class ReportsTests : IDisposable
     private static Recorded recorded;
     private readonly string savedPrinter, savedServer;
     private readonly DateTime savedPinReentry;
+    private readonly bool savedOffline;
 
     /// <summary>
     /// The two transactions, the figures the summaries showed before them (by mode: the newest
@@ -44,11 +45,12 @@ public class ReportsTests : IDisposable
     public ReportsTests()
     {
         _ = TestData.Window;
-        (savedPrinter, savedServer, savedPinReentry) = PlatformServices.Invoke(() => (Settings.SelectedReceiptPrinter, Settings.ServerIP, Settings.PINReentryTime));
+        (savedPrinter, savedServer, savedPinReentry, savedOffline) = PlatformServices.Invoke(() => (Settings.SelectedReceiptPrinter, Settings.ServerIP, Settings.PINReentryTime, Settings.SimulateOffline));
         PlatformServices.Invoke(Seed);
         PlatformServices.Invoke(() =>
         {
             Settings.SelectedReceiptPrinter = Printer;
+            Settings.SimulateOffline = true;
             // The dashboard downloads the POS configuration after each refund, which may change the
             // receipt message between a receipt and its reprint: no server answers here. The operator
             // is at work, so the PIN does not come up over the screen.
@@ -62,6 +64,7 @@ public class ReportsTests : IDisposable
     {
         Settings.SelectedReceiptPrinter = savedPrinter;
         Settings.ServerIP = savedServer;
+        Settings.SimulateOffline = savedOffline;
         Settings.PINReentryTime = savedPinReentry;
     });
 
@@ -88,7 +91,6 @@ public class ReportsTests : IDisposable
         Settings.CutterOption = "Manual";
         Settings.CurrentEmployeeName = "Operator";
         Settings.POSName = "POS-1001-01";
-        Settings.SimulateOffline = true;
 
         var db = TestData.Db;
         db.SaveList(new List<ContainerReturnPoint62> { new() { id = "CRP-1001", name = "Eastvale Return Point", addressLine1 = "1 Main St", suburb = "Eastvale", stateName = "WA", postCode = "6000", phoneNumber = "0800 000", abn = "11 111 111 111", status = "Active" } });

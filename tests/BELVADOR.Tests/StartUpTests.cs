@@ -63,6 +63,7 @@ public class StartUpTests
     public void SettingsRoundTripThroughTheSettingsTable()
     {
         _ = TestData.Window;
+        var (printer, copies) = (Settings.SelectedReceiptPrinter, Settings.ManifestCopies);
         Settings.SelectedReceiptPrinter = "Counter receipts";
         Settings.ManifestCopies = 3;
         SettingsService.SaveSettings();
@@ -73,5 +74,7 @@ public class StartUpTests
 
         Assert.Equal("Counter receipts", Settings.SelectedReceiptPrinter);
         Assert.Equal(3, Settings.ManifestCopies);
+        (Settings.SelectedReceiptPrinter, Settings.ManifestCopies) = (printer, copies);
+        SettingsService.SaveSettings();
     }
 }
