@@ -37,7 +37,7 @@ public sealed class SchemeServerFixture : IDisposable
 
         process = Process.Start(new ProcessStartInfo("dotnet")
         {
-            ArgumentList = { "run", "--project", Path.Combine(folder, "SchemeServer.csproj"), "--no-launch-profile", "--", port.ToString(), Path.Combine(folder, "seed.json") },
+            ArgumentList = { "run", "--no-build", "--project", Path.Combine(folder, "SchemeServer.csproj"), "--no-launch-profile", "--", port.ToString(), Path.Combine(folder, "seed.json") },
             RedirectStandardOutput = true,
             RedirectStandardError = true,
             UseShellExecute = false
