@@ -21,6 +21,8 @@ public static class PopupAction
     /// <summary>Pops the popup on top of the current window and completes its DisplayPopup with the result.</summary>
     public static async Task ClosePopup(object result = null)
     {
+        // A platform closes the popup after the caller's own work has run, not inside the call.
+        await Task.Yield();
         var navigation = Navigation();
         if (navigation.ModalStack.LastOrDefault() is not BasePopupPage popup)
             return;
