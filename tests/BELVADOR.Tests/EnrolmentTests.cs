@@ -13,63 +13,6 @@ using Microsoft.Maui.Controls;
 namespace BELVADOR.Tests;
 
 /// <summary>
-/// Runs the scheme server stand-in (stubs/SchemeServer with its seed file) on a free port for the tests of this
-/// class; the app reaches it through Settings.ServerIP.
-/// </summary>
-public sealed class SchemeServerFixture : IDisposable
-{
-    private readonly Process process;
-
-    public string Url { get; }
-
-    public SchemeServerFixture()
-    {
-        var root = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(root, "BELVADOR.sln")))
-            root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar)) ?? throw new InvalidOperationException("BELVADOR.sln not found");
-        var folder = Path.Combine(root, "stubs", "SchemeServer");
-
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        Url = $"http://127.0.0.1:{port}/";
-
-        process = Process.Start(new ProcessStartInfo("dotnet")
-        {
-            ArgumentList = { "run", "--no-build", "--project", Path.Combine(folder, "SchemeServer.csproj"), "--no-launch-profile", "--", port.ToString(), Path.Combine(folder, "seed.json") },
-            RedirectStandardOutput = true,
-            RedirectStandardError = true,
-            UseShellExecute = false
-        })!;
-        process.OutputDataReceived += (_, _) => { };
-        process.ErrorDataReceived += (_, _) => { };
-        process.BeginOutputReadLine();
-        process.BeginErrorReadLine();
-
-        using var http = new HttpClient { Timeout = TimeSpan.FromSeconds(2) };
-        var until = DateTime.Now.AddMinutes(3);
-        while (true)
-        {
-            try
-            {
-                if (http.GetAsync(Url + "uploads?kind=none").Result.IsSuccessStatusCode) break;
-            }
-            catch (Exception) when (DateTime.Now < until && !process.HasExited)
-            {
-                Thread.Sleep(250);
-            }
-        }
-    }
-
-    public void Dispose()
-    {
-        if (!process.HasExited) process.Kill(entireProcessTree: true);
-        process.Dispose();
-    }
-}
-
-/// <summary>
 /// Device login, the reference download and the enrolment (J1, J3) against the scheme server stand-in.
 /// </summary>
 [Collection("app")]
