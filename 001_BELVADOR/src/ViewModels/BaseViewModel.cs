@@ -23,23 +23,7 @@ namespace BELVADOR.ViewModels
         /// <summary>
         /// "6.1.0" gives 6100; anything that is not three numbers gives 0.
         /// </summary>
-        public int VersionValue(string VersionString)
-        {
-            try
-            {
-                string[] VersionArray = VersionString.Split('.');
-                if (VersionArray.Length == 3)
-                {
-                    return (Convert.ToInt32(VersionArray[0]) * 1000) + (Convert.ToInt32(VersionArray[1]) * 100) + Convert.ToInt32(VersionArray[2]);
-                }
-                return 0;
-            }
-            catch (Exception ex)
-            {
-                ServiceLocator.Logger.Error(ex, "VersionValue method failed");
-                return 0;
-            }
-        }
+        public int VersionValue(string VersionString) => SyncTransactionService.VersionValue(VersionString);
 
         public void ShowUserError(string title, string message, string button)
         {
