@@ -15,12 +15,6 @@ public static class WindowsPrinterService
     public static string PrinterFolder => Path.Combine(BELVADOR.Stubs.PlatformServices.DataFolder
         ?? Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "printer");
 
-    /// <summary>Names of the printers the spooler has (the folders present), sorted.</summary>
-    public static List<string> GetPrinterNames() =>
-        Directory.Exists(PrinterFolder)
-            ? Directory.GetDirectories(PrinterFolder).Select(Path.GetFileName).Order().ToList()
-            : new List<string>();
-
     /// <summary>True when a document can be spooled to the named printer.</summary>
     public static bool CheckPrinter(string name)
     {

@@ -181,16 +181,6 @@ app.MapPost("/devices/{crp}/logs/{posId}", async (HttpContext ctx, string crp, s
     store.Keep("log", ctx.Request.Path, who, new JsonObject { ["name"] = name, ["length"] = text.Length, ["text"] = text });
     return Empty();
 });
-foreach (var path in new[] { "/agreements/{schemeId}/agreement", "/posapi/agreements/{schemeId}/agreement" })
-    app.MapPost(path, async (HttpContext ctx, string schemeId) =>
-    {
-        var who = Caller(ctx);
-        if (who == null) return Refused(ctx);
-        var body = await ReadBody(ctx.Request);
-        store.Keep("agreement", ctx.Request.Path, who, body);
-        store.Upsert("agreements", "id", body as JsonObject);
-        return Empty();
-    });
 
 // ---- online coordination of bins (base: OcsServerUrl, e.g. ServerIP + "ocs/") ----
 app.MapGet("/ocs/{crp}/bins", (HttpContext ctx, string crp, DateTime? since) =>
@@ -339,20 +329,6 @@ class Store
     public JsonNode Find(string table, string field, string value)
     {
         lock (gate) return (Seed["reference"][table] as JsonArray)?.FirstOrDefault(r => Same(r[field], value));
-    }
-
-    public void Upsert(string table, string key, JsonObject row)
-    {
-        if (row == null || row[key] == null) return;
-        lock (gate)
-        {
-            var rows = (JsonArray)Seed["reference"][table];
-            var old = rows.FirstOrDefault(r => Same(r[key], (string)row[key]));
-            if (old != null) rows.Remove(old);
-            var copy = (JsonObject)row.DeepClone();
-            copy[DateField(table)] = DateTime.UtcNow.ToString("s");
-            rows.Add(copy);
-        }
     }
 
     public void Keep(string kind, string path, string who, JsonNode body)

@@ -131,12 +131,9 @@ namespace BELVADOR.ViewModels
             }
         }
 
-        /// <summary>The caller's description of a bin, its image and the texts shown once updated.</summary>
+        /// <summary>The caller's description of a bin and its image.</summary>
         public string Description { get; private set; }
         public string Image { get; private set; }
-        public string UpdatedMessage { get; private set; }
-        public string UpdatedSubHeading { get; private set; }
-        public string DoneButtonText { get; private set; }
 
         public ICommand UpdatePressedCommand { get; private set; }
         public ICommand WeightreturnCommand { get; private set; }
@@ -151,9 +148,6 @@ namespace BELVADOR.ViewModels
             Description = description;
             ButtonText = buttonText;
             Image = image;
-            UpdatedMessage = updatedMessage;
-            UpdatedSubHeading = updatedSubHeading;
-            DoneButtonText = doneButtonText;
             ShowRecreateBin = Settings.RMVBinsEnabled;
 
             _StoredBin = bin;

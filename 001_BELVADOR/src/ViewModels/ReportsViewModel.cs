@@ -81,8 +81,6 @@ namespace BELVADOR.ViewModels
         /// </summary>
         public DateTime SelectedDay { get; private set; }
 
-        public DailyTransactionDetails SelectedTransaction { get; private set; }
-
         public string MemberIdText => Settings.MemberIdText;
 
         public string AgreementIdText => "Agreement ID";
@@ -431,7 +429,6 @@ namespace BELVADOR.ViewModels
 
         public void SelectTransaction(DailyTransactionDetails transaction)
         {
-            SelectedTransaction = transaction;
             ServiceLocator.Logger.Information("Reports: transaction {TransactionId} selected", transaction?.TransactionId);
         }
 
