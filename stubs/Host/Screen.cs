@@ -13,7 +13,7 @@ namespace BELVADOR.Host;
 
 public static class Screen
 {
-    const string Help = "commands: show | tap NAME | type NAME TEXT | enter NAME | pick NAME ITEM | check NAME | scan CODE | net Internet|None|Local | wait SECONDS | quit";
+    const string Help = "commands: show | tap NAME | type NAME TEXT | enter NAME | pick NAME ITEM | press LIST BUTTON ITEM | check NAME | scan CODE | net Internet|None|Local | wait SECONDS | quit";
     static Window _window;
     static readonly Dictionary<string, DateTime> Printed = new();
 
@@ -66,6 +66,7 @@ public static class Screen
             case "type" when e is InputView input: input.Text = rest ?? ""; break;
             case "enter" when e is Entry entry: entry.SendCompleted(); break;
             case "pick": Pick(e, rest ?? ""); break;
+            case "press": Press(e, rest ?? ""); break;
             case "check" when e is CheckBox box: box.IsChecked = !box.IsChecked; break;
             case "check" when e is Switch toggle: toggle.IsToggled = !toggle.IsToggled; break;
             case "check" when e is RadioButton radio: radio.IsChecked = true; break;
@@ -219,10 +220,7 @@ public static class Screen
     static void Pick(Element e, string wanted)
     {
         var items = Items(e);
-        var index = items.FindIndex(i => ItemText(i) == wanted);
-        if (index < 0) index = items.FindIndex(i => string.Equals(ItemText(i), wanted, StringComparison.OrdinalIgnoreCase));
-        if (index < 0 && int.TryParse(wanted, out var n) && n >= 0 && n < items.Count) index = n;
-        if (index < 0) throw new ArgumentException($"no item \"{wanted}\" (pick by text or index)");
+        var index = ItemIndex(items, wanted);
         switch (e)
         {
             case Picker p: p.SelectedIndex = index; break;
@@ -233,18 +231,46 @@ public static class Screen
         TapRow(e, items[index]);
     }
 
+    static int ItemIndex(List<object> items, string wanted)
+    {
+        var index = items.FindIndex(i => ItemText(i) == wanted);
+        if (index < 0) index = items.FindIndex(i => string.Equals(ItemText(i), wanted, StringComparison.OrdinalIgnoreCase));
+        if (index < 0 && int.TryParse(wanted, out var n) && n >= 0 && n < items.Count) index = n;
+        if (index < 0) throw new ArgumentException($"no item \"{wanted}\" (pick by text or index)");
+        return index;
+    }
+
+    /// <summary>Builds the list's row for an item, as pick does, and clicks a button of that row found by x:Name, else by its text.</summary>
+    static void Press(Element list, string rest)
+    {
+        var (button, wanted) = (rest.Split(' ', 2)[0], rest.Split(' ', 2).ElementAtOrDefault(1) ?? "");
+        var items = Items(list);
+        var row = Row(list, items[ItemIndex(items, wanted)]) ?? throw new ArgumentException("the list has no row template");
+        var buttons = Tree(row).Where(b => b is IButtonController).ToList();
+        Tap(buttons.FirstOrDefault(b => b.StyleId == button) ?? buttons.FirstOrDefault(b => Text(b) == button)
+            ?? buttons.FirstOrDefault(b => string.Equals(Text(b), button, StringComparison.OrdinalIgnoreCase))
+            ?? throw new ArgumentException($"no button \"{button}\" in that row"));
+    }
+
     /// <summary>A list's rows are never drawn here: a row whose template has a tap gesture is built for the item and tapped, as a finger on it would.</summary>
     static void TapRow(Element list, object item)
     {
+        var row = Row(list, item);
+        var tapped = row == null ? null : Tree(row).OfType<View>().FirstOrDefault(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
+        if (tapped != null) Tap(tapped);
+    }
+
+    /// <summary>The list's row for an item, built from its template and bound to the item; null without a template.</summary>
+    static View Row(Element list, object item)
+    {
         var template = list switch { ItemsView i => i.ItemTemplate, ListView l => l.ItemTemplate, _ => null };
         if (template is DataTemplateSelector selector) template = selector.SelectTemplate(item, list);
-        if (template?.CreateContent() is not { } content) return;
+        if (template?.CreateContent() is not { } content) return null;
         var row = content is ViewCell cell ? cell.View : content as View;
-        if (row == null) return;
+        if (row == null) return null;
         row.BindingContext = item;
         row.Parent = list;
-        var tapped = Tree(row).OfType<View>().FirstOrDefault(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
-        if (tapped != null) Tap(tapped);
+        return row;
     }
 
     /// <summary>Lets the UI thread run (timers, background work) while the printer tray is watched.</summary>
