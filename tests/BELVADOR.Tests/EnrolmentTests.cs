@@ -8,6 +8,8 @@ using BELVADOR.Model.Network.Util;
 using BELVADOR.Services;
 using BELVADOR.Setting;
 using BELVADOR.Stubs;
+using BELVADOR.ViewModels;
+using BELVADOR.Views.Popups;
 using Microsoft.Maui.Controls;
 
 namespace BELVADOR.Tests;
@@ -111,6 +113,29 @@ public class EnrolmentTests : IClassFixture<SchemeServerFixture>, IDisposable
         Assert.Equal("Invalid credentials", PlatformServices.Invoke(() => Field<Label>(page, "PasswordError").Text));
         Assert.False(PlatformServices.Invoke(() => Field<Button>(page, "btnContinue").IsEnabled));
         Assert.IsType<DeviceRegistration61>(PlatformServices.Invoke(() => TestData.Page));
+    }
+
+    [Fact]
+    public async Task ContinueAfterRefusedCredentialsRegistersThePOSAgain()
+    {
+        UseSeededDevice("not-the-secret");
+        (Settings.RefundsEnabled, Settings.ShowFullSyncWarning, Settings.ContainerReturnPoint) = (false, false, "CRP-1001");
+        var menu = PlatformServices.Invoke(() => new MainPageViewModel());
+        PlatformServices.Invoke(() => menu.BinsPressedCommand.Execute(null));
+        TestData.WaitFor(() => TestData.Page is YesNoPopupView);
+        PlatformServices.Invoke(() => ((YesNoPopupViewModel)TestData.Page.BindingContext).NoCommandPressed.Execute(null));
+        TestData.WaitFor(() => TestData.Page is LoginUserPopupView);
+        var login = TestData.Page;
+
+        Click(login, "btnContine");
+        PlatformServices.Invoke(() => (Field<Entry>(login, "UserName").Text, Field<Entry>(login, "Password").Text) = ("manager@returnpoint.test", "Deposit-2024"));
+        Click(login, "btnLogin");
+        TestData.WaitFor(() => TestData.Page is not LoginUserPopupView);
+
+        Assert.NotEqual("POS-1001-01", Settings.POSID);
+        Assert.Equal(Settings.Secret, TestData.Db.GetPOSSetting("Secret").SettingValue);
+        Assert.True((await SyncTransactionService.PostRefundTransactionRequest("[]", "")).Result);
+        Assert.True(Settings.RefundsEnabled);
     }
 
     /// <summary>

@@ -175,6 +175,31 @@ public class MaintenanceTests
     }
 
     [Fact]
+    public void ClosedIdleLockIsBackAtTheNextTick()
+    {
+        _ = TestData.Window;
+        var interval = Settings.PINReentryInterval;
+        (Settings.DeviceEnrolled, Settings.InStartUp, Settings.ShowingPopup, Settings.InKioskMode) = (true, false, false, false);
+        (Settings.DeviceIdleTimeout, Settings.PINReentryInterval) = (300, 600);
+        Settings.LastActiveTime = DateTime.Now.ToUniversalTime().AddHours(-1);
+        try
+        {
+            TestData.WaitFor(() => PlatformServices.Invoke(() => TestData.Page) is AuthenticationPopupView);
+            var popup = PlatformServices.Invoke(() => TestData.Page);
+            PlatformServices.Invoke(() => ((AuthenticationPopupViewModel)popup.BindingContext).ClosePressedCommand.Execute(null));
+
+            TestData.WaitFor(() => PlatformServices.Invoke(() => TestData.Page) is AuthenticationPopupView p && p != popup);
+        }
+        finally
+        {
+            (Settings.InStartUp, Settings.DeviceEnrolled, Settings.PINReentryInterval) = (true, false, interval);
+            PlatformServices.InvokeAsync(() => ServiceLocator.PopupService.Close());
+            TestData.WaitFor(() => PlatformServices.Invoke(() => TestData.Page) is not AuthenticationPopupView);
+            Settings.ShowPIN = false;
+        }
+    }
+
+    [Fact]
     public void LogViewerShowsTodaysLogAndItsErrorsOnly()
     {
         _ = TestData.Window;

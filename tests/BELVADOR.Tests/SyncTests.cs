@@ -165,8 +165,37 @@ public class SyncTests : IClassFixture<SchemeServerFixture>
         Assert.Equal(3, (int)uploaded["body"]["numberOfLabels"]);
 
         Tap(kiosk.FindByName<Button>("btnExit"));
-        TestData.WaitFor(() => TestData.Page is not LaunchKiosk);
+        TestData.WaitFor(() => TestData.Page is AuthenticationPopupView);
+        PlatformServices.Invoke(() => TestData.Page.FindByName<Entry>("entryPassword").Text = "2222");
+        TestData.WaitFor(() => TestData.Page is not AuthenticationPopupView && TestData.Page is not LaunchKiosk);
         Assert.False(Settings.InKioskMode);
+    }
+
+    [Fact]
+    public void KioskExitStaysInTheKioskOnCloseOrAWrongPin()
+    {
+        var dashboard = PlatformServices.Invoke(() => new DashboardViewModel());
+        PlatformServices.Invoke(() => dashboard.MainPageKioskPressedCommand.Execute(null));
+        TestData.WaitFor(() => TestData.Page is LaunchKiosk);
+        var kiosk = TestData.Page;
+        try
+        {
+            Tap(kiosk.FindByName<Button>("btnExit"));
+            TestData.WaitFor(() => TestData.Page is AuthenticationPopupView);
+            PlatformServices.Invoke(() => ((AuthenticationPopupViewModel)TestData.Page.BindingContext).ClosePressedCommand.Execute(null));
+            TestData.WaitFor(() => TestData.Page == kiosk);
+
+            Tap(kiosk.FindByName<Button>("btnExit"));
+            TestData.WaitFor(() => TestData.Page is AuthenticationPopupView);
+            PlatformServices.Invoke(() => TestData.Page.FindByName<Entry>("entryPassword").Text = "9999");
+            Assert.Equal("Invalid PIN", ((AuthenticationPopupViewModel)TestData.Page.BindingContext).ErrorMessage);
+            Assert.True(Settings.InKioskMode);
+        }
+        finally
+        {
+            Settings.InKioskMode = false;
+            while (TestData.Page is AuthenticationPopupView or LaunchKiosk) PlatformServices.InvokeAsync(() => ServiceLocator.PopupService.Close());
+        }
     }
 
     [Fact]

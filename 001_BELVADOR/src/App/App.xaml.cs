@@ -365,14 +365,15 @@ public partial class App : Microsoft.Maui.Controls.Application
 
         if (((AuthenticationPopupViewModel)((AuthenticationPopupView)sender).BindingContext).Autheticated)
         {
-            // Only a successful PIN counts as activity; a failure leaves the idle time expired and
-            // sets ReturnToMain.
+            // Only a successful PIN counts as activity; a failure asks for the PIN again at the
+            // next tick and sets ReturnToMain.
             Settings.LastActiveTime = DateTime.Now.ToUniversalTime();
 
             Settings.ReturnToMain = false;
         }
         else
         {
+            Settings.ShowPIN = true;
             Settings.ReturnToMain = true;
         }
 

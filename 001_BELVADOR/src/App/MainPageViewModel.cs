@@ -981,6 +981,7 @@ public class MainPageViewModel : BaseViewModel
     }
     private async void Enrol()
     {
+        await ServiceLocator.PopupService.Display(new LoginUserPopupView());
     }
     private void Enrol_Disappearing(object sender, EventArgs e)
     {

@@ -1,5 +1,7 @@
+using BELVADOR.Enum;
 using BELVADOR.Services;
 using BELVADOR.Setting;
+using BELVADOR.ViewModels;
 using MauiPopup.Views;
 
 namespace BELVADOR.Views.Popups;
@@ -7,7 +9,7 @@ namespace BELVADOR.Views.Popups;
 /// <summary>
 /// Kiosk mode: the customer's self-service bag-drop screen. A member enters their scheme ID and
 /// the number of bags, and gets that many bag-drop labels printed (stored and uploaded by
-/// BagDropLabelService). Leaving ends kiosk mode.
+/// BagDropLabelService). Leaving needs an operator's PIN and ends kiosk mode.
 /// </summary>
 public partial class LaunchKiosk : BasePopupPage
 {
@@ -67,11 +69,15 @@ public partial class LaunchKiosk : BasePopupPage
     }
 
     /// <summary>
-    /// Leaving the kiosk ends kiosk mode and closes the kiosk.
+    /// An operator's PIN ends kiosk mode and closes the kiosk; Close or a wrong PIN stays in it.
     /// </summary>
     private async void btnExit_Clicked(object sender, EventArgs e)
     {
         Settings.LastActiveTime = DateTime.Now.ToUniversalTime();
+        var popup = new AuthenticationPopupView(AccessRequirement.Operator, AuthenticationMode.Kiosk);
+        await ServiceLocator.PopupService.Display(popup);
+        if (!((AuthenticationPopupViewModel)popup.BindingContext).Autheticated)
+            return;
         Settings.InKioskMode = false;
         await ServiceLocator.PopupService.Close();
     }
