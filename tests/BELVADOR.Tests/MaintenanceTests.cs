@@ -123,6 +123,36 @@ public class MaintenanceTests
     }
 
     [Fact]
+    public void WizardKeepsTheTextStepAfterATickedYesNoStep()
+    {
+        _ = TestData.Window;
+        Settings.CoordinationServicesEnabled = false;
+        Settings.MaximumNumberOfBays = Settings.TotalNumberOfBays = 12;
+        Settings.RMVBinsEnabled = false;
+        Settings.RecreateBinsMode = "Recreate";
+        var view = PlatformServices.Invoke(() => new SetupWizardPopupView());
+        var vm = (SetupWizardViewModel)view.BindingContext;
+        void Next() => PlatformServices.InvokeAsync(() => vm.NextPressed());
+
+        Next();
+        Next();
+        PlatformServices.Invoke(() => view.FindByName<CheckBox>("checkStepValue").IsChecked = true);  // RVM bins
+        Next();
+
+        Assert.Equal("RecreateBinsMode", vm.Step.StepSetting);
+        Assert.Equal("Recreate", vm.StepValue);
+    }
+
+    [Fact]
+    public void HostIPAddressMustBeLocalhostOrIPv4()
+    {
+        Assert.Equal("", SettingValidationService.CheckIPAddress("localhost"));
+        Assert.Equal("", SettingValidationService.CheckIPAddress("127.0.0.1"));
+        Assert.Equal("Host IP address must be localhost or an IPv4 address", SettingValidationService.CheckIPAddress("not-an-ip"));
+        Assert.NotEqual("", SettingValidationService.CheckIPAddress("10.0.0.256"));
+    }
+
+    [Fact]
     public void CoordinationCodeMustBeEightDigits()
     {
         Assert.Equal("Coordination Services Code cannot be blank", SettingValidationService.CheckCSCode("  "));

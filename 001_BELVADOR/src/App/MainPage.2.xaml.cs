@@ -9,9 +9,9 @@ namespace BELVADOR.App;
 public partial class MainPage
 {
     private Grid gridMainScreen, gridOptions, ContentViews;
-    private ImageButton imgDashboard, imgCounter, imgBagDrop, imgCollect, imgBins, imgManifest, imgReports, imgSync, imgSettings, imgUser;
-    private Label boxCounter, boxBagdrop, boxCollect, boxBins, boxManifest, boxReports, boxSync, boxSettings, boxUser;
-    private Label labelCounter, labelBagdrop, labelCollect, labelBins, labelManifest, labelReports, labelSync, labelSettings, labelUser;
+    private ImageButton imgDashboard, imgCounter, imgBagDrop, imgCollect, imgBins, imgManifest, imgReports, imgSync, imgSettings, imgSupport, imgUser;
+    private Label boxCounter, boxBagdrop, boxCollect, boxBins, boxManifest, boxReports, boxSync, boxSettings, boxSupport, boxUser;
+    private Label labelCounter, labelBagdrop, labelCollect, labelBins, labelManifest, labelReports, labelSync, labelSettings, labelSupport, labelUser;
     private Frame FrameDashboardView, FrameCounterView, FrameBagDropView, FrameCollectView, FrameBinsView, FrameManifestView,
         FrameReportsView, FrameSyncView, FrameSettingsView, FrameSupportView, FrameUserView;
     private global::BELVADOR.Views.DashboardView DashboardView;
@@ -48,5 +48,6 @@ public partial class MainPage
     private void imgReports_Clicked(object sender, EventArgs e) => RecordActivity();
     private void imgSync_Clicked(object sender, EventArgs e) => RecordActivity();
     private void imgSettings_Clicked(object sender, EventArgs e) => RecordActivity();
+    private void imgSupport_Clicked(object sender, EventArgs e) => RecordActivity();
     private void imgUser_Clicked(object sender, EventArgs e) => RecordActivity();
 }

@@ -11,7 +11,7 @@ public partial class MainPage : ExtendedContentPage
     /// Builds the whole page in code; the MemberNotNull list must name every field assigned here,
     /// or nullable warnings follow. The header takes 15 of 100 star rows. Header columns 1–3
     /// (counter, bag drop, collect) have zero star width, so those buttons get no space; the other
-    /// six share 9 each beside the 12-wide dashboard. All content frames sit in the same cell, and
+    /// seven share 9 each beside the 12-wide dashboard. All content frames sit in the same cell, and
     /// only their IsVisible bindings decide which one shows.
     /// </summary>
     [MemberNotNull(nameof(gridMainScreen))]
@@ -41,6 +41,9 @@ public partial class MainPage : ExtendedContentPage
     [MemberNotNull(nameof(boxSettings))]
     [MemberNotNull(nameof(imgSettings))]
     [MemberNotNull(nameof(labelSettings))]
+    [MemberNotNull(nameof(boxSupport))]
+    [MemberNotNull(nameof(imgSupport))]
+    [MemberNotNull(nameof(labelSupport))]
     [MemberNotNull(nameof(boxUser))]
     [MemberNotNull(nameof(imgUser))]
     [MemberNotNull(nameof(labelUser))]
@@ -99,6 +102,7 @@ public partial class MainPage : ExtendedContentPage
                 new ColumnDefinition { Width = new GridLength(0, GridUnitType.Star) },
                 new ColumnDefinition { Width = new GridLength(0, GridUnitType.Star) },
                 new ColumnDefinition { Width = new GridLength(0, GridUnitType.Star) },
+                new ColumnDefinition { Width = new GridLength(9, GridUnitType.Star) },
                 new ColumnDefinition { Width = new GridLength(9, GridUnitType.Star) },
                 new ColumnDefinition { Width = new GridLength(9, GridUnitType.Star) },
                 new ColumnDefinition { Width = new GridLength(9, GridUnitType.Star) },
@@ -455,6 +459,47 @@ public partial class MainPage : ExtendedContentPage
         Grid.SetRow(this.labelSettings, 2);
         this.gridOptions.Children.Add(this.labelSettings);
 
+        // Support
+        this.boxSupport = new Label
+        {
+            VerticalTextAlignment = TextAlignment.Center,
+            HorizontalTextAlignment = TextAlignment.Center,
+            VerticalOptions = LayoutOptions.Fill,
+            HorizontalOptions = LayoutOptions.Fill,
+        };
+        Grid.SetColumn(this.boxSupport, 9);
+        Grid.SetRow(this.boxSupport, 0);
+        Grid.SetRowSpan(this.boxSupport, 1);
+        this.gridOptions.Children.Add(this.boxSupport);
+
+        this.imgSupport = new ImageButton
+        {
+            Aspect = Aspect.AspectFit,
+            HorizontalOptions = LayoutOptions.FillAndExpand,
+            VerticalOptions = LayoutOptions.FillAndExpand,
+        };
+        Grid.SetRow(this.imgSupport, 1);
+        Grid.SetColumn(this.imgSupport, 9);
+        this.imgSupport.SetBinding(ImageButton.SourceProperty, new Binding("SupportImage"));
+        this.imgSupport.SetBinding(ImageButton.CommandProperty, new Binding("SupportPressedCommand"));
+        this.imgSupport.Clicked += this.imgSupport_Clicked;
+        this.gridOptions.Children.Add(this.imgSupport);
+
+        this.labelSupport = new Label
+        {
+            VerticalTextAlignment = TextAlignment.Center,
+            HorizontalTextAlignment = TextAlignment.Center,
+            VerticalOptions = LayoutOptions.Fill,
+            HorizontalOptions = LayoutOptions.Fill,
+            FontAttributes = FontAttributes.Bold,
+            FontSize = 18,
+            LineBreakMode = LineBreakMode.NoWrap,
+            Text = "SUPPORT",
+        };
+        Grid.SetColumn(this.labelSupport, 9);
+        Grid.SetRow(this.labelSupport, 2);
+        this.gridOptions.Children.Add(this.labelSupport);
+
         // User
         this.boxUser = new Label
         {
@@ -463,7 +508,7 @@ public partial class MainPage : ExtendedContentPage
             VerticalOptions = LayoutOptions.Fill,
             HorizontalOptions = LayoutOptions.Fill,
         };
-        Grid.SetColumn(this.boxUser, 9);
+        Grid.SetColumn(this.boxUser, 10);
         Grid.SetRow(this.boxUser, 0);
         Grid.SetRowSpan(this.boxUser, 1);
         this.gridOptions.Children.Add(this.boxUser);
@@ -474,7 +519,7 @@ public partial class MainPage : ExtendedContentPage
             VerticalOptions = LayoutOptions.FillAndExpand,
         };
         Grid.SetRow(this.imgUser, 1);
-        Grid.SetColumn(this.imgUser, 9);
+        Grid.SetColumn(this.imgUser, 10);
         this.imgUser.SetBinding(ImageButton.SourceProperty, new Binding("UserImage"));
         this.imgUser.SetBinding(ImageButton.CommandProperty, new Binding("UserPressedCommand"));
         this.imgUser.Clicked += this.imgUser_Clicked;
@@ -490,7 +535,7 @@ public partial class MainPage : ExtendedContentPage
             FontAttributes = FontAttributes.Bold,
             LineBreakMode = LineBreakMode.NoWrap,
         };
-        Grid.SetColumn(this.labelUser, 9);
+        Grid.SetColumn(this.labelUser, 10);
         Grid.SetRowSpan(this.labelUser, 1);
         Grid.SetRow(this.labelUser, 2);
         this.labelUser.SetBinding(Label.TextProperty, new Binding("UserName"));
@@ -503,7 +548,7 @@ public partial class MainPage : ExtendedContentPage
             HorizontalOptions = LayoutOptions.Center,
             VerticalOptions = LayoutOptions.Start,
         };
-        Grid.SetColumnSpan(uatMessageLabel, 10);
+        Grid.SetColumnSpan(uatMessageLabel, 11);
         Grid.SetRow(uatMessageLabel, 0);
         Grid.SetRowSpan(uatMessageLabel, 2);
         uatMessageLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("UATMessageVisible"));

@@ -45,6 +45,25 @@ namespace BELVADOR.Services
             return string.Empty;
         }
 
+        /// <summary>
+        /// Accepts "localhost" (the host PC's own value) or four dot-separated numbers from 0 to 255.
+        /// </summary>
+        public static string CheckIPAddress(string IPAddress)
+        {
+            if (IPAddress == "localhost")
+            {
+                return string.Empty;
+            }
+
+            string[] parts = IPAddress.Split('.');
+            if (parts.Length != 4 || parts.Any(p => !byte.TryParse(p, System.Globalization.NumberStyles.None, null, out _)))
+            {
+                return "Host IP address must be localhost or an IPv4 address";
+            }
+
+            return string.Empty;
+        }
+
         public static string CheckNumberOfBays(int NumberOfBays)
         {
             try

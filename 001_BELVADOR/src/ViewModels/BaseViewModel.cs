@@ -28,7 +28,7 @@ namespace BELVADOR.ViewModels
         public void ShowUserError(string title, string message, string button)
         {
             MainThread.BeginInvokeOnMainThread(async () =>
-                await Application.Current.Windows[0].Page.DisplayAlert(title, message, button));
+                await ServiceLocator.PopupService.Display(new BELVADOR.Views.Popups.ConfirmationPopupView("", title, message, button)));
         }
 
         protected virtual void SelectionPopup_Disappearing(object sender, EventArgs e)

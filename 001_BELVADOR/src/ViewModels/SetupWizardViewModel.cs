@@ -34,10 +34,13 @@ public class SetupWizardViewModel : BaseViewModel
         set { Step.StepValue = value; OnPropertyChanged(); }
     }
 
+    /// <summary>
+    /// The hidden CheckBox writes back on every step shown, so only a Yes/No step takes its value.
+    /// </summary>
     public bool StepChecked
     {
         get => bool.TryParse(Step.StepValue, out var b) && b;
-        set { Step.StepValue = value.ToString(); OnPropertyChanged(); }
+        set { if (IsYesNo) Step.StepValue = value.ToString(); OnPropertyChanged(); }
     }
 
     public string ErrorMessage

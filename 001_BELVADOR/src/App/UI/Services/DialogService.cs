@@ -15,10 +15,6 @@ public class DialogService : IDialogService
     public void DisplayError(Exception exception)
     {
         MainThread.BeginInvokeOnMainThread(async () =>
-        {
-            var page = Application.Current?.Windows.FirstOrDefault()?.Page;
-            if (page != null)
-                await page.DisplayAlert("Error", exception?.Message, "OK");
-        });
+            await ServiceLocator.PopupService.Display(new BELVADOR.Views.Popups.ConfirmationPopupView("", "Error", exception?.Message, "OK")));
     }
 }
