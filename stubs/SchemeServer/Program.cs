@@ -387,7 +387,6 @@ class Store
             if (list.Any(b => Open(b) && Same(b["AssetId"], (string)bin["AssetId"])))
                 return $"AssetId is already taken: {bin["AssetId"]}";
             if (string.IsNullOrEmpty((string)bin["CoordinationId"])) bin["CoordinationId"] = Guid.NewGuid().ToString();
-            bin["Version"] = 1;
             bin["LastUpdatedOn"] = DateTime.UtcNow.ToString("s");
             list.Add(bin.DeepClone());
             return null;
@@ -411,7 +410,6 @@ class Store
                 case "delete": bin["State"] = 5; break;
                 case "replace": bin["State"] = 2; break;
             }
-            bin["Version"] = ((int?)bin["Version"] ?? 0) + 1;
             bin["LastUpdatedOn"] = DateTime.UtcNow.ToString("s");
             return bin.DeepClone();
         }
