@@ -9,9 +9,9 @@ public enum MemberSearchMode
     Charity,
     Mobile,
     Search,
-    General,
     Causes,
     Anonymous,
     CommunityGroup,
-    MobileNumber
+    MobileNumber,
+    General = Charity
 }

@@ -290,4 +290,41 @@ public class CounterTests : IDisposable
         Assert.Equal("The service fee cannot be higher than refund total!", PopupMessage());
         Assert.Equal(before, Transactions());
     }
+
+    [Fact]
+    public void CharitySearchListsTheCharityByNameAndNumberAndPickingItFillsTheCharity()
+    {
+        PlatformServices.Invoke(() => TestData.Db.AddCustomer(new CustomerV513 { memberId = "C66666666", memberSiteId = 6, name = "Kindred Hearts", abn = "", gstRegistered = "false", gstConcession = "false", paymentMethod = "EFT", groupType = "CHARITY", maskedMobileNumber = "" }));
+        var view = Open(CounterMode.Counter);
+        foreach (var search in new[] { "Kindred", "C66666666" })
+        {
+            PlatformServices.Invoke(() => view.ViewModel.SchemeEntrytxt2 = search);
+            Run(view.ViewModel.SearchCharityPressedCommand);
+            MemberSelectionPopupView popup = null;
+            TestData.WaitFor(() => (popup = PlatformServices.Invoke(() => TestData.Window.Navigation.ModalStack.OfType<MemberSelectionPopupView>().LastOrDefault())) != null);
+            var vm = (MemberSelectionPopupViewModel)popup.BindingContext;
+            Assert.Equal("C66666666", Assert.Single(vm.Items).memberId);
+
+            PlatformServices.Invoke(() => vm.SelectItem(vm.Items[0]));
+            TestData.WaitFor(() => PlatformServices.Invoke(() => view.ViewModel.CharityName) == "Kindred Hearts");
+            Assert.Equal("C66666666", view.ViewModel.SchemeEntrytxt2);
+        }
+    }
+
+    [Fact]
+    public void RowCreateBinCommandCreatesTheBinOfTheRowsMaterialAndTheRowShowsIt()
+    {
+        PlatformServices.Invoke(() => TestData.Db.SaveList(new List<MaterialType> { new() { id = "CT-GLS", name = "CT Glass", refundEligible = true, SortOrder = 3 } }));
+        var view = Open(CounterMode.Counter);
+        int row = PlatformServices.Invoke(() => view.ViewModel.UITransactionMaterials.FindIndex(m => m.MaterialTypeDescription == "CT Glass") + 1);
+        Run(PlatformServices.Invoke(() => view.GetVisualTreeDescendants().OfType<Button>().First(b => b.StyleId == "btnRowCreateBin" + row).Command));
+        CreateBinPopupView popup = null;
+        TestData.WaitFor(() => (popup = PlatformServices.Invoke(() => TestData.Window.Navigation.ModalStack.OfType<CreateBinPopupView>().LastOrDefault())) != null);
+        var vm = (CreateBinPopupViewModel)popup.BindingContext;
+        Assert.Equal("CT Glass", vm.SelectedMaterialTypeText);
+
+        PlatformServices.Invoke(() => { vm.AssetId = "CT-BIN-GLS"; vm.Kilograms = "40"; vm.CreatePressedCommand.Execute(null); });
+        TestData.WaitFor(() => TestData.Db.GetActiveShipperUnitByAssetId("CT-BIN-GLS")?.MaterialTypeDescription == "CT Glass");
+        TestData.WaitFor(() => PlatformServices.Invoke(() => view.GetVisualTreeDescendants().OfType<Label>().Any(l => l.StyleId == "lblBay" + row && l.Text.EndsWith("CT-BIN-GLS"))));
+    }
 }

@@ -783,6 +783,9 @@ public partial class CounterViewModel : BaseViewModel
                 default:
                     break;
             }
+            // The row takes the bin of the chosen bay now, so it shows what the transaction uses.
+            UpdateSelectedAssetId(UITransactionMaterials[rememberedPos - 1], SelectedBay);
+            OnRefreshRequested();
             // The choice is saved under the bay currently on screen.
             SaveBayData(_selectedBay);
             return;

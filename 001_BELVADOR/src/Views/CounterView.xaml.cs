@@ -59,7 +59,7 @@ public partial class CounterView : ContentView
 
     /// <summary>
     /// One row per material type: its name, the quantity (bound to Entry1txt…Entry12txt), the
-    /// bay and bin it goes to, and the button that picks the row's bay.
+    /// bay and bin it goes to, the button that picks the row's bay and the one that creates its bin.
     /// </summary>
     public void BuildMaterialRows()
     {
@@ -79,6 +79,8 @@ public partial class CounterView : ContentView
 
                 var bayButton = new Button { StyleId = "btnRowBay" + row, Text = "Bay", IsEnabled = material.Enabled };
                 bayButton.SetBinding(Button.CommandProperty, new Binding("Row" + row + "BayCommand"));
+                var createBinButton = new Button { StyleId = "btnRowCreateBin" + row, Text = "Create bin" };
+                createBinButton.SetBinding(Button.CommandProperty, new Binding("Setup" + row + "PressedCommand"));
 
                 stackMaterialRows.Add(new HorizontalStackLayout
                 {
@@ -88,7 +90,8 @@ public partial class CounterView : ContentView
                         new Label { StyleId = "lblMaterial" + row, Text = material.MaterialTypeDescription, WidthRequest = 160 },
                         quantity,
                         new Label { StyleId = "lblBay" + row, Text = material.Enabled ? $"Bay {material.SelectedBay} {material.SelectedAssetId}" : "No active bin" },
-                        bayButton
+                        bayButton,
+                        createBinButton
                     }
                 });
             }
