@@ -314,8 +314,9 @@ public class CounterTests : IDisposable
     [Fact]
     public void RowCreateBinCommandCreatesTheBinOfTheRowsMaterialAndTheRowShowsIt()
     {
-        PlatformServices.Invoke(() => TestData.Db.SaveList(new List<MaterialType> { new() { id = "CT-GLS", name = "CT Glass", refundEligible = true, SortOrder = 3 } }));
+        PlatformServices.Invoke(() => TestData.Db.SaveList(new List<MaterialType> { new() { id = "CT-GLS", name = "CT Glass", refundEligible = true, SortOrder = 0 } }));
         var view = Open(CounterMode.Counter);
+        Run(view.ViewModel.Bay1PressedCommand);
         int row = PlatformServices.Invoke(() => view.ViewModel.UITransactionMaterials.FindIndex(m => m.MaterialTypeDescription == "CT Glass") + 1);
         Run(PlatformServices.Invoke(() => view.GetVisualTreeDescendants().OfType<Button>().First(b => b.StyleId == "btnRowCreateBin" + row).Command));
         CreateBinPopupView popup = null;
