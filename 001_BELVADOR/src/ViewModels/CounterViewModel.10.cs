@@ -706,7 +706,7 @@ namespace BELVADOR.ViewModels
                         break;
                     case 6:
 
-                        assetIdBlank = CheckSelectedAssetId(UITransactionMaterials[6], Row7Bays);
+                        assetIdBlank = CheckSelectedAssetId(UITransactionMaterials[6], Row7Bay);
                         break;
                     case 7:
 
@@ -714,7 +714,7 @@ namespace BELVADOR.ViewModels
                         break;
                     case 8:
 
-                        assetIdBlank = CheckSelectedAssetId(UITransactionMaterials[8], Row9Bays);
+                        assetIdBlank = CheckSelectedAssetId(UITransactionMaterials[8], Row9Bay);
                         break;
                     case 9:
 
@@ -788,7 +788,7 @@ namespace BELVADOR.ViewModels
                         Row6AssetId = UITransactionMaterials[5].SelectedAssetId;
                         break;
                     case 6:
-                        UpdateSelectedAssetId(UITransactionMaterials[6], Row7Bays);
+                        UpdateSelectedAssetId(UITransactionMaterials[6], Row7Bay);
                         Row7AssetId = UITransactionMaterials[6].SelectedAssetId;
                         break;
                     case 7:
@@ -796,7 +796,7 @@ namespace BELVADOR.ViewModels
                         Row8AssetId = UITransactionMaterials[7].SelectedAssetId;
                         break;
                     case 8:
-                        UpdateSelectedAssetId(UITransactionMaterials[8], Row9Bays);
+                        UpdateSelectedAssetId(UITransactionMaterials[8], Row9Bay);
                         Row9AssetId = UITransactionMaterials[8].SelectedAssetId;
                         break;
                     case 9:
