@@ -104,7 +104,7 @@ public static class Screen
     }
 
     /// <summary>x:Name of each element: the StyleId XAML sets, else the fields of the page and of its own views.</summary>
-    static Dictionary<Element, string> Names(Page page)
+    static Dictionary<Element, string> Names(Element page)
     {
         var names = new Dictionary<Element, string>();
         foreach (var owner in Tree(page).Where(o => !o.GetType().Assembly.GetName().Name!.StartsWith("Microsoft.Maui")))
@@ -184,10 +184,10 @@ public static class Screen
         return named != null ? $"{named.GetValue(item)}" : string.Join(", ", props.Take(4).Select(p => $"{p.Name}={p.GetValue(item)}"));
     }
 
-    /// <summary>An element of the page on top by x:Name, else by its visible text (exact, then ignoring case).</summary>
-    static Element Find(string name)
+    /// <summary>An element of the page on top (or under root) by x:Name, else by its visible text (exact, then ignoring case).</summary>
+    static Element Find(string name, Element root = null)
     {
-        var page = TopPage();
+        var page = root ?? TopPage();
         var names = Names(page);
         var all = Tree(page).ToList();
         return all.FirstOrDefault(e => names.TryGetValue(e, out var n) && n == name)
@@ -240,16 +240,13 @@ public static class Screen
         return index;
     }
 
-    /// <summary>Builds the list's row for an item, as pick does, and clicks a button of that row found by x:Name, else by its text.</summary>
+    /// <summary>Builds the list's row for an item, as pick does, and taps the element of that row found as tap finds one on a page (x:Name, else its text).</summary>
     static void Press(Element list, string rest)
     {
         var (button, wanted) = (rest.Split(' ', 2)[0], rest.Split(' ', 2).ElementAtOrDefault(1) ?? "");
         var items = Items(list);
         var row = Row(list, items[ItemIndex(items, wanted)]) ?? throw new ArgumentException("the list has no row template");
-        var buttons = Tree(row).Where(b => b is IButtonController).ToList();
-        Tap(buttons.FirstOrDefault(b => b.StyleId == button) ?? buttons.FirstOrDefault(b => Text(b) == button)
-            ?? buttons.FirstOrDefault(b => string.Equals(Text(b), button, StringComparison.OrdinalIgnoreCase))
-            ?? throw new ArgumentException($"no button \"{button}\" in that row"));
+        Tap(Find(button, row));
     }
 
     /// <summary>A list's rows are never drawn here: a row whose template has a tap gesture is built for the item and tapped, as a finger on it would.</summary>
