@@ -16,6 +16,7 @@ public static class Screen
     const string Help = "commands: show | tap NAME | type NAME TEXT | enter NAME | pick NAME ITEM | press LIST BUTTON ITEM | check NAME | scan CODE | net Internet|None|Local | wait SECONDS | quit";
     static Window _window;
     static readonly Dictionary<string, DateTime> Printed = new();
+    static int _shownShared;
 
     /// <summary>Starts the app made by <paramref name="create"/> and serves commands until quit or end of input.</summary>
     public static int Run(Func<MauiApp> create, TextReader input = null)
@@ -44,6 +45,7 @@ public static class Screen
             }
             catch (Exception e) { Console.WriteLine("! " + (e is TargetInvocationException { InnerException: { } i } ? i : e).Message); }
             ShowPrinted();
+            ShowMail();
         }
         return 0;
     }
@@ -278,6 +280,7 @@ public static class Screen
         {
             Thread.Sleep(TimeSpan.FromMilliseconds(Math.Min(250, Math.Max(1, (end - DateTime.UtcNow).TotalMilliseconds))));
             ShowPrinted();
+            ShowMail();
         }
     }
 
@@ -295,6 +298,17 @@ public static class Screen
             Console.WriteLine($"-- printed {Path.GetRelativePath(PrinterFolder, file)}");
             Console.WriteLine(bytes.Contains((byte)0) ? $"({bytes.Length} bytes)" : System.Text.Encoding.UTF8.GetString(bytes).TrimEnd());
             Console.WriteLine("-- end");
+        }
+    }
+
+    /// <summary>Names the address of each e-mail the app composed since the last look.</summary>
+    static void ShowMail()
+    {
+        lock (PlatformServices.Shared)
+        {
+            foreach (var mail in PlatformServices.Shared.Skip(_shownShared).OfType<Microsoft.Maui.ApplicationModel.Communication.EmailMessage>())
+                Console.WriteLine($"-- e-mail to {string.Join(", ", mail.To ?? new List<string>())}");
+            _shownShared = PlatformServices.Shared.Count;
         }
     }
 }

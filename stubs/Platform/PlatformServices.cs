@@ -6,6 +6,7 @@ using System.Globalization;
 using System.Reflection;
 using System.Text.Json;
 using Microsoft.Maui.ApplicationModel;
+using Microsoft.Maui.ApplicationModel.Communication;
 using Microsoft.Maui.ApplicationModel.DataTransfer;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Devices.Sensors;
@@ -58,6 +59,7 @@ public static class PlatformServices
             Internal(typeof(SecureStorage), "SetDefault", new JsonStore("securestorage.json"));
             Internal(typeof(Clipboard), "SetDefault", new HostClipboard());
             Internal(typeof(Share), "SetDefault", new HostShare());
+            Internal(typeof(Email), "SetDefault", new HostEmail());
             Internal(typeof(Geolocation), "SetDefault", new HostGeolocation());
         }
     }
@@ -65,7 +67,7 @@ public static class PlatformServices
     /// <summary>What Connectivity reports (Internet at start); a change raises ConnectivityChanged.</summary>
     public static NetworkAccess NetworkAccess { get => Net.NetworkAccess; set => Net.Set(value); }
 
-    /// <summary>Text put on the clipboard; requests the app shared (ShareTextRequest/ShareFileRequest...).</summary>
+    /// <summary>Text put on the clipboard; requests the app shared (ShareTextRequest/ShareFileRequest...) and e-mails it composed (EmailMessage).</summary>
     public static string ClipboardText { get; set; }
     public static List<object> Shared { get; } = new();
 
@@ -352,6 +354,13 @@ public static class PlatformServices
         public Task RequestAsync(ShareTextRequest request) => Add(request);
         public Task RequestAsync(ShareFileRequest request) => Add(request);
         public Task RequestAsync(ShareMultipleFilesRequest request) => Add(request);
+    }
+
+    /// <summary>The mail client: takes the composed message as a share is taken.</summary>
+    sealed class HostEmail : IEmail
+    {
+        public bool IsComposeSupported => true;
+        public Task ComposeAsync(EmailMessage message) { lock (Shared) Shared.Add(message); return Task.CompletedTask; }
     }
 
     /// <summary>No location device: no location, and listening fails.</summary>

@@ -1,5 +1,4 @@
 using BELVADOR.Enum;
-using BELVADOR.Model.Models;
 using BELVADOR.Models.Sqlite;
 using BELVADOR.Services;
 using BELVADOR.Setting;
@@ -46,16 +45,9 @@ public class CounterTests : IDisposable
     {
         if (seeded) return;
         seeded = true;
-        var json = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "SchemeSettings.json"));
-        StaticSettingsFactory.GetSettingsForEnvironmentAsync(json, "UAT", "Western Australia").GetAwaiter().GetResult();
+        TestData.SeedReturnPoint();
         Settings.SelectedReceiptPrinter = Printer;
-        Settings.CutterOption = "Manual";
-        Settings.CurrentEmployeeName = "Operator";
-        Settings.POSName = "POS-1001-01";
-
         var db = TestData.Db;
-        db.SaveList(new List<ContainerReturnPoint62> { new() { id = "CRP-1001", name = "Eastvale Return Point", addressLine1 = "1 Main St", suburb = "Eastvale", stateName = "WA", postCode = "6000", phoneNumber = "0800 000", abn = "11 111 111 111", status = "Active" } });
-        Settings.ContainerReturnPoint = "CRP-1001";
         db.SaveList(new List<MaterialType> { new() { id = "CT-PET", name = Pet, refundEligible = true, SortOrder = 1 }, new() { id = "CT-ALU", name = Can, refundEligible = true, SortOrder = 2 } });
         db.AddShipperUnit(new ShipperUnit { AssetId = "CT-BIN-PET", MaterialTypeDescription = Pet, MaterialTypeMaterialTypeId = "CT-PET", BayDescription = "1", State = (int)ShipperUnitState.Active, CreatedOn = DateTime.Now });
         db.AddShipperUnit(new ShipperUnit { AssetId = "CT-BIN-ALU", MaterialTypeDescription = Can, MaterialTypeMaterialTypeId = "CT-ALU", BayDescription = "1", State = (int)ShipperUnitState.Active, CreatedOn = DateTime.Now });

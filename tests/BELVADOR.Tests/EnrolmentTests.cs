@@ -134,8 +134,9 @@ public class EnrolmentTests : IClassFixture<SchemeServerFixture>, IDisposable
 
         Assert.NotEqual("POS-1001-01", Settings.POSID);
         Assert.Equal(Settings.Secret, TestData.Db.GetPOSSetting("Secret").SettingValue);
-        Assert.True((await SyncTransactionService.PostRefundTransactionRequest("[]", "")).Result);
         Assert.True(Settings.RefundsEnabled);
+        Assert.Equal("1", TestData.Db.GetPOSSetting("RefundsEnabled").SettingValue);
+        Assert.True((await SyncTransactionService.PostRefundTransactionRequest("[]", "")).Result);
     }
 
     /// <summary>

@@ -7,6 +7,7 @@ using BELVADOR.Stubs;
 using BELVADOR.ViewModels;
 using BELVADOR.Views;
 using BELVADOR.Views.Popups;
+using Microsoft.Maui.ApplicationModel.Communication;
 
 namespace BELVADOR.Tests;
 
@@ -75,6 +76,17 @@ public class MaintenanceTests
         SettingsService.RestoreSettings();
 
         Assert.Equal("Front counter receipts", Settings.SelectedReceiptPrinter);
+    }
+
+    [Fact]
+    public void SupportPanelsEmailButtonComposesAMailToTheAddressItShows()
+    {
+        _ = TestData.Window;
+        var email = PlatformServices.Invoke(() => new SupportView().GetVisualTreeDescendants().OfType<Button>().First(b => b.Text.Contains('@')));
+        PlatformServices.Invoke(() => ((IButtonController)email).SendClicked());
+
+        TestData.WaitFor(() => { lock (PlatformServices.Shared) return PlatformServices.Shared.OfType<EmailMessage>().Any(); });
+        lock (PlatformServices.Shared) Assert.Equal(new[] { email.Text }, PlatformServices.Shared.OfType<EmailMessage>().Last().To);
     }
 
     [Fact]

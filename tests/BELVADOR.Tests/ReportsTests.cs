@@ -1,5 +1,4 @@
 using BELVADOR.Enum;
-using BELVADOR.Model.Models;
 using BELVADOR.Models.Sqlite;
 using BELVADOR.Models.UIModels;
 using BELVADOR.Setting;
@@ -86,15 +85,8 @@ public class ReportsTests : IDisposable
     {
         if (seeded) return;
         seeded = true;
-        var json = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "SchemeSettings.json"));
-        StaticSettingsFactory.GetSettingsForEnvironmentAsync(json, "UAT", "Western Australia").GetAwaiter().GetResult();
-        Settings.CutterOption = "Manual";
-        Settings.CurrentEmployeeName = "Operator";
-        Settings.POSName = "POS-1001-01";
-
+        TestData.SeedReturnPoint();
         var db = TestData.Db;
-        db.SaveList(new List<ContainerReturnPoint62> { new() { id = "CRP-1001", name = "Eastvale Return Point", addressLine1 = "1 Main St", suburb = "Eastvale", stateName = "WA", postCode = "6000", phoneNumber = "0800 000", abn = "11 111 111 111", status = "Active" } });
-        Settings.ContainerReturnPoint = "CRP-1001";
         db.SaveList(new List<MaterialType> { new() { id = "RT-GLS", name = Glass, refundEligible = true, SortOrder = 3 } });
         if (db.GetActiveShipperUnitByAssetId("RT-BIN-GLS") == null)
             db.AddShipperUnit(new ShipperUnit { AssetId = "RT-BIN-GLS", MaterialTypeDescription = Glass, MaterialTypeMaterialTypeId = "RT-GLS", BayDescription = "1", State = (int)ShipperUnitState.Active, CreatedOn = DateTime.Now });

@@ -1,4 +1,7 @@
 using BELVADOR.Database;
+using BELVADOR.Model.Models;
+using BELVADOR.Models.Sqlite;
+using BELVADOR.Setting;
 using BELVADOR.Stubs;
 
 namespace BELVADOR.Tests;
@@ -13,11 +16,6 @@ public static class TestData
     public static readonly string Folder = Path.Combine(Path.GetTempPath(), "belvador-tests-" + Guid.NewGuid().ToString("N"));
     private static Window _window;
 
-    /// <summary>
-    /// The page the app showed first on the fresh data folder.
-    /// </summary>
-    public static Type FirstPage { get; private set; }
-
     public static Window Window
     {
         get
@@ -29,7 +27,6 @@ public static class TestData
                 PlatformServices.Install(Folder);
                 _window = PlatformServices.StartApp(() => BELVADOR.App.MauiProgram.CreateMauiApp(_ => { }));
                 WaitFor(() => BELVADOR.App.App.Database != null && PlatformServices.Invoke(() => Page) is not BELVADOR.App.LoadingPage);
-                FirstPage = PlatformServices.Invoke(() => Page).GetType();
                 BELVADOR.Services.SyncReferenceDataService.CheckReferenceData();
             }
             // The app's PIN lock (idle timeout, re-entry interval) would cover the screens a test
@@ -47,6 +44,21 @@ public static class TestData
     /// </summary>
     public static Page Page => _window.Navigation.ModalStack.LastOrDefault()
                                ?? (_window.Page is NavigationPage n ? n.CurrentPage : _window.Page);
+
+    /// <summary>
+    /// What the counter and reports tests start from: the scheme settings, a manual cutter, an
+    /// operator on this POS and the Eastvale return point.
+    /// </summary>
+    public static void SeedReturnPoint()
+    {
+        var json = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "SchemeSettings.json"));
+        StaticSettingsFactory.GetSettingsForEnvironmentAsync(json, "UAT", "Western Australia").GetAwaiter().GetResult();
+        Settings.CutterOption = "Manual";
+        Settings.CurrentEmployeeName = "Operator";
+        Settings.POSName = "POS-1001-01";
+        Db.SaveList(new List<ContainerReturnPoint62> { new() { id = "CRP-1001", name = "Eastvale Return Point", addressLine1 = "1 Main St", suburb = "Eastvale", stateName = "WA", postCode = "6000", phoneNumber = "0800 000", abn = "11 111 111 111", status = "Active" } });
+        Settings.ContainerReturnPoint = "CRP-1001";
+    }
 
     /// <summary>
     /// Lets the UI thread run until the condition holds (at most ten seconds).

@@ -153,6 +153,7 @@ public partial class LoginUserPopupView : BasePopupPage
             Settings.POSName = X.Name;
             Settings.Secret = X.Secret;
             Settings.DeviceType = X.Type;
+            Settings.RefundsEnabled = true;
             SettingsService.SaveSettings();
         }
         catch (Exception)
