@@ -149,7 +149,7 @@ public partial class DeviceLaunch : ExtendedContentPage
     /// <summary>
     /// Handles every property change raised by the sign-in control, so the flag makes sure the
     /// download and the page switch run only once, even if more changes arrive after sign-in
-    /// succeeds.
+    /// succeeds. If the download fails, the flag is cleared so a later change can try again.
     /// </summary>
     private async void Auth_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
     {
@@ -161,7 +161,16 @@ public partial class DeviceLaunch : ExtendedContentPage
             // The main menu is opened only after the download finishes, so its screens start with
             // fresh reference data. If there is no network, the download is skipped and the menu
             // opens straight away.
-            await GetReferenceDataAsync();
+            try
+            {
+                await GetReferenceDataAsync();
+            }
+            catch (Exception ex)
+            {
+                ServiceLocator.Logger.Error(ex, "GetReferenceDataAsync failed after sign-in");
+                isAutheticated = false;
+                return;
+            }
             Application.Current.MainPage = new NavigationPage(new MainPage());
         }
 
