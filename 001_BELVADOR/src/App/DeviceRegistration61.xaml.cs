@@ -980,7 +980,7 @@ public partial class DeviceRegistration61 : ContentPage
             }
 
             response = res == null ? null : JsonConvert.DeserializeObject<RegisterDeviceResponse>(res.Result);
-            if (!(response != null && (response.DeviceId == null | response.DeviceId == string.Empty)))
+            if (response != null && !string.IsNullOrEmpty(response.DeviceId))
             {
                 //PROD-INSTALLATION-REGISTERLUCIDPOSDEVICE	PROD	INSTALLATION	true
                 string successEventName = "PROD-INSTALLATION-REGISTERLUCIDPOSDEVICE";
@@ -995,7 +995,7 @@ public partial class DeviceRegistration61 : ContentPage
 
             registerDeviceResponse = response;
 
-            if (res == null || response == null)
+            if (res == null || response == null || string.IsNullOrEmpty(response.DeviceId))
 
 
             {
@@ -1011,6 +1011,7 @@ public partial class DeviceRegistration61 : ContentPage
 
                 string successEventName = "PROD-INSTALLATION-REGISTERLUCIDPOSDEVICE";
                 await _jsService.ReportSuccessAsync(successEventName, "INSTALLATION", "INSTALLATION", null, additionalContextSuccess5);
+                return string.Empty;
 
             }
             else
@@ -1028,7 +1029,9 @@ public partial class DeviceRegistration61 : ContentPage
                 await _jsService.ReportSuccessAsync(phase131616, aspect131616, aspect1316, null, additionalContextSuccess6);
 
 
-                await GetAllSystemParams(deviceId: response.DeviceId);
+                isRegistrationComplete = await GetAllSystemParams(deviceId: response.DeviceId);
+                if (!isRegistrationComplete)
+                    return string.Empty;
 
                 var xSystemSettings = devSettings.UpdateSystemSettings(response, vmDR.SelectedParticipant);
                 mSystemSettingsDB.DeleteAll<SystemSettings>();
@@ -1151,9 +1154,9 @@ public partial class DeviceRegistration61 : ContentPage
                     var multipleEnvironment = Configure(StringHelper.stateId!, StringHelper.siteId!, StringHelper.appSettingFile!);
 
                     if (multipleEnvironment)
-                        jsonResult = _httpService.SendGetRequestAsync($"{_endpointUrl}/API/registration/GetCrps?accesstoken=" + accessToken).Result;
+                        jsonResult = await _httpService.SendGetRequestAsync($"{_endpointUrl}/API/registration/GetCrps?accesstoken=" + accessToken);
                     else
-                        jsonResult = _httpService.SendGetRequestAsync($"{_endpointUrl}/registration/GetCrps?accesstoken=" + accessToken).Result;
+                        jsonResult = await _httpService.SendGetRequestAsync($"{_endpointUrl}/registration/GetCrps?accesstoken=" + accessToken);
 
                     if (!String.IsNullOrEmpty(jsonResult) && !jsonResult.Contains("IsSuccessful") && !IsXmlString(jsonResult))
                     {
@@ -1164,14 +1167,11 @@ public partial class DeviceRegistration61 : ContentPage
                         {
                             try
                             {
-                                var partnersResult = _httpService.SendGetRequestAsync($"{_endpointUrl}/POS/registration/GetPartners?accesstoken=" + accessToken).Result;
+                                var partnersResult = await _httpService.SendGetRequestAsync($"{_endpointUrl}/POS/registration/GetPartners?accesstoken=" + accessToken);
                                 regPartners = string.IsNullOrEmpty(partnersResult)
                                     ? null
                                     : JsonConvert.DeserializeObject<RegistrationPartner>(partnersResult);
 
-                                Log.Logger = new LoggerConfiguration().WriteTo.Console()
-                                .MinimumLevel.Debug()
-                                .CreateLogger();
                                 Log.Information("js response to http: {0}", regPartners);
 
                                 var env = Constants.Constants.EndpointBaseUrlEnv1;
