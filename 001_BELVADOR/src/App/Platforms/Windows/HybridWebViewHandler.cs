@@ -81,6 +81,8 @@ public class HybridWebViewHandler : ViewHandler<IHybridWebView, WebView2>
 
         VirtualView.SourceChanged -= OnWebSourceChanged;
         
+        jssocket.StopListening();
+        
         VirtualView.Cleanup();
     }
     
