@@ -592,14 +592,14 @@ namespace BELVADOR.Services
             section.Replace("UserId", UserId);
             section.Replace("ManifestDate1", ManifestDate);
 
-            section.Replace("crp.id", crp.id);
-            section.Replace("crp.name", crp.name);
-            section.Replace("crp.phoneNumber", crp.phoneNumber);
-            section.Replace("crp.addressLine1", crp.addressLine1);
-            section.Replace("crp.postCode", crp.postCode);
-            section.Replace("crp.suburb", crp.suburb);
-            section.Replace("crp.stateName", crp.stateName);
-            section.Replace("crp.name", crp.name);
+            section.Replace("crp.id", crp?.id);
+            section.Replace("crp.name", crp?.name);
+            section.Replace("crp.phoneNumber", crp?.phoneNumber);
+            section.Replace("crp.addressLine1", crp?.addressLine1);
+            section.Replace("crp.postCode", crp?.postCode);
+            section.Replace("crp.suburb", crp?.suburb);
+            section.Replace("crp.stateName", crp?.stateName);
+            section.Replace("crp.name", crp?.name);
 
             return section.ToString();
         }
@@ -632,14 +632,14 @@ namespace BELVADOR.Services
             section.Append("</div>");
 
             section.Replace("RegNumber", RegNumber);
-            section.Replace("processor.id", processor.id);
-            section.Replace("processor.name", processor.name);
-            section.Replace("processor.phoneNumber", processor.phoneNumber);
-            section.Replace("processor.addressLine1", processor.addressLine1);
-            section.Replace("processor.postCode", processor.postCode);
-            section.Replace("processor.suburb", processor.suburb);
-            section.Replace("processor.stateName", processor.stateName);
-            section.Replace("carrier.name", carrier.name);
+            section.Replace("processor.id", processor?.id);
+            section.Replace("processor.name", processor?.name);
+            section.Replace("processor.phoneNumber", processor?.phoneNumber);
+            section.Replace("processor.addressLine1", processor?.addressLine1);
+            section.Replace("processor.postCode", processor?.postCode);
+            section.Replace("processor.suburb", processor?.suburb);
+            section.Replace("processor.stateName", processor?.stateName);
+            section.Replace("carrier.name", carrier?.name);
 
             return section.ToString();
         }
