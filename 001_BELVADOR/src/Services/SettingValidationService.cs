@@ -115,9 +115,9 @@ namespace BELVADOR.Services
                     if (su.BayDescription != null)
                     {
                         string[] abd = su.BayDescription.Split(',');
-                        // Only comma-separated lists with two or more entries are examined. A
-                        // single bay such as "5" is skipped, so it never blocks a reduction.
-                        if (abd.Length > 1)
+                        // Every entry is examined, including a single bay such as "5", so any
+                        // listed bay above the new count blocks a reduction.
+                        if (abd.Length > 0)
                         {
                             for (int i = 0; i < abd.Length; i++)
                             {
