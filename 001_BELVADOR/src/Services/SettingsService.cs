@@ -129,7 +129,7 @@ public static class SettingsService
                 // add it
                 App.App.Database.AddPOSSetting(newSetting);
             }
-            return foundSetting;
+            return foundSetting ?? newSetting;
         }
         catch (Exception)
         {
