@@ -86,6 +86,6 @@ class Store
         lock (gate) return log.Where(r => DateTime.Parse((string)r["LastUpdatedOn"]) >= from).Select(r => (JsonObject)r.DeepClone()).ToList();
     }
 
-    /// <summary>The JSON text of a node, as a JSON string (the client strips the quotes and every backslash).</summary>
+    /// <summary>The JSON text of a node, as a JSON string (the client strips the quotes and decodes the escapes).</summary>
     public static string Quote(JsonNode node) => JsonSerializer.Serialize(node.ToJsonString(Plain), Plain);
 }

@@ -159,6 +159,7 @@ public static class SettingsService
             Setting.Settings.CurrentMainMenuPanel = 0; // Main panel
             Setting.Settings.CSNetworkCheckOK = false;
             Setting.Settings.SyncCustAllActive = false;
+            Setting.Settings.CoordinationServicesActive = false;
             Setting.Settings.LastLoginTime = DateTime.Now.AddDays(-1);
             Setting.Settings.LastActiveTime = DateTime.Now.ToUniversalTime();
             Setting.Settings.CoordinationServicesTimeInterval = 300; // keep this time to look more dynamic from screen as default values cleans during startup process

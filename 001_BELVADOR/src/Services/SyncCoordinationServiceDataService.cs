@@ -107,13 +107,15 @@ public static class SyncCoordinationServiceDataService
     public static int ProcessCoordinationServices(bool sendBinStatus = false)
     {
         ServiceLocator.Logger.Information("ProcessCoordinationServices: Started with SendBinStatus: {SendBinStatus}",sendBinStatus);
+        var ownsPass = false;
         try
         {
             // CoordinationServicesActive stops a second pass from starting while one is running.
-            // The finally block always resets it, even after the early returns.
+            // The finally block resets it for the pass that set it, even after the early returns.
             if (Setting.Settings.CoordinationServicesEnabled && !Setting.Settings.CoordinationServicesActive)
             {
                 Setting.Settings.CoordinationServicesActive = true;
+                ownsPass = true;
                 if (!HasLanOrInternetAccess())
                 {
                     Logger.Information("ProcessCoordinationServices: CS did not update due to No Network connection Available");
@@ -139,7 +141,7 @@ public static class SyncCoordinationServiceDataService
                         SendPendingShipperUnits();
                         SendPendingSettings();
                         SendPendingManifests();
-                        Setting.Settings.CoordinationServicesOffline = false;
+                        Setting.Settings.CoordinationServicesOffline = Setting.Settings.PendingManifests != string.Empty;
                     }
                     else
                     {
@@ -204,7 +206,6 @@ public static class SyncCoordinationServiceDataService
             }
             else
             {
-                Setting.Settings.CoordinationServicesActive = false;
                 return 0;
             }
 
@@ -212,13 +213,15 @@ public static class SyncCoordinationServiceDataService
         catch (Exception ex)
         {
             Logger.Error(ex, "ProcessCoordinationServices: failed with '{Message}'", ex.Message);
-            Setting.Settings.CoordinationServicesActive = false;
+            if (ownsPass)
+                Setting.Settings.CoordinationServicesActive = false;
             return 0;
         }
 
         finally
         {
-            Setting.Settings.CoordinationServicesActive = false;
+            if (ownsPass)
+                Setting.Settings.CoordinationServicesActive = false;
         }
 
     }
@@ -281,11 +284,13 @@ public static class SyncCoordinationServiceDataService
 
     public static int ProcessCoordinationServicesGetBins()
     {
+        var ownsPass = false;
         try
         {
             if (Setting.Settings.CoordinationServicesEnabled && !Setting.Settings.CoordinationServicesActive)
             {
                 Setting.Settings.CoordinationServicesActive = true;
+                ownsPass = true;
                 if (!HasLanOrInternetAccess())
                 {
                     Logger.Information("CS did not update due to No Network connection Available");
@@ -321,7 +326,6 @@ public static class SyncCoordinationServiceDataService
             }
             else
             {
-                Setting.Settings.CoordinationServicesActive = false;
                 return 0;
             }
 
@@ -329,13 +333,15 @@ public static class SyncCoordinationServiceDataService
         catch (Exception ex)
         {
             Logger.Error(ex, "ProcessCS Get Bins failed with '{Message}'", ex.Message);
-            Setting.Settings.CoordinationServicesActive = false;
+            if (ownsPass)
+                Setting.Settings.CoordinationServicesActive = false;
             return 0;
         }
 
         finally
         {
-            Setting.Settings.CoordinationServicesActive = false;
+            if (ownsPass)
+                Setting.Settings.CoordinationServicesActive = false;
         }
 
     }
@@ -448,20 +454,24 @@ public static class SyncCoordinationServiceDataService
             Logger.Information("Sending pending manifest after CS offline");
             var list = new List<Models.Sqlite.Manifest>();
             list = App.App.Database.GetManifests();
+            var clearPending = true;
             if (list.Count != 0)
             {
                 foreach (var manifest in list)
                 {
                     if (Setting.Settings.PendingManifests.Contains(manifest.ManifestId + "|"))
                     {
-                        PutManifest(App.App.Database.GetManifestByManifestId(manifest.ManifestId.ToString()));
+                        if (PutManifest(App.App.Database.GetManifestByManifestId(manifest.ManifestId.ToString())) != "success")
+                            clearPending = false;
                     }
                 }
 
             }
-            // The pending manifest list is always cleared, even when PutManifest fails for an
-            // entry.
-            Setting.Settings.PendingManifests = string.Empty;
+            // The pending manifest list is cleared only when every PutManifest in it succeeded.
+            if (clearPending)
+            {
+                Setting.Settings.PendingManifests = string.Empty;
+            }
         }
         catch (Exception ex)
         {
@@ -502,11 +512,11 @@ public static class SyncCoordinationServiceDataService
 
         if (!string.IsNullOrEmpty(Json1))
         {
-            // The server returns the list as a quoted JSON string, so the outer quotes and all
-            // backslashes are stripped before parsing. A backslash inside a value is lost too.
+            // The server returns the list as a quoted JSON string, so the outer quotes are
+            // stripped and its escapes decoded before parsing.
             Json1 = Json1.TrimStart('\"');
             Json1 = Json1.TrimEnd('\"');
-            Json1 = Json1.Replace("\\", "");
+            Json1 = JsonConvert.DeserializeObject<string>("\"" + Json1 + "\"");
             var dupItems = JsonConvert.DeserializeObject<List<Models.Sqlite.POSSetting>>(Json1).OrderBy(x => x.Id);
             foreach (var item in dupItems)
             {
@@ -611,7 +621,7 @@ public static class SyncCoordinationServiceDataService
             {
                 Json1 = Json1.TrimStart('\"');
                 Json1 = Json1.TrimEnd('\"');
-                Json1 = Json1.Replace("\\", "");
+                Json1 = JsonConvert.DeserializeObject<string>("\"" + Json1 + "\"");
                 var dupItems = JsonConvert.DeserializeObject<List<Models.Sqlite.ShipperUnit>>(Json1).OrderBy(x => x.Id);
                 foreach (var item in dupItems)
                 {
@@ -672,7 +682,7 @@ public static class SyncCoordinationServiceDataService
             {
                 Json1 = Json1.TrimStart('\"');
                 Json1 = Json1.TrimEnd('\"');
-                Json1 = Json1.Replace("\\", "");
+                Json1 = JsonConvert.DeserializeObject<string>("\"" + Json1 + "\"");
                 var dupItems = JsonConvert.DeserializeObject<List<Models.Sqlite.ShipperUnit>>(Json1).OrderBy(x => x.Id);
                 foreach (var item in dupItems)
                 {
@@ -874,7 +884,7 @@ public static class SyncCoordinationServiceDataService
             {
                 Json1 = Json1.TrimStart('\"');
                 Json1 = Json1.TrimEnd('\"');
-                Json1 = Json1.Replace("\\", "");
+                Json1 = JsonConvert.DeserializeObject<string>("\"" + Json1 + "\"");
                 var dupItems = JsonConvert
                     .DeserializeObject<List<Models.Sqlite.Manifest>>(Json1).OrderBy(x => x.Id);
                 foreach (var Item in dupItems)
@@ -962,7 +972,13 @@ public static class SyncCoordinationServiceDataService
         try
         {
             Logger.Information("SyncCoordinationServiceDataService.PutShipperUnit at PutTransactionQuantity");
-            if (PutShipperUnit(Bin, 6))
+            // The state is carried in ActiveEmployeeId for the receiver, and the employee id is
+            // put back before the bin is saved locally.
+            var activeEmployeeId = Bin.ActiveEmployeeId;
+            Bin.ActiveEmployeeId = Bin.State;
+            var sent = PutShipperUnit(Bin, 6);
+            Bin.ActiveEmployeeId = activeEmployeeId;
+            if (sent)
             {
                 Bin.TransactionQuantityRemote = 0;
                 App.App.Database.UpdateShipperUnit(Bin);//if shipped we'll get a clean version back sometime later
@@ -1308,8 +1324,8 @@ public static class SyncCoordinationServiceDataService
                         State = s.State,
                         TotalWeight = s.TotalWeight,
                         LicensePlate = s.LicensePlate + "|" + Setting.Settings.POSName + "|" +
-                                       Setting.Settings.CoordinationServicesCode + "|" + carrier.name + "|" +
-                                       processor.name + LisencePlate,
+                                       Setting.Settings.CoordinationServicesCode + "|" + carrier?.name + "|" +
+                                       processor?.name + LisencePlate,
                         ProcessorId = s.ProcessorId,
                         CarrierId = s.CarrierId,
                         CreatedEmployeeId = s.CreatedEmployeeId,
@@ -1326,6 +1342,7 @@ public static class SyncCoordinationServiceDataService
                 else
                 {
                     AddPendingManifest(s.ManifestId);
+                    Setting.Settings.CoordinationServicesOffline = true;
                     Logger.Information("Manifest " + s.ManifestId + " flagged as pending");
                 }
             }
@@ -1488,7 +1505,7 @@ public static class SyncCoordinationServiceDataService
             }
 
             // In a state 6 message, ActiveEmployeeId carries the sender's bin state
-            // (SendPendingShipperUnits and PutAllShipperUnits put it there), so the local state
+            // (SendPendingShipperUnits, PutAllShipperUnits and PutTransactionQuantity put it there), so the local state
             // only ever moves forward to it, never back.
             if (foundit.State < bin.ActiveEmployeeId)
             {
