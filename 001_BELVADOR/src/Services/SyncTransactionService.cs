@@ -347,6 +347,7 @@ namespace BELVADOR.Services
                 {
                     payLoad = payLoad.Replace("\"rate\"", "\"total\"");
                 }
+                uploadTask.RequestPayload = payLoad;
             }
 
             RefundTransactionResult response;
@@ -377,7 +378,7 @@ namespace BELVADOR.Services
                 ServiceLocator.Logger.Information("Update step 6 Successful");
                 // After a successful post, older pending tasks are flushed in the background
                 // without holding up this call.
-                SyncAllPendingTransactions().SafeFireAndForget();
+                Task.Run(() => SyncAllPendingTransactions()).SafeFireAndForget();
             }
             else
             {
