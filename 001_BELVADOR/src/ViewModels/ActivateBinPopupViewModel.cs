@@ -1752,6 +1752,7 @@ namespace BELVADOR.ViewModels
                 }
                 // This is the value that ActivatePressed tests for an empty bay choice.
                 this.SelectedBay = sb.ToString();
+                SetBaysSelected();
                 // This returns the live list, not a copy. Changes the caller makes to it change
                 // the selection kept here.
                 return _SelectedBays;
