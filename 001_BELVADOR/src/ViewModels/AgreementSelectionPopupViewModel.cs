@@ -141,7 +141,8 @@ public class AgreementSelectionPopupViewModel : BaseViewModel
 			this.SelectionPressedCommand = new Command(
 				() =>
 				{
-					SelectItem(SelectedAgreementSelectionListItem);
+					if (SelectedAgreementSelectionListItem != null)
+						SelectItem(SelectedAgreementSelectionListItem);
 				},
 				() =>
 				{
