@@ -517,7 +517,6 @@ namespace BELVADOR.ViewModels
                     catch (Exception ex)
                     {
                         ServiceLocator.Logger.Error(ex, "DropOverFullCommand");
-                        throw;
                     }
                 });
             }
@@ -559,7 +558,6 @@ namespace BELVADOR.ViewModels
                     catch (Exception ex)
                     {
                         ServiceLocator.Logger.Error(ex, "DropOverClosedCommand");
-                        throw;
                     }
                 });
             }
@@ -1114,9 +1112,8 @@ namespace BELVADOR.ViewModels
             {
                 Settings.LastActiveTime = DateTime.Now.ToUniversalTime();
 
-                // The screen stays disabled until the create popup disappears; if
-                // CheckDeviceOnline returns false and no popup opens, nothing here enables it
-                // again.
+                // The screen stays disabled until the create popup disappears, or until
+                // CheckDeviceOnline shows its local network warning, which enables it again.
                 ScreenEnabled = false;
 
                 ServiceLocator.Logger.Information("Create shipper unit pressed ");
@@ -1170,6 +1167,7 @@ namespace BELVADOR.ViewModels
                 ServiceLocator.PopupService.Display(page);
                 // Returning false stops the caller from opening its own popup now; any
                 // continuation runs from the warning's OK action.
+                ScreenEnabled = true;
                 return false;
             }
             else if (Settings.OnlineCSEnabled && Connectivity.NetworkAccess != NetworkAccess.Internet)
@@ -1570,7 +1568,6 @@ namespace BELVADOR.ViewModels
             catch (Exception ex)
             {
                 ServiceLocator.Logger.Error(ex, "Close_Disappearing method failed");
-                throw;
             }
             finally
             {
