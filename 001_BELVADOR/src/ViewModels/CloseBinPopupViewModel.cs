@@ -209,7 +209,7 @@ public class CloseBinPopupViewModel : BaseViewModel
     /// <summary>
     /// Validates the entered quantity and closes the popup only for a nonzero whole number. Empty
     /// input gives "Quantity is required", "abc" gives "Quantity must be numeric", "0" gives
-    /// "Quantity is required", while "-3" passes and closes.
+    /// "Quantity is required", and "-3" gives "Quantity cannot be negative".
     /// </summary>
     public void ClosePressed()
     {
@@ -235,6 +235,12 @@ public class CloseBinPopupViewModel : BaseViewModel
         if (ParsedQuantity == 0)
         {
             ErrorMessage = "Quantity is required";
+            return;
+        }
+
+        if (ParsedQuantity < 0)
+        {
+            ErrorMessage = "Quantity cannot be negative";
             return;
         }
 
