@@ -422,7 +422,7 @@ public partial class CounterViewModel : BaseViewModel
             // ticked.
             var popupViewModel = new MultiSelectionListPopupViewModel(BagIssues.Select(x => x.Name), selectedBagDropIssues, 6, "Select bag issues");
             var popup = new MultiSelectionListPopupView(popupViewModel);
-            selectedBagDropIssues =  await ServiceLocator.PopupService.Display<List<string>>(popup).ConfigureAwait(false);
+            selectedBagDropIssues =  await ServiceLocator.PopupService.Display<List<string>>(popup).ConfigureAwait(true);
 
             // A dismissed popup yields null, which is treated as "no issues" and clears the bag
             // issue text.
@@ -677,7 +677,7 @@ public partial class CounterViewModel : BaseViewModel
                 return customerList;
             }
 
-            if (SyncReferenceDataService.CheckCustomer(memberId))
+            if (SyncReferenceDataService.CheckCustomer(Settings.MemberStartingChar + memberId))
             {
                 cust = App.App.Database.GetCustomer(Settings.MemberStartingChar + memberId);
                 if (cust != null)
@@ -723,8 +723,6 @@ public partial class CounterViewModel : BaseViewModel
     {
         try
         {
-            //added this to test in this controlled case
-            App.App.Database.AddSingleCustomer("update CustomerV513 set friendlyname = 'testnick' where memberid = 'C10725551'");
             var cust = App.App.Database.FindFriendlyNames(SchemeId, true);
             if (cust != null && (cust.Count == 1))
             {
