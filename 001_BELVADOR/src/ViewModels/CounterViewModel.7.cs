@@ -147,7 +147,10 @@ public partial class CounterViewModel : BaseViewModel
             }
             //click and collect ts and cs
             if ((!onPrint) && (CounterBagDropMode == CounterMode.ClickCollect))
-                CalculatePSFValues(AgreementNumber,SchemeId);
+            {
+                if (SchemeValid) CalculatePSFValues(AgreementNumber,SchemeId);
+                else ClearServiceFee();
+            }
 
         }
         catch (Exception ex)
@@ -286,6 +289,8 @@ public partial class CounterViewModel : BaseViewModel
                     DownArrowVisible = false;
                     return;
                 }
+
+                PrintButtonEnabled = true;
             }
             else
             {
@@ -538,6 +543,7 @@ public partial class CounterViewModel : BaseViewModel
             else
             {
                 CharityName = "Invalid charity";
+                PrintButtonEnabled = false;
             }
         }
         catch (Exception ex)
