@@ -394,11 +394,16 @@ namespace BELVADOR.ViewModels
         public DashboardViewModel()
         {
             // Any exception is logged and not rethrown, so the view model can still be built half
-            // initialised. The commands are assigned after the data loading, so a failure before
-            // that point leaves them null.
+            // initialised. The commands are assigned before the data loading, so a failure there
+            // still leaves them set.
             try
             {
                 ServiceLocator.Logger.Information("DashboardViewModel constructor start");
+                // The async lambdas are not awaited by Command, so KioskAsync and VersionCheckAsync
+                // log their exceptions and do not rethrow them.
+                MainPageKioskPressedCommand = new Microsoft.Maui.Controls.Command(async () => await KioskAsync(true));
+                VersionCheckCommand = new Microsoft.Maui.Controls.Command(async () => await VersionCheckAsync());
+                MainPagePOSwizardPressedCommand = new Microsoft.Maui.Controls.Command(async () => await ServiceLocator.PopupService.Display(new Views.Popups.SetupWizardPopupView()));
                 // Puts all buttons in their enabled state before any data is loaded.
                 Reset();
                 // Setting LastActiveTime marks the dashboard as user activity. KioskAsync and
@@ -425,12 +430,6 @@ namespace BELVADOR.ViewModels
 
                 ServiceLocator.Logger.Information("Getting Transaction Upload Status");
                 GetTransactionUploadStatus();
-                
-                // The async lambdas are not awaited by Command, so exceptions rethrown by
-                // KioskAsync and VersionCheckAsync escape from the command invocation.
-                MainPageKioskPressedCommand = new Microsoft.Maui.Controls.Command(async () => await KioskAsync(true));
-                VersionCheckCommand = new Microsoft.Maui.Controls.Command(async () => await VersionCheckAsync());
-                MainPagePOSwizardPressedCommand = new Microsoft.Maui.Controls.Command(async () => await ServiceLocator.PopupService.Display(new Views.Popups.SetupWizardPopupView()));
                 
                 // Register for refresh messages
                 MessagingService.Instance.Subscribe<string, string>(
@@ -737,8 +736,6 @@ namespace BELVADOR.ViewModels
             catch (Exception ex)
             {
                 ServiceLocator.Logger.Error(ex, "method failed");
-                // Rethrown after logging so the caller of the command sees the failure.
-                throw;
             }
         }
 
@@ -774,13 +771,15 @@ namespace BELVADOR.ViewModels
                     await ServiceLocator.PopupService.Display(page);
 
                 }
+                else
+                {
+                    buttonVersionUpdateEnabled = true;
+                }
             }
             catch (Exception ex)
             {
                 ServiceLocator.Logger.Error(ex,"VersionCheckAsync");
-                // Rethrown after logging. The button stays disabled if the failure comes before
-                // the popup is shown.
-                throw;
+                buttonVersionUpdateEnabled = true;
             }
         }
 
