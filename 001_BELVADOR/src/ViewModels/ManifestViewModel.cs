@@ -1280,8 +1280,8 @@ namespace BELVADOR.ViewModels
 
         /// <summary>
         /// Requires SelectedProcessor to be non-null. It builds a comma list of quoted, trimmed
-        /// material names, e.g. names A and B give 'A','B'. A name is skipped if its trimmed text
-        /// already occurs in the built string. An empty result is stored and then swapped for
+        /// material names, e.g. names A and B give 'A','B'. A name is skipped if its quoted,
+        /// trimmed text already occurs in the built string. An empty result is stored and then swapped for
         /// "'None'" in UpdateClosedBins.
         /// </summary>
         private void GetBinData()
@@ -1297,7 +1297,7 @@ namespace BELVADOR.ViewModels
                         MaterialType material = App.Database.GetMaterialTypeByMaterialTypeId(p.MaterialTypeName);
                         if (material != null)
                         {
-                            if (!materialTypes.Contains(material.name.Trim()))
+                            if (!materialTypes.Contains("'" + material.name.Trim() + "'"))
                             {
                                 if (materialTypes != string.Empty)
                                     materialTypes += ",";
