@@ -179,8 +179,7 @@ namespace BELVADOR.ViewModels
         }
 
         /// <summary>
-        /// A null searchText throws on the Replace call below, and the catch block logs and
-        /// rethrows it.
+        /// A null searchText is treated as empty text before the Replace call below.
         /// </summary>
         public void SearchItems(string searchText, MemberSearchMode memberSearchMode)
         {
@@ -190,7 +189,7 @@ namespace BELVADOR.ViewModels
 
                 // Apostrophes are swapped for backticks before the text reaches the database
                 // lookups.
-                searchText = searchText.Replace("'", "`"); //otherwise the search may crash
+                searchText = (searchText ?? string.Empty).Replace("'", "`"); //otherwise the search may crash
                 // The parsed value is never read, and a failed parse is ignored.
                 int.TryParse(searchText, out int searchTextToInteger);
 
