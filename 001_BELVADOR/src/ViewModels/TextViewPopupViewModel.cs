@@ -275,8 +275,12 @@ namespace BELVADOR.ViewModels
                     using var file = new StreamReader(logFilename!);
                     // ConfigureAwait(false) means the lines after this loop, including the LogList
                     // assignment, may run off the UI thread.
+                    // Lines are collected in a local list and published only once the whole file
+                    // has been read, so the cache never looks loaded while it is still filling.
+                    var lines = new List<string>();
                     while (await file.ReadLineAsync().ConfigureAwait(false) is { } l)
-                        _allLogs!.Add(l);
+                        lines.Add(l);
+                    _allLogs = lines;
 
                     // LogList and _allLogs become the same list instance, so the equality check in
                     // the LogList setter will skip notification on later assignments of _allLogs;
