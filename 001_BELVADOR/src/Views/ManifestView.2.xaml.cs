@@ -142,7 +142,7 @@ public partial class ManifestView : ContentView
         {
             var h = RecentManifest.SelectedItem as ManifestViewResultModel;
 
-            _ = Mediator.Instance.GetRecentManifestDetailAsync(ManifestVM, h.Id);
+            if (h != null) _ = Mediator.Instance.GetRecentManifestDetailAsync(ManifestVM, h.Id);
         }
 
         IsAssetItemSelected = true;
