@@ -28,9 +28,9 @@ public partial class LoginUserPopupView : BasePopupPage
         var payloadString = e.Payload;
         var payLoadJSON = Newtonsoft.Json.Linq.JObject.Parse(e.Payload);
 
-        // The check is on the raw payload text, so the word appearing anywhere in it counts. The
-        // parsed Success value is not consulted.
-        if (e.Payload.Contains("success"))
+        // The word must appear in the raw payload text, and the parsed Success value must be
+        // true.
+        if (e.Payload.Contains("success") && Newtonsoft.Json.JsonConvert.DeserializeObject<AccessTokenJSON>(e.Payload)?.Success == true)
         {
             // Clearing the token first means that if deserialization throws, the token stays empty
             // rather than keeping the previous one.
