@@ -185,7 +185,7 @@ public partial class MaintainBinPopupView :BasePopupPage
         var secondBayRow = CreateBayRow(7);
         b11 = CreateBayButton(11);
         b12 = CreateBayButton(12);
-        b13 = CreateBayButton(13, "Bay3PressedCommand");
+        b13 = CreateBayButton(13);
         b14 = CreateBayButton(14);
         b15 = CreateBayButton(15);
         b16 = CreateBayButton(16);
@@ -301,9 +301,9 @@ public partial class MaintainBinPopupView :BasePopupPage
     /// <summary>
     /// The bay number sets the AutomationId, the caption and the binding paths
     /// Bay{n}BackgroundColor, Bay{n}PressedCommand and IsVisableBay{n}, so view model property
-    /// names must follow that pattern. commandPath overrides only the command path.
+    /// names must follow that pattern.
     /// </summary>
-    static Button CreateBayButton(int bay, string? commandPath = null)
+    static Button CreateBayButton(int bay)
     {
         var button = new Button
         {
@@ -314,7 +314,7 @@ public partial class MaintainBinPopupView :BasePopupPage
             BorderWidth = 1
         };
         button.SetBinding(VisualElement.BackgroundColorProperty, new Binding($"Bay{bay}BackgroundColor"));
-        button.SetBinding(Button.CommandProperty, new Binding(commandPath ?? $"Bay{bay}PressedCommand"));
+        button.SetBinding(Button.CommandProperty, new Binding($"Bay{bay}PressedCommand"));
         button.SetBinding(VisualElement.IsVisibleProperty, new Binding($"IsVisableBay{bay}"));
         return button;
     }
