@@ -165,7 +165,7 @@ namespace BELVADOR.ViewModels
         /// </summary>
         private void ExecuteSearch()
         {
-            if (MemberSearchMode == MemberSearchMode.Charity)
+            if (MemberSearchMode == MemberSearchMode.Charity || MemberSearchMode == MemberSearchMode.Causes)
             {
                 Items.Clear();
                 GetCharities(SearchText);

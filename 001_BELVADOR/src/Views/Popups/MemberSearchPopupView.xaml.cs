@@ -73,8 +73,15 @@ public partial class MemberSearchPopupView : BasePopupPage
 
         if (Keyboard.EnterPressed)
         {
-            // Enter searches in Search mode, whatever mode the popup was opened with.
-            vm.SearchItems(vm.SearchText, MemberSearchMode.Search);
+            // Enter looks up causes in cause mode, otherwise it searches in Search mode.
+            if (memberSearchMode == MemberSearchMode.Causes)
+            {
+                vm.GetCharities(vm.SearchText);
+            }
+            else
+            {
+                vm.SearchItems(vm.SearchText, MemberSearchMode.Search);
+            }
         }
         else if (Keyboard.ClearPressed)
         {
@@ -150,8 +157,15 @@ public partial class MemberSearchPopupView : BasePopupPage
         if (entrySearchText.Text != string.Empty)
         {
             var vm = (MemberSearchPopupViewModel)BindingContext;
-            // The return key also searches in Search mode, not the constructor's mode.
-            vm.SearchItems(entrySearchText.Text, MemberSearchMode.Search);
+            // The return key looks up causes in cause mode, otherwise it searches in Search mode.
+            if (memberSearchMode == MemberSearchMode.Causes)
+            {
+                vm.GetCharities(entrySearchText.Text);
+            }
+            else
+            {
+                vm.SearchItems(entrySearchText.Text, MemberSearchMode.Search);
+            }
         }
     }
 
