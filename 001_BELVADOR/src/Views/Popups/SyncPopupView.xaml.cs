@@ -171,8 +171,8 @@ public partial class SyncPopupView : BasePopupPage
     /// </summary>
     private async Task GetReferenceDataAsync( string table, bool isAll = false)
     {
-        // Exceptions are logged and rethrown. SyncAll catches them there. On the single-table path
-        // nothing awaits the task.
+        // Exceptions are logged. During a full sync they are rethrown and SyncAll catches them. On
+        // the single-table path the message is shown and the close button is enabled.
         try
         {
             var max = 0;
@@ -458,7 +458,12 @@ public partial class SyncPopupView : BasePopupPage
         catch (Exception ex)
         {
             ServiceLocator.Logger.Error(ex, "Something went wrong: " + ex.Message);
-            throw;
+            if (isAll)
+                throw;
+            lblProgressMessage2.Text = ex.Message;
+            btnClose.IsEnabled = true;
+            btnClose.BackgroundColor = Color.FromArgb(Settings.ApplicationMainColor);
+            btnClose.TextColor = Colors.White;
         }
     }
 }
