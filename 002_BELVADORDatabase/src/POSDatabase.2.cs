@@ -112,7 +112,7 @@ namespace BELVADOR.Database
         {
             try
             {
-                Task.Run(() => Database.CreateTable<ContainerReturnPoint62>(SQLite.CreateFlags.None));
+                Task.Run(() => Database.CreateTable<ContainerReturnPoint62>(SQLite.CreateFlags.None)).Wait();
 
                 if (ContainerReturnPoints != null)
                 {
@@ -715,6 +715,7 @@ namespace BELVADOR.Database
             catch (System.Exception ex)
             {
                 ServiceLocator.Logger.Error(ex, "Customer add failed");
+                throw;
             }
         }
 
@@ -727,6 +728,7 @@ namespace BELVADOR.Database
             catch (System.Exception ex)
             {
                 ServiceLocator.Logger.Error(ex, "Customer add failed");
+                throw;
             }
         }
 
