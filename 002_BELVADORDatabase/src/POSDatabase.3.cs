@@ -453,7 +453,7 @@ namespace BELVADOR.Database
                     // Name acts as the key here. Every row with this name is removed before the
                     // new item is written, so the item replaces all of them.
                     Task.Run(() => Database.Execute("DELETE FROM MaterialType where name = ?", item.name)).Result.ToString();
-                    Task.Run(() => Database.Insert(item));
+                    Task.Run(() => Database.Insert(item)).Result.ToString();
                 }
                 return true;
             }
