@@ -669,8 +669,9 @@ public partial class POSDatabase
     {
         try
         {
+            var toDayEnd = ToDay.Date.AddDays(1);
             var result = Task.Run(() =>
-                Database.Table<RefundTransaction>().Where(o => o.CreatedOn >= FromDay.Date)
+                Database.Table<RefundTransaction>().Where(o => o.CreatedOn >= FromDay.Date && o.CreatedOn < toDayEnd)
                     .OrderByDescending(o => o.CreatedOn).ToList());
 
             return result.Result;
@@ -785,7 +786,7 @@ public partial class POSDatabase
         {
             var result = Task.Run(() =>
                 Database.Execute("DELETE FROM ServiceAgreement WHERE agreementId = ?",
-                    serviceAgreement.agreementId));
+                    serviceAgreement.agreementId)).Result;
         }
         catch (Exception ex)
         {
@@ -800,7 +801,7 @@ public partial class POSDatabase
         {
             // The match is on the exact text 'Inactive', so a different letter case is not
             // deleted.
-            var result = Task.Run(() => Database.Execute("DELETE FROM ServiceAgreement WHERE status = 'Inactive'"));
+            var result = Task.Run(() => Database.Execute("DELETE FROM ServiceAgreement WHERE status = 'Inactive'")).Result;
         }
         catch (Exception ex)
         {
@@ -819,12 +820,14 @@ public partial class POSDatabase
         {
             if (serviceAgreement != null)
             {
-                if (GetServiceAgreementByAgreementNumber(serviceAgreement.agreementNumber) == null)
+                var origAgreement = GetServiceAgreementByAgreementNumber(serviceAgreement.agreementNumber);
+                if (origAgreement == null)
                 {
                     Database.Insert(serviceAgreement);
                 }
                 else
                 {
+                    serviceAgreement.Id = origAgreement.Id;
                     Database.Update(serviceAgreement);
                 }
             }
