@@ -394,15 +394,15 @@ namespace BELVADOR.Database
             }
         }
         /// <summary>
-        /// FromDay and ToDay do not filter the query. Results are all tasks of the type, newest
-        /// first.
+        /// FromDay and ToDay limit CreatedTime to whole days, both inclusive. Results are tasks of
+        /// the type in that range, newest first.
         /// </summary>
         public List<POSUploadTask> GetTransactionUploadTaskByType(string Type, DateTime FromDay, DateTime ToDay)
         {
             try
             {
                 System.Text.StringBuilder strBuilder = new System.Text.StringBuilder();
-                strBuilder.Append("SELECT * FROM POSUploadTask WHERE Type = ? order by CreatedTime desc");
+                strBuilder.Append("SELECT * FROM POSUploadTask WHERE Type = ? AND CreatedTime >= ? AND CreatedTime < ? order by CreatedTime desc");
                 
                 // The type is trimmed before binding, so surrounding spaces in the argument do not
                 // affect the match. A null Type throws here.
@@ -410,7 +410,7 @@ namespace BELVADOR.Database
 
                 var qry = strBuilder.ToString();
 
-                return Task.Run(() => Database.Query<POSUploadTask>(qry, type)).Result;
+                return Task.Run(() => Database.Query<POSUploadTask>(qry, type, FromDay.Date, ToDay.Date.AddDays(1))).Result;
 
             }
             catch (Exception ex)
