@@ -394,20 +394,19 @@ namespace BELVADOR.Database
         {
             try
             {
-                // Each delete here is started with Task.Run and never awaited, so this method
-                // returns before the rows are gone. An exception thrown by one of these deletes
-                // stays inside its task and does not reach the catch below. Reset can therefore go
-                // on to later steps while these deletes are still running on the shared
-                // connection.
-                Task.Run(() => Database.Execute("DELETE FROM DailyReconciliationSummary"));
-                Task.Run(() => Database.Execute("DELETE FROM DailyReconciliationDetail"));
-                Task.Run(() => Database.Execute("DELETE FROM WeeklyReconciliationDetail"));
-                Task.Run(() => Database.Execute("DELETE FROM WeeklyReconciliationSummary"));
-                Task.Run(() => Database.Execute("DELETE FROM MonthlyReconciliationSummary"));
-                Task.Run(() => Database.Execute("DELETE FROM MonthlyReconciliationDetail"));
-                Task.Run(() => Database.Execute("DELETE FROM POSLogFile"));
-                Task.Run(() => Database.Execute("DELETE FROM RefundTransaction"));
-                Task.Run(() => Database.Execute("DELETE FROM RefundTransactionEntryMaterialTypeEntry"));
+                // Each delete here is waited on in turn, so this method returns only after the
+                // rows are gone. An exception thrown by one of these deletes reaches the catch
+                // below as an AggregateException, and Reset does not go on to later steps while
+                // these deletes are still running on the shared connection.
+                Task.Run(() => Database.Execute("DELETE FROM DailyReconciliationSummary")).Wait();
+                Task.Run(() => Database.Execute("DELETE FROM DailyReconciliationDetail")).Wait();
+                Task.Run(() => Database.Execute("DELETE FROM WeeklyReconciliationDetail")).Wait();
+                Task.Run(() => Database.Execute("DELETE FROM WeeklyReconciliationSummary")).Wait();
+                Task.Run(() => Database.Execute("DELETE FROM MonthlyReconciliationSummary")).Wait();
+                Task.Run(() => Database.Execute("DELETE FROM MonthlyReconciliationDetail")).Wait();
+                Task.Run(() => Database.Execute("DELETE FROM POSLogFile")).Wait();
+                Task.Run(() => Database.Execute("DELETE FROM RefundTransaction")).Wait();
+                Task.Run(() => Database.Execute("DELETE FROM RefundTransactionEntryMaterialTypeEntry")).Wait();
 
 
             }
