@@ -136,6 +136,8 @@ public class BinsTests
         Assert.Equal("Quantity is required", vm.ErrorMessage);
         Run(() => { vm.Quantity = "2.5"; vm.ClosePressedCommand.Execute(null); });
         Assert.Equal("Quantity must be numeric", vm.ErrorMessage);
+        Run(() => { vm.Quantity = "-3"; vm.ClosePressedCommand.Execute(null); });
+        Assert.Equal("Quantity cannot be negative", vm.ErrorMessage);
         Assert.Same(popup, PlatformServices.Invoke(() => TestData.Page));
 
         Run(() => { vm.Quantity = "400"; vm.ClosePressedCommand.Execute(null); });
@@ -214,10 +216,13 @@ public class BinsTests
             // Another device at the same return point posts a bin of its own.
             Settings.POSName = "POS-OTHER";
             SyncCoordinationServiceDataService.PutShipperUnit(new ShipperUnit { AssetId = "BT-LAN-THEIRS", State = (int)ShipperUnitState.Ready, EmptyWeight = 10, CreatedOn = DateTime.Now });
+            // A value with quotes in it comes through the service's escaped JSON whole.
+            SyncCoordinationServiceDataService.PutShipperUnit(new ShipperUnit { AssetId = "BT-LAN-QUOTE", MaterialTypeDescription = "Glass 750ml \"long neck\"", State = (int)ShipperUnitState.Ready, EmptyWeight = 10, CreatedOn = DateTime.Now });
             Settings.POSName = saved.POSName;
 
             PlatformServices.Invoke(() => SyncCoordinationServiceDataService.ProcessCoordinationServices());
             Assert.NotNull(TestData.Db.GetReadyShipperUnitByAssetId("BT-LAN-THEIRS"));
+            Assert.Equal("Glass 750ml \"long neck\"", TestData.Db.GetReadyShipperUnitByAssetId("BT-LAN-QUOTE")?.MaterialTypeDescription);
         }
         finally
         {

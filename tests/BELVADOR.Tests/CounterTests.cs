@@ -284,6 +284,18 @@ public class CounterTests : IDisposable
     }
 
     [Fact]
+    public void MemberSearchOfANicknameFillsItsMemberAndLeavesTheNicknamesAsStored()
+    {
+        PlatformServices.Invoke(() => TestData.Db.AddCustomer(new CustomerV513 { memberId = "C10725551", memberSiteId = 7, name = "Pat Lee", friendlyName = "patch", abn = "", gstRegistered = "false", gstConcession = "false", paymentMethod = "EFT", groupType = "IND_CONSUMER", maskedMobileNumber = "" }));
+        var view = Open(CounterMode.Counter);
+        PlatformServices.Invoke(() => view.ViewModel.SchemeEntrytxt = "patch");
+        Run(view.ViewModel.SearchmemberPressedCommand);
+
+        TestData.WaitFor(() => PlatformServices.Invoke(() => view.ViewModel.SchemeEntrytxt) == "C10725551");
+        Assert.Equal("patch", TestData.Db.GetCustomer("C10725551").friendlyName);
+    }
+
+    [Fact]
     public void CharitySearchListsTheCharityByNameAndNumberAndPickingItFillsTheCharity()
     {
         PlatformServices.Invoke(() => TestData.Db.AddCustomer(new CustomerV513 { memberId = "C66666666", memberSiteId = 6, name = "Kindred Hearts", abn = "", gstRegistered = "false", gstConcession = "false", paymentMethod = "EFT", groupType = "CHARITY", maskedMobileNumber = "" }));

@@ -179,6 +179,8 @@ public class MaintenanceTests
         Settings.MaximumNumberOfBays = 6;
         Assert.Equal("There must be at least one bay", SettingValidationService.CheckNumberOfBays(0));
         Assert.Equal("Number of bays cannot exceed 6", SettingValidationService.CheckNumberOfBays(7));
+        TestData.Db.AddShipperUnit(ActiveBin("MT-BAY-6", "6"));
+        Assert.Equal("Cannot reduce number of bays because active bins exist.", SettingValidationService.CheckNumberOfBays(5));
     }
 
     [Fact]

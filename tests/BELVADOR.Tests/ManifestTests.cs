@@ -191,6 +191,19 @@ public class ManifestTests : IClassFixture<SchemeServerFixture>, IDisposable
         Close();
     }
 
+    [Fact]
+    public void ABinIsListedWhenItsMaterialsNameIsPartOfAnotherMaterialsOfTheProcessor()
+    {
+        var db = Seed("MRF-SU", "Substring Recovery", "P-SU", "MT-SU1", "Sub Glass - Mixed");
+        db.SaveList(new List<MaterialType> { new() { id = "MT-SU2", name = "Sub Glass" } });
+        db.SaveProcessorMaterialType(new ProcessorMaterialType { ProcessorId = "MRF-SU", MaterialTypeName = "MT-SU2" });
+        Bin("SU-BIN-1", "Sub Glass - Mixed", 5m);
+        Bin("SU-BIN-2", "Sub Glass", 5m);
+        var view = Open("Substring Recovery");
+
+        Assert.Equal(new[] { "SU-BIN-1", "SU-BIN-2" }, Ui(() => Vm(view).ManifestedShipperUnits.Select(u => u.AssetId).Where(a => a.StartsWith("SU-")).OrderBy(a => a).ToList()));
+    }
+
     // ---- helpers ----
 
     /// <summary>The return point, one processor with its carrier and material type, and the device's sign-in.</summary>
