@@ -681,39 +681,39 @@ public partial class CounterViewModel : BaseViewModel
     /// does not override Equals, that means a different object, so reassigning the same instance is
     /// silent.
     /// </summary>
-    public ICommand Group1Command { get => ahq; private set { if (!Equals(ahq, value))
+    public ICommand Group1Command { get => _Group1Command; private set { if (!Equals(_Group1Command, value))
         {
-            ahq = value;
+            _Group1Command = value;
             OnPropertyChanged();
         } } }
-    public ICommand Group2Command { get => ahr; private set { if (!Equals(ahr, value))
+    public ICommand Group2Command { get => _Group2Command; private set { if (!Equals(_Group2Command, value))
         {
-            ahr = value;
+            _Group2Command = value;
             OnPropertyChanged();
         } } }
-    public ICommand Group3Command { get => ahs; private set { if (!Equals(ahs, value))
+    public ICommand Group3Command { get => _Group3Command; private set { if (!Equals(_Group3Command, value))
         {
-            ahs = value;
+            _Group3Command = value;
             OnPropertyChanged();
         } } }
-    public ICommand IDTypeCommand { get => aht; private set { if (!Equals(aht, value))
+    public ICommand IDTypeCommand { get => _IDTypeCommand; private set { if (!Equals(_IDTypeCommand, value))
         {
-            aht = value;
+            _IDTypeCommand = value;
             OnPropertyChanged();
         } } }
-    public ICommand ContinuePressedCommand { get => ahu; private set { if (!Equals(ahu, value))
+    public ICommand ContinuePressedCommand { get => _ContinuePressedCommand; private set { if (!Equals(_ContinuePressedCommand, value))
         {
-            ahu = value;
+            _ContinuePressedCommand = value;
             OnPropertyChanged();
         } } }
-    public ICommand ClosePressedCommand { get => ahv; private set { if (!Equals(ahv, value))
+    public ICommand ClosePressedCommand { get => _ClosePressedCommand; private set { if (!Equals(_ClosePressedCommand, value))
         {
-            ahv = value;
+            _ClosePressedCommand = value;
             OnPropertyChanged();
         } } }
-    public ICommand ResetPressedCommand { get => ahw; private set { if (!Equals(ahw, value))
+    public ICommand ResetPressedCommand { get => _ResetPressedCommand; private set { if (!Equals(_ResetPressedCommand, value))
         {
-            ahw = value;
+            _ResetPressedCommand = value;
             OnPropertyChanged();
         } } }
 
@@ -724,10 +724,10 @@ public partial class CounterViewModel : BaseViewModel
     /// </summary>
     public ICommand Row1BayCommand
     {
-        get => ahx;
-        private set { if (!Equals(ahx, value))
+        get => _Row1BayCommand;
+        private set { if (!Equals(_Row1BayCommand, value))
         {
-            ahx = value;
+            _Row1BayCommand = value;
             OnPropertyChanged();
         } }
     }
@@ -735,10 +735,10 @@ public partial class CounterViewModel : BaseViewModel
     public ICommand Row2BayCommand
     {
         
-        get => ahy;
-        private set { if (!Equals(ahy, value))
+        get => _Row2BayCommand;
+        private set { if (!Equals(_Row2BayCommand, value))
         {
-            ahy = value;
+            _Row2BayCommand = value;
             OnPropertyChanged();
         } }
     }
@@ -746,10 +746,10 @@ public partial class CounterViewModel : BaseViewModel
     public ICommand Row3BayCommand
     {
         
-        get => ahz;
-        private set { if (!Equals(ahz, value))
+        get => _Row3BayCommand;
+        private set { if (!Equals(_Row3BayCommand, value))
         {
-            ahz = value;
+            _Row3BayCommand = value;
             OnPropertyChanged();
         } }
     }
@@ -757,10 +757,10 @@ public partial class CounterViewModel : BaseViewModel
     public ICommand Row4BayCommand
     {
         
-        get => aia;
-        private set { if (!Equals(aia, value))
+        get => _Row4BayCommand;
+        private set { if (!Equals(_Row4BayCommand, value))
         {
-            aia = value;
+            _Row4BayCommand = value;
             OnPropertyChanged();
         } }
     }
@@ -768,10 +768,10 @@ public partial class CounterViewModel : BaseViewModel
     public ICommand Row5BayCommand
     {
         
-        get => aib;
-        private set { if (!Equals(aib, value))
+        get => _Row5BayCommand;
+        private set { if (!Equals(_Row5BayCommand, value))
         {
-            aib = value;
+            _Row5BayCommand = value;
             OnPropertyChanged();
         } }
     }
@@ -779,10 +779,10 @@ public partial class CounterViewModel : BaseViewModel
     public ICommand Row6BayCommand
     {
         
-        get => aic;
-        private set { if (!Equals(aic, value))
+        get => _Row6BayCommand;
+        private set { if (!Equals(_Row6BayCommand, value))
         {
-            aic = value;
+            _Row6BayCommand = value;
             OnPropertyChanged();
         } }
     }
@@ -790,10 +790,10 @@ public partial class CounterViewModel : BaseViewModel
     public ICommand Row7BayCommand
     {
         
-        get => aid;
-        private set { if (!Equals(aid, value))
+        get => _Row7BayCommand;
+        private set { if (!Equals(_Row7BayCommand, value))
         {
-            aid = value;
+            _Row7BayCommand = value;
             OnPropertyChanged();
         } }
     }
@@ -801,10 +801,10 @@ public partial class CounterViewModel : BaseViewModel
     public ICommand Row8BayCommand
     {
         
-        get => aie;
-        private set { if (!Equals(aie, value))
+        get => _Row8BayCommand;
+        private set { if (!Equals(_Row8BayCommand, value))
         {
-            aie = value;
+            _Row8BayCommand = value;
             OnPropertyChanged();
         } }
     }
@@ -812,10 +812,10 @@ public partial class CounterViewModel : BaseViewModel
     public ICommand Row9BayCommand
     {
         
-        get => aif;
-        private set { if (!Equals(aif, value))
+        get => _Row9BayCommand;
+        private set { if (!Equals(_Row9BayCommand, value))
         {
-            aif = value;
+            _Row9BayCommand = value;
             OnPropertyChanged();
         } }
     }
@@ -823,10 +823,10 @@ public partial class CounterViewModel : BaseViewModel
     public ICommand Row10BayCommand
     {
         
-        get => aig;
-        private set { if (!Equals(aig, value))
+        get => _Row10BayCommand;
+        private set { if (!Equals(_Row10BayCommand, value))
         {
-            aig = value;
+            _Row10BayCommand = value;
             OnPropertyChanged();
         } }
     }
@@ -834,10 +834,10 @@ public partial class CounterViewModel : BaseViewModel
     public ICommand Row11BayCommand
     {
         
-        get => aih;
-        private set { if (!Equals(aih, value))
+        get => _Row11BayCommand;
+        private set { if (!Equals(_Row11BayCommand, value))
         {
-            aih = value;
+            _Row11BayCommand = value;
             OnPropertyChanged();
         } }
     }
@@ -845,10 +845,10 @@ public partial class CounterViewModel : BaseViewModel
     public ICommand Row12BayCommand
     {
         
-        get => aii;
-        private set { if (!Equals(aii, value))
+        get => _Row12BayCommand;
+        private set { if (!Equals(_Row12BayCommand, value))
         {
-            aii = value;
+            _Row12BayCommand = value;
             OnPropertyChanged();
         } }
     }
@@ -856,10 +856,10 @@ public partial class CounterViewModel : BaseViewModel
     public ICommand Row13BayCommand
     {
         
-        get => aij;
-        private set { if (!Equals(aij, value))
+        get => _Row13BayCommand;
+        private set { if (!Equals(_Row13BayCommand, value))
         {
-            aij = value;
+            _Row13BayCommand = value;
             OnPropertyChanged();
         } }
     }
@@ -867,10 +867,10 @@ public partial class CounterViewModel : BaseViewModel
     public ICommand Row14BayCommand
     {
         
-        get => aik;
-        private set { if (!Equals(aik, value))
+        get => _Row14BayCommand;
+        private set { if (!Equals(_Row14BayCommand, value))
         {
-            aik = value;
+            _Row14BayCommand = value;
             OnPropertyChanged();
         } }
     }
@@ -878,10 +878,10 @@ public partial class CounterViewModel : BaseViewModel
     public ICommand Row15BayCommand
     {
         
-        get => ail;
-        private set { if (!Equals(ail, value))
+        get => _Row15BayCommand;
+        private set { if (!Equals(_Row15BayCommand, value))
         {
-            ail = value;
+            _Row15BayCommand = value;
             OnPropertyChanged();
         } }
     }
@@ -890,9 +890,9 @@ public partial class CounterViewModel : BaseViewModel
     /// LoyaltyProgramCommand follows the same rule as the other commands. Only this class can
     /// assign it, and a notification goes out only for a different instance.
     /// </summary>
-    public ICommand LoyaltyProgramCommand { get => aim; private set { if (!Equals(aim, value))
+    public ICommand LoyaltyProgramCommand { get => _LoyaltyProgramCommand; private set { if (!Equals(_LoyaltyProgramCommand, value))
         {
-            aim = value;
+            _LoyaltyProgramCommand = value;
             OnPropertyChanged();
         } } }
 }

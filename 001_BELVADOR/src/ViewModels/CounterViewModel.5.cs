@@ -15,7 +15,7 @@ namespace BELVADOR.ViewModels
         /// </summary>
         public ICommand HidePressedCommand
         {
-            get => ain;
+            get => _HidePressedCommand;
             // Because the setter is private, only this class, including its other partial files,
             // can replace the command. Every command property below follows the same private-set,
             // compare-then-notify rule.
@@ -24,14 +24,14 @@ namespace BELVADOR.ViewModels
                 // Static object.Equals treats two nulls as equal, so clearing an already empty
                 // command returns here without notifying. A new command instance is skipped only
                 // if its own Equals reports a match.
-                if (Equals(ain, value))
+                if (Equals(_HidePressedCommand, value))
                 {
                     return;
                 }
 
                 // The field is written before the change is raised, so a binding that re-reads the
                 // property on notification receives the new command, not the old one.
-                ain = value;
+                _HidePressedCommand = value;
                 OnPropertyChanged();
             }
         }
@@ -51,15 +51,15 @@ namespace BELVADOR.ViewModels
         {
             // The early return keeps repeated assignments of the same instance from raising change
             // events and making bound controls re-query the command.
-            get => aio;
+            get => _CRPCommand;
             private set
             {
-                if (Equals(aio, value))
+                if (Equals(_CRPCommand, value))
                 {
                     return;
                 }
 
-                aio = value;
+                _CRPCommand = value;
                 OnPropertyChanged();
             }
         }
@@ -69,43 +69,43 @@ namespace BELVADOR.ViewModels
         /// </summary>
         public ICommand PrinterStatusCommand
         {
-            get => aip;
+            get => _PrinterStatusCommand;
             private set
             {
-                if (Equals(aip, value))
+                if (Equals(_PrinterStatusCommand, value))
                 {
                     return;
                 }
 
-                aip = value;
+                _PrinterStatusCommand = value;
                 OnPropertyChanged();
             }
         }
 		public ICommand TransactionUploadStatusCommand
 		{
-			get => aiq;
+			get => _TransactionUploadStatusCommand;
 			private set
 			{
-				if (Equals(aiq, value))
+				if (Equals(_TransactionUploadStatusCommand, value))
 				{
 					return;
 				}
 
-				aiq = value;
+				_TransactionUploadStatusCommand = value;
 				OnPropertyChanged();
 			}
 		}
 		public ICommand CoordinationStatusCommand
 		{
-			get => air;
+			get => _CoordinationStatusCommand;
 			private set
 			{
-				if (Equals(air, value))
+				if (Equals(_CoordinationStatusCommand, value))
 				{
 					return;
 				}
 
-				air = value;
+				_CoordinationStatusCommand = value;
 				OnPropertyChanged();
 			}
 		}
@@ -117,15 +117,15 @@ namespace BELVADOR.ViewModels
         {
             // Assigning the same command again is a no-op here, so wiring commands more than once
             // does not raise extra notifications.
-            get => ais;
+            get => _KioskPressedCommand;
             private set
             {
-                if (Equals(ais, value))
+                if (Equals(_KioskPressedCommand, value))
                 {
                     return;
                 }
 
-                ais = value;
+                _KioskPressedCommand = value;
                 OnPropertyChanged();
             }
         }
@@ -145,15 +145,15 @@ namespace BELVADOR.ViewModels
         {
             // The refund commands are separate properties with separate fields, so a refund path
             // can be replaced or cleared without changing the other payment commands.
-            get => ait;
+            get => _CashRefundPressedCommand;
             private set
             {
-                if (Equals(ait, value))
+                if (Equals(_CashRefundPressedCommand, value))
                 {
                     return;
                 }
 
-                ait = value;
+                _CashRefundPressedCommand = value;
                 OnPropertyChanged();
             }
         }
@@ -163,15 +163,15 @@ namespace BELVADOR.ViewModels
         /// </summary>
         public ICommand EFTRefundPressedCommand
         {
-            get => aiu;
+            get => _EFTRefundPressedCommand;
             private set
             {
-                if (Equals(aiu, value))
+                if (Equals(_EFTRefundPressedCommand, value))
                 {
                     return;
                 }
 
-                aiu = value;
+                _EFTRefundPressedCommand = value;
                 OnPropertyChanged();
             }
         }
@@ -181,15 +181,15 @@ namespace BELVADOR.ViewModels
         /// </summary>
         public ICommand SchemeIdPressedCommand
         {
-            get => aiv;
+            get => _SchemeIdPressedCommand;
             private set
             {
-                if (Equals(aiv, value))
+                if (Equals(_SchemeIdPressedCommand, value))
                 {
                     return;
                 }
 
-                aiv = value;
+                _SchemeIdPressedCommand = value;
                 OnPropertyChanged();
             }
         }
@@ -199,15 +199,15 @@ namespace BELVADOR.ViewModels
         /// </summary>
         public ICommand OtherPaymentPressedCommand
         {
-            get => aiw;
+            get => _OtherPaymentPressedCommand;
             private set
             {
-                if (Equals(aiw, value))
+                if (Equals(_OtherPaymentPressedCommand, value))
                 {
                     return;
                 }
 
-                aiw = value;
+                _OtherPaymentPressedCommand = value;
                 OnPropertyChanged();
             }
         }
@@ -225,15 +225,15 @@ namespace BELVADOR.ViewModels
         /// </summary>
         public ICommand HideKeyPadPressedCommand
         {
-            get => aix;
+            get => _HideKeyPadPressedCommand;
             private set
             {
-                if (Equals(aix, value))
+                if (Equals(_HideKeyPadPressedCommand, value))
                 {
                     return;
                 }
 
-                aix = value;
+                _HideKeyPadPressedCommand = value;
                 OnPropertyChanged();
             }
         }
@@ -253,15 +253,15 @@ namespace BELVADOR.ViewModels
         {
             // Print and reprint are bound through different properties, so the two buttons can run
             // different commands.
-            get => aiy;
+            get => _PrintPressedCommand;
             private set
             {
-                if (Equals(aiy, value))
+                if (Equals(_PrintPressedCommand, value))
                 {
                     return;
                 }
 
-                aiy = value;
+                _PrintPressedCommand = value;
                 OnPropertyChanged();
             }
         }
@@ -272,30 +272,30 @@ namespace BELVADOR.ViewModels
 
         public ICommand EmailClickedCommand
         {
-            get => aiz;
+            get => _EmailClickedCommand;
             private set
             {
-                if (Equals(aiz, value))
+                if (Equals(_EmailClickedCommand, value))
                 {
                     return;
                 }
 
-                aiz = value;
+                _EmailClickedCommand = value;
                 OnPropertyChanged();
             }
         }
 
         public ICommand ReprintPressedCommand
         {
-            get => aja;
+            get => _ReprintPressedCommand;
             private set
             {
-                if (Equals(aja, value))
+                if (Equals(_ReprintPressedCommand, value))
                 {
                     return;
                 }
 
-                aja = value;
+                _ReprintPressedCommand = value;
                 OnPropertyChanged();
             }
         }
@@ -306,15 +306,15 @@ namespace BELVADOR.ViewModels
         /// </summary>
         public ICommand DonePressedCommand
         {
-            get => ajb;
+            get => _DonePressedCommand;
             private set
             {
-                if (Equals(ajb, value))
+                if (Equals(_DonePressedCommand, value))
                 {
                     return;
                 }
 
-                ajb = value;
+                _DonePressedCommand = value;
                 OnPropertyChanged();
             }
         }
@@ -332,15 +332,15 @@ namespace BELVADOR.ViewModels
         /// </summary>
         public ICommand ProductSearchCommand
         {
-            get => ajc;
+            get => _ProductSearchCommand;
             private set
             {
-                if (Equals(ajc, value))
+                if (Equals(_ProductSearchCommand, value))
                 {
                     return;
                 }
 
-                ajc = value;
+                _ProductSearchCommand = value;
                 OnPropertyChanged();
             }
         }
@@ -359,170 +359,170 @@ namespace BELVADOR.ViewModels
         /// </summary>
         public ICommand Bay1PressedCommand
 		{
-			get => ajd;
+			get => _Bay1PressedCommand;
 			private set
 			{
-				if (Equals(ajd, value))
+				if (Equals(_Bay1PressedCommand, value))
 				{
 					return;
 				}
 
-				ajd = value;
+				_Bay1PressedCommand = value;
 				OnPropertyChanged();
 			}
 		}
 
 		public ICommand Bay2PressedCommand
 		{
-			get => aje;
+			get => _Bay2PressedCommand;
 			private set
 			{
-				if (Equals(aje, value))
+				if (Equals(_Bay2PressedCommand, value))
 				{
 					return;
 				}
 
-				aje = value;
+				_Bay2PressedCommand = value;
 				OnPropertyChanged();
 			}
 		}
 		public ICommand Bay3PressedCommand
 		{
-			get => ajf;
+			get => _Bay3PressedCommand;
 			private set
 			{
-				if (Equals(ajf, value))
+				if (Equals(_Bay3PressedCommand, value))
 				{
 					return;
 				}
 
-				ajf = value;
+				_Bay3PressedCommand = value;
 				OnPropertyChanged();
 			}
 		}
 		public ICommand Bay4PressedCommand
 		{
-			get => ajg;
+			get => _Bay4PressedCommand;
 			private set
 			{
-				if (Equals(ajg, value))
+				if (Equals(_Bay4PressedCommand, value))
 				{
 					return;
 				}
 
-				ajg = value;
+				_Bay4PressedCommand = value;
 				OnPropertyChanged();
 			}
 		}
 		public ICommand Bay5PressedCommand
 		{
-			get => ajh;
+			get => _Bay5PressedCommand;
 			private set
 			{
-				if (Equals(ajh, value))
+				if (Equals(_Bay5PressedCommand, value))
 				{
 					return;
 				}
 
-				ajh = value;
+				_Bay5PressedCommand = value;
 				OnPropertyChanged();
 			}
 		}
 		public ICommand Bay6PressedCommand
 		{
-			get => aji;
+			get => _Bay6PressedCommand;
 			private set
 			{
-				if (Equals(aji, value))
+				if (Equals(_Bay6PressedCommand, value))
 				{
 					return;
 				}
 
-				aji = value;
+				_Bay6PressedCommand = value;
 				OnPropertyChanged();
 			}
 		}
 		public ICommand Bay7PressedCommand
 		{
-			get => ajj;
+			get => _Bay7PressedCommand;
 			private set
 			{
-				if (Equals(ajj, value))
+				if (Equals(_Bay7PressedCommand, value))
 				{
 					return;
 				}
 
-				ajj = value;
+				_Bay7PressedCommand = value;
 				OnPropertyChanged();
 			}
 		}
 		public ICommand Bay8PressedCommand
 		{
-			get => ajk;
+			get => _Bay8PressedCommand;
 			private set
 			{
-				if (Equals(ajk, value))
+				if (Equals(_Bay8PressedCommand, value))
 				{
 					return;
 				}
 
-				ajk = value;
+				_Bay8PressedCommand = value;
 				OnPropertyChanged();
 			}
 		}
 		public ICommand Bay9PressedCommand
 		{
-			get => ajl;
+			get => _Bay9PressedCommand;
 			private set
 			{
-				if (Equals(ajl, value))
+				if (Equals(_Bay9PressedCommand, value))
 				{
 					return;
 				}
 
-				ajl = value;
+				_Bay9PressedCommand = value;
 				OnPropertyChanged();
 			}
 		}
 		public ICommand Bay10PressedCommand
 		{
-			get => ajm;
+			get => _Bay10PressedCommand;
 			private set
 			{
-				if (Equals(ajm, value))
+				if (Equals(_Bay10PressedCommand, value))
 				{
 					return;
 				}
 
-				ajm = value;
+				_Bay10PressedCommand = value;
 				OnPropertyChanged();
 			}
 		}
 		public ICommand Bay11PressedCommand
 		{
-			get => ajn;
+			get => _Bay11PressedCommand;
 			private set
 			{
-				if (Equals(ajn, value))
+				if (Equals(_Bay11PressedCommand, value))
 				{
 					return;
 				}
 
-				ajn = value;
+				_Bay11PressedCommand = value;
 				OnPropertyChanged();
 			}
 		}
 		public ICommand Bay12PressedCommand
 		{
-			get => ajo;
+			get => _Bay12PressedCommand;
 			private set
 			{
-				if (Equals(ajo, value))
+				if (Equals(_Bay12PressedCommand, value))
 				{
 					return;
 				}
 
-				ajo = value;
+				_Bay12PressedCommand = value;
 				OnPropertyChanged();
 			}
 		}
@@ -538,212 +538,212 @@ namespace BELVADOR.ViewModels
 		/// </summary>
 		public ICommand Setup1PressedCommand
 		{
-			get => ajp;
+			get => _Setup1PressedCommand;
 			private set
 			{
-				if (Equals(ajp, value))
+				if (Equals(_Setup1PressedCommand, value))
 				{
 					return;
 				}
 
-				ajp = value;
+				_Setup1PressedCommand = value;
 				OnPropertyChanged();
 			}
 		}
 
 		public ICommand Setup2PressedCommand
 		{
-			get => ajq;
+			get => _Setup2PressedCommand;
 			private set
 			{
-				if (Equals(ajq, value))
+				if (Equals(_Setup2PressedCommand, value))
 				{
 					return;
 				}
 
-				ajq = value;
+				_Setup2PressedCommand = value;
 				OnPropertyChanged();
 			}
 		}
 		public ICommand Setup3PressedCommand
 		{
-			get => ajr;
+			get => _Setup3PressedCommand;
 			private set
 			{
-				if (Equals(ajr, value))
+				if (Equals(_Setup3PressedCommand, value))
 				{
 					return;
 				}
 
-				ajr = value;
+				_Setup3PressedCommand = value;
 				OnPropertyChanged();
 			}
 		}
 		public ICommand Setup4PressedCommand
 		{
-			get => ajs;
+			get => _Setup4PressedCommand;
 			private set
 			{
-				if (Equals(ajs, value))
+				if (Equals(_Setup4PressedCommand, value))
 				{
 					return;
 				}
 
-				ajs = value;
+				_Setup4PressedCommand = value;
 				OnPropertyChanged();
 			}
 		}
 		public ICommand Setup5PressedCommand
 		{
-			get => ajt;
+			get => _Setup5PressedCommand;
 			private set
 			{
-				if (Equals(ajt, value))
+				if (Equals(_Setup5PressedCommand, value))
 				{
 					return;
 				}
 
-				ajt = value;
+				_Setup5PressedCommand = value;
 				OnPropertyChanged();
 			}
 		}
 		public ICommand Setup6PressedCommand
 		{
-			get => aju;
+			get => _Setup6PressedCommand;
 			private set
 			{
-				if (Equals(aju, value))
+				if (Equals(_Setup6PressedCommand, value))
 				{
 					return;
 				}
 
-				aju = value;
+				_Setup6PressedCommand = value;
 				OnPropertyChanged();
 			}
 		}
 		public ICommand Setup7PressedCommand
 		{
-			get => ajv;
+			get => _Setup7PressedCommand;
 			private set
 			{
-				if (Equals(ajv, value))
+				if (Equals(_Setup7PressedCommand, value))
 				{
 					return;
 				}
 
-				ajv = value;
+				_Setup7PressedCommand = value;
 				OnPropertyChanged();
 			}
 		}
 		public ICommand Setup8PressedCommand
 		{
-			get => ajw;
+			get => _Setup8PressedCommand;
 			private set
 			{
-				if (Equals(ajw, value))
+				if (Equals(_Setup8PressedCommand, value))
 				{
 					return;
 				}
 
-				ajw = value;
+				_Setup8PressedCommand = value;
 				OnPropertyChanged();
 			}
 		}
 		public ICommand Setup9PressedCommand
 		{
-			get => ajx;
+			get => _Setup9PressedCommand;
 			private set
 			{
-				if (Equals(ajx, value))
+				if (Equals(_Setup9PressedCommand, value))
 				{
 					return;
 				}
 
-				ajx = value;
+				_Setup9PressedCommand = value;
 				OnPropertyChanged();
 			}
 		}
 		public ICommand Setup10PressedCommand
 		{
-			get => ajy;
+			get => _Setup10PressedCommand;
 			private set
 			{
-				if (Equals(ajy, value))
+				if (Equals(_Setup10PressedCommand, value))
 				{
 					return;
 				}
 
-				ajy = value;
+				_Setup10PressedCommand = value;
 				OnPropertyChanged();
 			}
 		}
 		public ICommand Setup11PressedCommand
 		{
-			get => ajz;
+			get => _Setup11PressedCommand;
 			private set
 			{
-				if (Equals(ajz, value))
+				if (Equals(_Setup11PressedCommand, value))
 				{
 					return;
 				}
 
-				ajz = value;
+				_Setup11PressedCommand = value;
 				OnPropertyChanged();
 			}
 		}
 		public ICommand Setup12PressedCommand
 		{
-			get => aka;
+			get => _Setup12PressedCommand;
 			private set
 			{
-				if (Equals(aka, value))
+				if (Equals(_Setup12PressedCommand, value))
 				{
 					return;
 				}
 
-				aka = value;
+				_Setup12PressedCommand = value;
 				OnPropertyChanged();
 			}
 		}
 		public ICommand Setup13PressedCommand
 		{
-			get => akb;
+			get => _Setup13PressedCommand;
 			private set
 			{
-				if (Equals(akb, value))
+				if (Equals(_Setup13PressedCommand, value))
 				{
 					return;
 				}
 
-				akb = value;
+				_Setup13PressedCommand = value;
 				OnPropertyChanged();
 			}
 		}
 		public ICommand Setup14PressedCommand
 		{
-			get => akc;
+			get => _Setup14PressedCommand;
 			private set
 			{
-				if (Equals(akc, value))
+				if (Equals(_Setup14PressedCommand, value))
 				{
 					return;
 				}
 
-				akc = value;
+				_Setup14PressedCommand = value;
 				OnPropertyChanged();
 			}
 		}
 		public ICommand Setup15PressedCommand
 		{
-			get => akd;
+			get => _Setup15PressedCommand;
 			private set
 			{
-				if (Equals(akd, value))
+				if (Equals(_Setup15PressedCommand, value))
 				{
 					return;
 				}
 
-				akd = value;
+				_Setup15PressedCommand = value;
 				OnPropertyChanged();
 			}
 		}
@@ -760,75 +760,75 @@ namespace BELVADOR.ViewModels
         /// </summary>
         public ICommand BagIssueCommand
         {
-            get => ake;
+            get => _BagIssueCommand;
             private set
             {
-                if (Equals(ake, value))
+                if (Equals(_BagIssueCommand, value))
                 {
                     return;
                 }
 
-                ake = value;
+                _BagIssueCommand = value;
                 OnPropertyChanged();
             }
         }
 
         public ICommand MemberPressedCommand
         {
-            get => akf;
+            get => _MemberPressedCommand;
             private set
             {
-                if (Equals(akf, value))
+                if (Equals(_MemberPressedCommand, value))
                 {
                     return;
                 }
 
-                akf = value;
+                _MemberPressedCommand = value;
                 OnPropertyChanged();
             }
         }
 
         public ICommand NonMemberPressedCommand
         {
-            get => akg;
+            get => _NonMemberPressedCommand;
             private set
             {
-                if (Equals(akg, value))
+                if (Equals(_NonMemberPressedCommand, value))
                 {
                     return;
                 }
 
-                akg = value;
+                _NonMemberPressedCommand = value;
                 OnPropertyChanged();
             }
         }
 
         public ICommand DonationPaymentPressedCommand
         {
-            get => akh;
+            get => _DonationPaymentPressedCommand;
             private set
             {
-                if (Equals(akh, value))
+                if (Equals(_DonationPaymentPressedCommand, value))
                 {
                     return;
                 }
 
-                akh = value;
+                _DonationPaymentPressedCommand = value;
                 OnPropertyChanged();
             }
         }
 
         public ICommand GroupPaymentPressedCommand
         {
-            get => aki;
+            get => _GroupPaymentPressedCommand;
             private set
             {
-                if (Equals(aki, value))
+                if (Equals(_GroupPaymentPressedCommand, value))
                 {
                     return;
                 }
 
-                aki = value;
+                _GroupPaymentPressedCommand = value;
                 OnPropertyChanged();
             }
         }
@@ -840,15 +840,15 @@ namespace BELVADOR.ViewModels
         /// </summary>
         public ICommand SearchmemberPressedCommand
         {
-            get => akj;
+            get => _SearchmemberPressedCommand;
             private set
             {
-                if (Equals(akj, value))
+                if (Equals(_SearchmemberPressedCommand, value))
                 {
                     return;
                 }
 
-                akj = value;
+                _SearchmemberPressedCommand = value;
                 OnPropertyChanged();
             }
         }
@@ -859,15 +859,15 @@ namespace BELVADOR.ViewModels
         /// </summary>
         public ICommand SearchCharityPressedCommand
         {
-            get => akk;
+            get => _SearchCharityPressedCommand;
             private set
             {
-                if (Equals(akk, value))
+                if (Equals(_SearchCharityPressedCommand, value))
                 {
                     return;
                 }
 
-                akk = value;
+                _SearchCharityPressedCommand = value;
                 OnPropertyChanged();
             }
         }
