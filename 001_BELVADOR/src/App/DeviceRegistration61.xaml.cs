@@ -433,7 +433,7 @@ public partial class DeviceRegistration61 : ContentPage
         listParticipants.SetBinding(ItemsView.ItemsSourceProperty, "Participants");
         listParticipants.SetBinding(SelectableItemsView.SelectedItemProperty, "SelectedParticipant", BindingMode.TwoWay);
         listParticipants.SelectionChanged += listParticipants_SelectionChanged;
-        tempFramename = new DataTemplate(new vo().LoadDataTemplate);
+        tempFramename = new DataTemplate(new ParticipantTemplate().LoadDataTemplate);
         listParticipants.ItemTemplate = tempFramename;
 
         DRContactUsView = new Label

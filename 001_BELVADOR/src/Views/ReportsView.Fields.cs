@@ -1,7 +1,7 @@
 namespace BELVADOR.Views;
 
 /// <summary>
-/// The named elements that the code-built InitializeComponent (ReportsView.2.xaml.cs) assigns, as
+/// The named elements that the code-built InitializeComponent (ReportsView.Layout.cs) assigns, as
 /// a .xaml file's generated fields would declare them.
 /// </summary>
 public partial class ReportsView

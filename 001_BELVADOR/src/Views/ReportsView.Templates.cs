@@ -28,7 +28,7 @@ public partial class ReportsView
     /// <summary>
     /// One row of the day list (a day, week or month): its name and its total quantity and value.
     /// </summary>
-    private sealed class rr
+    private sealed class DayRowTemplate
     {
         public object[] parentValues;
         public ReportsView root;
@@ -49,7 +49,7 @@ public partial class ReportsView
     /// <summary>
     /// One material type of the summary, in the eleven columns of its header.
     /// </summary>
-    private sealed partial class rs
+    private sealed partial class MaterialTypeRowTemplate
     {
         public object[] parentValues;
         public ReportsView root;
@@ -79,7 +79,7 @@ public partial class ReportsView
     /// One transaction of the history, in the columns of TransGrid2, with its Reprint button.
     /// Tapping the row selects the transaction.
     /// </summary>
-    private sealed class rt
+    private sealed class TransactionRowTemplate
     {
         public object[] parentValues;
         public ReportsView root;

@@ -4,7 +4,7 @@ namespace BELVADOR.App;
 
 public partial class DeviceRegistration61 : global::Microsoft.Maui.Controls.ContentPage
 {
-	private sealed partial class vo
+	private sealed partial class ParticipantTemplate
 	{
 		/// <summary>
 		/// Builds a fresh card for each list entry. The binding below has no source here, so the

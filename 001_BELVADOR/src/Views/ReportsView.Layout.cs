@@ -56,7 +56,7 @@ namespace BELVADOR.Views
             dayListView.SelectionChanged += dayListView_ItemSelected;
             dayListView.SetBinding(ItemsView.ItemsSourceProperty, new Binding("DayList"));
             var dayTemplate = new DataTemplate();
-            var dayLoader = new rr
+            var dayLoader = new DayRowTemplate
             {
                 parentValues = new object[] { dayTemplate, dayListView, dayGrid, frameDaySummary, gridReports, this },
                 root = this
@@ -129,7 +129,7 @@ namespace BELVADOR.Views
             syncuploadedlistview.SetBinding(ItemsView.ItemsSourceProperty, new Binding("DayMaterialTypeList"));
             Grid.SetColumnSpan(syncuploadedlistview, 11);
             var materialTypeTemplate = new DataTemplate();
-            var materialTypeLoader = new rs
+            var materialTypeLoader = new MaterialTypeRowTemplate
             {
                 parentValues = new object[] { materialTypeTemplate, syncuploadedlistview, gridMaterialTypeSummary, frameMaterialTypeSummary, gridReports, this },
                 root = this
@@ -331,7 +331,7 @@ namespace BELVADOR.Views
             transactionlistview.SetBinding(VisualElement.IsVisibleProperty, new Binding("ResultsFound"));
             transactionlistview.SetBinding(ItemsView.ItemsSourceProperty, new Binding("DayDetailList"));
             var transactionTemplate = new DataTemplate();
-            var transactionLoader = new rt
+            var transactionLoader = new TransactionRowTemplate
             {
                 parentValues = new object[] { transactionTemplate, transactionlistview, TransGrid3, transactionGrid, frameTransactionDetail, gridReports, this },
                 root = this

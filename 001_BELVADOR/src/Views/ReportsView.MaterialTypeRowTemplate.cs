@@ -10,7 +10,7 @@ namespace BELVADOR.Views;
 
 public partial class ReportsView : Microsoft.Maui.Controls.ContentView
 {
-    private sealed partial class rs
+    private sealed partial class MaterialTypeRowTemplate
     {
     }
 }
