@@ -15,7 +15,7 @@ using Microsoft.Maui.Controls;
 namespace BELVADOR.Tests;
 
 /// <summary>
-/// Device login, the reference download and the enrolment (J1, J3) against the scheme server stand-in.
+/// Device login, the reference download and the enrolment against the scheme server stand-in.
 /// </summary>
 [Collection("app")]
 public class EnrolmentTests : IClassFixture<SchemeServerFixture>, IDisposable

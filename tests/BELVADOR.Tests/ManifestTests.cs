@@ -12,7 +12,7 @@ using BELVADOR.Views.Popups;
 namespace BELVADOR.Tests;
 
 /// <summary>
-/// Manifests (J29 create and print, J30 view / reprint / search, J38 upload) through ManifestView
+/// Manifests (create and print, view / reprint / search, upload) through ManifestView
 /// and its view model, as MainPage's Manifest frame shows them.
 /// </summary>
 [Collection("app")]

@@ -16,7 +16,7 @@ namespace BELVADOR.Tests;
 
 /// <summary>
 /// The Sync screen's downloads and uploads, the upload retry rules, the heartbeat and the kiosk's bag-drop labels
-/// (J10, J21, J34-J37, J39) against the scheme server stand-in.
+/// against the scheme server stand-in.
 /// </summary>
 [Collection("app")]
 public class SyncTests : IClassFixture<SchemeServerFixture>
