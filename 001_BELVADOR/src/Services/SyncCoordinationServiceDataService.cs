@@ -416,7 +416,7 @@ public static class SyncCoordinationServiceDataService
                             // The state is carried in ActiveEmployeeId for the receiver, and this
                             // changes the bin object that is saved locally below.
                             Bin.ActiveEmployeeId = Bin.State;
-                            if (PutShipperUnit(Bin, 6, ""))
+                            if (PutShipperUnit(Bin, (int)ShipperUnitState.QuantityUpdate, ""))
                             {
                                 Bin.TransactionQuantity = 0;
                                 App.App.Database.UpdateShipperUnit(Bin);
@@ -702,7 +702,7 @@ public static class SyncCoordinationServiceDataService
                         notToChange = true;
                     }
 
-                    if (!processQuantity && item.State == 6)
+                    if (!processQuantity && item.State == (int)ShipperUnitState.QuantityUpdate)
                     {
                         notToChange = true;
                     }
@@ -834,27 +834,27 @@ public static class SyncCoordinationServiceDataService
         var refreshRequired = false;
         switch (bin.State)
         {
-            case 6:
+            case (int)ShipperUnitState.QuantityUpdate:
                 ProcessBinQuantityUpdate(bin);
                 break;
-            case 5:
+            case (int)ShipperUnitState.Deleted:
                 ProcessBinDeletion(bin);
                 break;
-            case 2:
+            case (int)ShipperUnitState.Full:
                 refreshRequired = true;
                 ProcessBinChangeUpdate(bin);
                 break;
-            case 1:
+            case (int)ShipperUnitState.Active:
                 refreshRequired = true;
                 ProcessBinChangeUpdate(bin);
                 break;
-            case 3:
+            case (int)ShipperUnitState.Closed:
                 ProcessBinChangeUpdate(bin);
                 break;
-            case 4:
+            case (int)ShipperUnitState.Shipped:
                 ProcessBinChangeUpdate(bin);
                 break;
-            case 0:
+            case (int)ShipperUnitState.Ready:
                 refreshRequired = true;
                 ProcessBinChangeUpdate(bin);
                 break;
@@ -976,7 +976,7 @@ public static class SyncCoordinationServiceDataService
             // put back before the bin is saved locally.
             var activeEmployeeId = Bin.ActiveEmployeeId;
             Bin.ActiveEmployeeId = Bin.State;
-            var sent = PutShipperUnit(Bin, 6);
+            var sent = PutShipperUnit(Bin, (int)ShipperUnitState.QuantityUpdate);
             Bin.ActiveEmployeeId = activeEmployeeId;
             if (sent)
             {
@@ -1005,8 +1005,8 @@ public static class SyncCoordinationServiceDataService
             foreach (var bin in bins)
             {
                 Logger.Information("Sending Catchup Status for Ready Bin " + bin.AssetId);
-                bin.ActiveEmployeeId = 0;
-                if (PutShipperUnit(bin, 6))
+                bin.ActiveEmployeeId = (int)ShipperUnitState.Ready;
+                if (PutShipperUnit(bin, (int)ShipperUnitState.QuantityUpdate))
                 {
                     bin.TransactionQuantityRemote = 0;
                     App.App.Database.UpdateShipperUnit(bin);
@@ -1017,8 +1017,8 @@ public static class SyncCoordinationServiceDataService
             foreach (var bin in bins)
             {
                 Logger.Information("Sending Catchup Status/Quantity for Active Bin " + bin.AssetId);
-                bin.ActiveEmployeeId = 1;
-                if (PutShipperUnit(bin, 6))
+                bin.ActiveEmployeeId = (int)ShipperUnitState.Active;
+                if (PutShipperUnit(bin, (int)ShipperUnitState.QuantityUpdate))
                 {
                     bin.TransactionQuantityRemote = 0;
                     App.App.Database.UpdateShipperUnit(bin);
@@ -1028,8 +1028,8 @@ public static class SyncCoordinationServiceDataService
             foreach (var bin in bins)
             {
                 Logger.Information("Sending Catchup Status/Quantity for Full Bin " + bin.AssetId);
-                bin.ActiveEmployeeId = 2;
-                if (PutShipperUnit(bin, 6))
+                bin.ActiveEmployeeId = (int)ShipperUnitState.Full;
+                if (PutShipperUnit(bin, (int)ShipperUnitState.QuantityUpdate))
                 {
                     bin.TransactionQuantityRemote = 0;
                     App.App.Database.UpdateShipperUnit(bin);
@@ -1040,8 +1040,8 @@ public static class SyncCoordinationServiceDataService
             foreach (var bin in bins)
             {
                 Logger.Information("Sending Catchup Status/Quantity for Closed Bin " + bin.AssetId);
-                bin.ActiveEmployeeId = 3;
-                if (PutShipperUnit(bin, 6))
+                bin.ActiveEmployeeId = (int)ShipperUnitState.Closed;
+                if (PutShipperUnit(bin, (int)ShipperUnitState.QuantityUpdate))
                 {
                     bin.TransactionQuantityRemote = 0;
                     App.App.Database.UpdateShipperUnit(bin);
@@ -1167,7 +1167,7 @@ public static class SyncCoordinationServiceDataService
             long trankeepersent = 0;
             // The remote delta is sent only for quantity messages (state 6). Every other state
             // sends 0, so receivers add nothing.
-            if (setState == 6) //then only send the change to CS
+            if (setState == (int)ShipperUnitState.QuantityUpdate) //then only send the change to CS
             {
                 trankeepersent = s.TransactionQuantityRemote;
             }
@@ -1398,7 +1398,7 @@ public static class SyncCoordinationServiceDataService
             }
             var foundit = App.App.Database.GetShipperUnitByAssetId(AssetId);
 
-            if (foundit != null && bin.State == 0) //should not happen anymore
+            if (foundit != null && bin.State == (int)ShipperUnitState.Ready) //should not happen anymore
             {
                 Logger.Information("Shipper Unit " + bin.AssetId + " to be created but one already there with state = " + foundit.State);
             }
@@ -1436,7 +1436,7 @@ public static class SyncCoordinationServiceDataService
                     // States 3 and 4 take the whole remote record, remote Quantity included. Lower
                     // states keep the local Quantity, so quantities that are still being counted
                     // are never overwritten by a snapshot.
-                    if (bin.State == 3 || bin.State == 4)
+                    if (bin.State == (int)ShipperUnitState.Closed || bin.State == (int)ShipperUnitState.Shipped)
                     {
                         bin.Id = foundit.Id;
                         App.App.Database.UpdateShipperUnit(bin);
@@ -1515,7 +1515,7 @@ public static class SyncCoordinationServiceDataService
             // The remote delta is added only while the bin is Ready, Active or Full (states 0 to
             // 2). A delta that arrives for a bin in a later state is logged but changes no
             // quantity.
-            if (foundit.State == 1 || foundit.State == 0 || foundit.State == 2)
+            if (foundit.State == (int)ShipperUnitState.Active || foundit.State == (int)ShipperUnitState.Ready || foundit.State == (int)ShipperUnitState.Full)
             {
                 foundit.Quantity = foundit.Quantity + bin.TransactionQuantityRemote;
             }
@@ -1590,7 +1590,7 @@ public static class SyncCoordinationServiceDataService
             {
                 // Only bins in state 0 are deleted. A delete request for a bin already in use is
                 // ignored here.
-                if (foundit.State == 0) //Only delete ready bins
+                if (foundit.State == (int)ShipperUnitState.Ready) //Only delete ready bins
                 {
                     App.App.Database.DeleteShipperByAssetId(foundit.AssetId);
                     Logger.Information("Shipper Unit " + foundit.AssetId + " deleted by CS");
