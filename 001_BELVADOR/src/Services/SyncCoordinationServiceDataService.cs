@@ -383,7 +383,7 @@ public static class SyncCoordinationServiceDataService
                 {
                     // Bins in state 4 are never resent from the offline queues, and their queue
                     // entries are removed once the other resends succeed.
-                    if (Bin.State != 4)
+                    if (Bin.State != (int)ShipperUnitState.Shipped)
                     {
                         // The queue is a flat "new|old|new|old|" string. The entry after the
                         // matching new id is the old id. "AssetId|" also matches an entry that
@@ -1481,7 +1481,7 @@ public static class SyncCoordinationServiceDataService
             {
                 Logger.Information("ProcessBinQuantityUpdate : Shipper Unit " + bin.AssetId + " orphaned Quantity transaction ");
                 bin.Id = 0;
-                bin.State = 1;//hopefully active bin
+                bin.State = (int)ShipperUnitState.Active;//hopefully active bin
                 bin.TransactionQuantityRemote = 0;
                 App.App.Database.AddShipperUnit(bin);
                 Logger.Information("Shipper Unit " + bin.AssetId + " added by CS with state = " + bin.State);

@@ -1,4 +1,5 @@
 using BELVADOR.App;
+using BELVADOR.Enum;
 using BELVADOR.Services;
 using BELVADOR.Setting;
 using BELVADOR.Models.Sqlite;
@@ -184,7 +185,7 @@ public class CloseBinPopupViewModel : BaseViewModel
         // Bins in State 2 with no recorded transaction count but a nonzero Quantity get Quantity
         // copied into TransactionQuantity and saved before the text is built, so the popup shows
         // the backfilled count.
-        if (bin.State == 2 && bin.TransactionQuantity == 0 && bin.Quantity != 0)
+        if (bin.State == (int)ShipperUnitState.Full && bin.TransactionQuantity == 0 && bin.Quantity != 0)
         {
             bin.TransactionQuantity = bin.Quantity;
             App.App.Database.UpdateShipperUnit(bin);
