@@ -25,7 +25,7 @@ namespace BELVADOR.Database
                 // Execute returns the number of deleted rows, and that value is discarded. Reading
                 // Result blocks until the delete finishes, and a failure surfaces as an
                 // AggregateException wrapping the SQLite error.
-                Task.Run(() => Database.Execute("DELETE FROM ManifestExtension")).Result.ToString();
+                Task.Run(() => Database.Execute("DELETE FROM ManifestExtension")).Wait();
             }
             catch (Exception e)
             {
@@ -43,7 +43,7 @@ namespace BELVADOR.Database
                 {
                     // The Id returned below is read from the object after the insert. It holds a
                     // generated key only if the model marks its key as auto-increment.
-                    var z = Task.Run(() => this.Database.Insert(manifest)).Result;
+                    Task.Run(() => this.Database.Insert(manifest)).Wait();
                 }
 
                 return manifest.Id;
@@ -61,7 +61,7 @@ namespace BELVADOR.Database
             {
                 if (manifest != null)
                 {
-                    var z = Task.Run(() => this.Database.Insert(manifest)).Result;
+                    Task.Run(() => this.Database.Insert(manifest)).Wait();
                 }
 
                 return manifest.Id;
@@ -83,7 +83,7 @@ namespace BELVADOR.Database
                     // the loop and leaves the earlier manifests stored.
                     foreach (var manifest in manifests)
                     {
-                        var z = Task.Run(() => this.Database.Insert(manifest)).Result;
+                        Task.Run(() => this.Database.Insert(manifest)).Wait();
                     }
                 }
                 return true;
@@ -105,7 +105,7 @@ namespace BELVADOR.Database
                     // the earlier inserts in place.
                     foreach (var ManifestExtension in ManifestExtensions)
                     {
-                        var z = Task.Run(() => this.Database.Insert(ManifestExtension)).Result;
+                        Task.Run(() => this.Database.Insert(ManifestExtension)).Wait();
                     }
                 }
                 return true;
@@ -261,7 +261,7 @@ namespace BELVADOR.Database
         {
             try
             {
-                Task.Run(() => Database.Execute("DELETE FROM ManifestShipperUnit")).Result.ToString();
+                Task.Run(() => Database.Execute("DELETE FROM ManifestShipperUnit")).Wait();
             }
             catch (Exception e)
             {
@@ -452,8 +452,8 @@ namespace BELVADOR.Database
                 {
                     // Name acts as the key here. Every row with this name is removed before the
                     // new item is written, so the item replaces all of them.
-                    Task.Run(() => Database.Execute("DELETE FROM MaterialType where name = ?", item.name)).Result.ToString();
-                    Task.Run(() => Database.Insert(item)).Result.ToString();
+                    Task.Run(() => Database.Execute("DELETE FROM MaterialType where name = ?", item.name)).Wait();
+                    Task.Run(() => Database.Insert(item)).Wait();
                 }
                 return true;
             }
@@ -496,7 +496,7 @@ namespace BELVADOR.Database
             {
                 // A SortOrder of exactly 999 marks a material type as invalid. Rows with a higher
                 // SortOrder are not removed here, but GetActiveMaterialType still hides them.
-                Task.Run(() => Database.Execute("DELETE FROM MaterialType where SortOrder = 999")).Result.ToString();
+                Task.Run(() => Database.Execute("DELETE FROM MaterialType where SortOrder = 999")).Wait();
                 return true;
             }
             catch (Exception e)
@@ -510,7 +510,7 @@ namespace BELVADOR.Database
         {
             try
             {
-                Task.Run(() => Database.Execute("DELETE FROM MaterialType")).Result.ToString();
+                Task.Run(() => Database.Execute("DELETE FROM MaterialType")).Wait();
                 return true;
             }
             catch (Exception e)
@@ -608,7 +608,7 @@ namespace BELVADOR.Database
         {
             try
             {
-                Task.Run(() => Database.Execute("DELETE FROM MaterialTypeConversion")).Result.ToString();
+                Task.Run(() => Database.Execute("DELETE FROM MaterialTypeConversion")).Wait();
                 return true;
             }
             catch (Exception e)
@@ -742,7 +742,7 @@ namespace BELVADOR.Database
         {
             try
             {
-                Task.Run(() => Database.Execute("DELETE FROM PhotoIdType")).Result.ToString();
+                Task.Run(() => Database.Execute("DELETE FROM PhotoIdType")).Wait();
                 return true;
             }
             catch (Exception e)
@@ -791,7 +791,7 @@ namespace BELVADOR.Database
                 {
                     //delete the records
 
-                    Task.Run(() => Database.Execute("DELETE FROM POSDevice")).Result.ToString();
+                    Task.Run(() => Database.Execute("DELETE FROM POSDevice")).Wait();
                     // Each insert runs outside Task.Run on the calling thread.
                     foreach (var item in devices)
                     {
@@ -829,7 +829,7 @@ namespace BELVADOR.Database
             {
                 // Execute's row count is discarded, so callers cannot tell an empty table from a
                 // cleared one.
-                Task.Run(() => Database.Execute("DELETE FROM POSDevice")).Result.ToString();
+                Task.Run(() => Database.Execute("DELETE FROM POSDevice")).Wait();
                 return true;
             }
             catch (Exception e)

@@ -21,7 +21,7 @@ namespace BELVADOR.Database
                     // This removes every ShipperUnit row. ManifestedShipperUnit rows are cleared
                     // separately by DeleteAllManifestedShipperUnit.
                     return Database.Execute("DELETE FROM ShipperUnit");
-                }).Result.ToString();
+                }).Wait();
             }
             catch (Exception ex)
             {
@@ -37,7 +37,7 @@ namespace BELVADOR.Database
                 Task.Run(() =>
                 {
                     return Database.Execute("DELETE FROM ManifestedShipperUnit");
-                }).Result.ToString();
+                }).Wait();
             }
             catch (Exception ex)
             {
