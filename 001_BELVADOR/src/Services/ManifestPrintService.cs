@@ -17,9 +17,9 @@ namespace BELVADOR.Services
 
     public static class ManifestPrintService
     {
-        public static string pppp { get; private set; }
+        public static string FooterTimestamp { get; private set; }
         public static decimal GrossloadWeight { get; private set; }
-        public static decimal abc { get; private set; }
+        public static decimal RoundedUnitWeight { get; private set; }
         public static String Declaration { get; private set; }
 
         /// <summary>
@@ -117,10 +117,10 @@ namespace BELVADOR.Services
                     foreach (ManifestExtensionShipperUnit manifestShipperUnit in list)
                     {
                         shipperUnitCount++;
-                        // abc is static and ends up holding the last unit's rounded weight. The
+                        // RoundedUnitWeight is static and ends up holding the last unit's rounded weight. The
                         // total below adds rounded values, so it matches the sum of the printed
                         // rows: 10.4 + 10.4 gives 10 + 10 = 20, not 21.
-                        abc = Math.Round(manifestShipperUnit.GrossShipperUnitWeight, 0);
+                        RoundedUnitWeight = Math.Round(manifestShipperUnit.GrossShipperUnitWeight, 0);
 
                         if (BELVADOR.Setting.Settings.ManifestStyle == "2")
                         {
@@ -141,7 +141,7 @@ namespace BELVADOR.Services
                                 manifestShipperUnit.ShipperQuantity.ToString()));
                         }
 
-                        GrossloadWeight = GrossloadWeight + abc;
+                        GrossloadWeight = GrossloadWeight + RoundedUnitWeight;
                     }
 
 
@@ -234,7 +234,7 @@ namespace BELVADOR.Services
 									shipperUnit.Weight = (decimal)GetConvertedWeight(shipperUnit.MaterialTypeMaterialTypeId, shipperUnit.Quantity) + shipperUnit.EmptyWeight;
 								}
 
-								abc = Math.Round(shipperUnit.Weight, 0);
+								RoundedUnitWeight = Math.Round(shipperUnit.Weight, 0);
 
 								if (BELVADOR.Setting.Settings.ManifestStyle == "2")
 								{
@@ -255,7 +255,7 @@ namespace BELVADOR.Services
 										shipperUnit.Quantity.ToString()));
 								}
 
-								GrossloadWeight = GrossloadWeight + abc;
+								GrossloadWeight = GrossloadWeight + RoundedUnitWeight;
 							}
 						}
 					}
@@ -924,7 +924,7 @@ namespace BELVADOR.Services
 
             // The footer timestamp uses 12-hour time with AM/PM. The website and phone number
             // depend on whether POSState is exactly "Victoria".
-            pppp = DateTime.Now.ToString("dd/MM/yyyy hh:mm tt");
+            FooterTimestamp = DateTime.Now.ToString("dd/MM/yyyy hh:mm tt");
             FooterSection.Append("<div class=\"item10\">");
             FooterSection.Append("<p style=\"text-align:center;font-size:5px; line-height: 0.6;\">");
             FooterSection.Append(BELVADOR.Setting.Settings.POSState == "Victoria" ? "www.bottle-refunds-one.example" : "www.bottle-refunds-two.example");
@@ -932,7 +932,7 @@ namespace BELVADOR.Services
             FooterSection.Append("PH: ");
             FooterSection.Append(BELVADOR.Setting.Settings.POSState == "Victoria" ? "1300 000 000" : "13 00 00");
             FooterSection.Append("</span></p>");
-            FooterSection.Replace("EDF", pppp);
+            FooterSection.Replace("EDF", FooterTimestamp);
             FooterSection.Append("</div>");
 
             FooterSection.Append("</div>");

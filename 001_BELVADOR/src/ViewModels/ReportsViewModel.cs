@@ -239,7 +239,7 @@ namespace BELVADOR.ViewModels
                 IsVisibleMaterialTypeSummary = true;
                 DayList = list;
                 SelectDay(list.FirstOrDefault());
-                abc(list.FirstOrDefault());
+                RememberReportDay(list.FirstOrDefault());
             }
             catch (Exception ex)
             {
@@ -309,7 +309,7 @@ namespace BELVADOR.ViewModels
         /// Remembers the picked day for the daily reconciliation report. Weeks and months, and a
         /// cleared selection, leave it unset, so the report shows today.
         /// </summary>
-        public void abc(DailyReconciliationSummaryView day)
+        public void RememberReportDay(DailyReconciliationSummaryView day)
         {
             SelectedDay = (_mode == ReportMode.Day && day != null) ? day.Day : default;
         }

@@ -122,7 +122,7 @@ public partial class ReportsView : ContentView
         viewmodel.SelectDay(daydetails);
         // Runs after SelectDay has been given the same summary, which may be null when the
         // selection is cleared.
-        viewmodel.abc(daydetails);
+        viewmodel.RememberReportDay(daydetails);
     }
 
     private void HideQuantity_Clicked(object sender, EventArgs e)
