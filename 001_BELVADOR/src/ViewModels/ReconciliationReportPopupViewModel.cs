@@ -87,23 +87,23 @@ public class ReconciliationReportPopupViewModel : BaseViewModel
 
         ReconciliationReportService.PrintReconciliationReportAsync(jobDetails);
     }
-    public void ViewReport(DateTime xyz)
+    public void ViewReport(DateTime reportDate)
     {
         // An unset date (the DateTime default) is replaced with today, so opening the popup
         // without choosing a day shows today's report.
-        if (xyz.Date == DateTime.Parse("01/01/0001").Date)
+        if (reportDate.Date == DateTime.Parse("01/01/0001").Date)
         {
-            xyz = DateTime.Now.Date;
+            reportDate = DateTime.Now.Date;
         }
         Participants = Task.Run(() => App.Database.GetContainerReturnPoints()).Result;
         var defaultRecyclingCenterOutlet = App.Database.GetContainerReturnPoint(Settings.ContainerReturnPoint);
         if (defaultRecyclingCenterOutlet == null) defaultRecyclingCenterOutlet = Participants[0];
         // The resolved day is stored so that a later GetPrint prints the same day that is on
         // screen.
-        _recondate = xyz;
+        _recondate = reportDate;
         var jobDetails = new ReconciliationReportJob
         {
-            Day = xyz,
+            Day = reportDate,
             ContainerReturnPoint = defaultRecyclingCenterOutlet
         };
         WebView webView = new WebView();

@@ -52,10 +52,10 @@ public partial class ReconciliationReportPopupView : BasePopupPage
     /// <summary>
     /// Builds the report at once; a default date shows today's report.
     /// </summary>
-    public ReconciliationReportPopupView(DateTime xyz)
+    public ReconciliationReportPopupView(DateTime reportDate)
     {
         InitializeComponent();
-        this.ViewReport(xyz);
+        this.ViewReport(reportDate);
     }
 
     private void btnClose_Clicked(object sender, EventArgs e)
@@ -80,13 +80,13 @@ public partial class ReconciliationReportPopupView : BasePopupPage
         // Not awaited, so the popup stays open and print errors are not seen here.
         ReconciliationReportService.PrintReconciliationReportAsync(new ReconciliationReportJob() { Day = _recondate, ContainerReturnPoint = targetPoint });
     }
-    public void ViewReport(DateTime xyz)
+    public void ViewReport(DateTime reportDate)
     {
         // DateTime.Parse("01/01/0001") is default(DateTime), so an unset date falls back to
         // today's date.
-        if (xyz.Date == DateTime.Parse("01/01/0001").Date)
+        if (reportDate.Date == DateTime.Parse("01/01/0001").Date)
         {
-            xyz = DateTime.Now.Date;
+            reportDate = DateTime.Now.Date;
         }
 
         Participants = Task.Run(() => App.App.Database.GetContainerReturnPoints()).Result;
@@ -96,8 +96,8 @@ public partial class ReconciliationReportPopupView : BasePopupPage
             targetPoint = Participants[0];
         }
         // Kept so Print reports the same day that is shown, not the day Print is pressed.
-        _recondate = xyz;
-        ReconciliationReportJob reconciliationReportJob = new ReconciliationReportJob() { Day = xyz, ContainerReturnPoint = targetPoint };
+        _recondate = reportDate;
+        ReconciliationReportJob reconciliationReportJob = new ReconciliationReportJob() { Day = reportDate, ContainerReturnPoint = targetPoint };
         // The report is rendered as HTML straight into the web view, with no page load from a URL.
         webView.Source = new HtmlWebViewSource { Html = ReconciliationReportService.GetDailyReconciliationReportHTML(reconciliationReportJob) };
     }
