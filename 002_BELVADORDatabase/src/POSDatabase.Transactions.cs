@@ -663,7 +663,7 @@ public partial class POSDatabase
 
     /// <summary>
     /// FromDay is cut to midnight, so a FromDay of 14:30 includes everything from 00:00 that day
-    /// onward. Results are listed newest first.
+    /// onward, and ToDay is included whole. Results are listed newest first.
     /// </summary>
     public List<RefundTransaction> GetTransactions(DateTime FromDay, DateTime ToDay)
     {
@@ -784,9 +784,9 @@ public partial class POSDatabase
     {
         try
         {
-            var result = Task.Run(() =>
+            Task.Run(() =>
                 Database.Execute("DELETE FROM ServiceAgreement WHERE agreementId = ?",
-                    serviceAgreement.agreementId)).Result;
+                    serviceAgreement.agreementId)).Wait();
         }
         catch (Exception ex)
         {
@@ -801,7 +801,7 @@ public partial class POSDatabase
         {
             // The match is on the exact text 'Inactive', so a different letter case is not
             // deleted.
-            var result = Task.Run(() => Database.Execute("DELETE FROM ServiceAgreement WHERE status = 'Inactive'")).Result;
+            Task.Run(() => Database.Execute("DELETE FROM ServiceAgreement WHERE status = 'Inactive'")).Wait();
         }
         catch (Exception ex)
         {
