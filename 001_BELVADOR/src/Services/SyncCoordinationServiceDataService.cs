@@ -213,8 +213,6 @@ public static class SyncCoordinationServiceDataService
         catch (Exception ex)
         {
             Logger.Error(ex, "ProcessCoordinationServices: failed with '{Message}'", ex.Message);
-            if (ownsPass)
-                Setting.Settings.CoordinationServicesActive = false;
             return 0;
         }
 
@@ -333,8 +331,6 @@ public static class SyncCoordinationServiceDataService
         catch (Exception ex)
         {
             Logger.Error(ex, "ProcessCS Get Bins failed with '{Message}'", ex.Message);
-            if (ownsPass)
-                Setting.Settings.CoordinationServicesActive = false;
             return 0;
         }
 
