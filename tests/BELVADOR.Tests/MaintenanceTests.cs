@@ -51,6 +51,21 @@ public class MaintenanceTests
     }
 
     [Fact]
+    public void RestoreFromABrokenOrMissingBackupKeepsTheLocalData()
+    {
+        var file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "POSBackup.dat");
+        Assert.True(DataBackupService.BackupData());
+        TestData.Db.AddShipperUnit(ActiveBin("BK-KEEP-1", "1"));
+        File.WriteAllText(file, File.ReadAllText(file).Replace("</Manifest>", ""));
+
+        Assert.False(DataBackupService.RestoreData(true));
+        Assert.NotNull(TestData.Db.GetActiveShipperUnitByAssetId("BK-KEEP-1"));
+        File.Delete(file);
+        Assert.False(DataBackupService.RestoreData(true));
+        Assert.NotNull(TestData.Db.GetActiveShipperUnitByAssetId("BK-KEEP-1"));
+    }
+
+    [Fact]
     public void BackupFileHoldsNoPlainData()
     {
         TestData.Db.AddShipperUnit(ActiveBin("BK-PLAIN-7", "2"));

@@ -89,33 +89,13 @@ namespace BELVADOR.Services
         }
 
         /// <summary>
-        /// A missing file returns true even after clearFirst has already deleted the local data.
+        /// A missing file or a broken block returns false before clearFirst deletes any local data.
         /// </summary>
         public static bool RestoreData(bool clearFirst=false, string name = "POSBackup.dat")
         {
             try
             {
                 ServiceLocator.Logger.Information("Data Restore - start");
-
-                // The tables are cleared before the file is read. If the restore then fails, the
-                // deleted rows are not put back.
-                if (clearFirst) 
-                {
-                    ServiceLocator.Logger.Information("Data Restore - DeleteAllBins");
-                    App.App.Database.DeleteAllBins();
-
-                    ServiceLocator.Logger.Information("Data Restore - DeleteAllManifests");
-                    App.App.Database.DeleteAllManifests();
-
-                    ServiceLocator.Logger.Information("Data Restore - DeleteAllManifestExtensions");
-                    App.App.Database.DeleteAllManifestExtensions();
-
-                    ServiceLocator.Logger.Information("Data Restore - DeleteAllManifestedShipperUnit");
-                    App.App.Database.DeleteAllManifestedShipperUnit();
-
-                    ServiceLocator.Logger.Information("Data Restore - DeleteAllTransactionData");
-                    App.App.Database.DeleteAllTransactionData();
-                }
 
                 string type = "";
                 string ret = "";
@@ -126,7 +106,7 @@ namespace BELVADOR.Services
 
                 if (!File.Exists(filename)) 
                 {
-                    return true;
+                    return false;
                 }
 
                 ServiceLocator.Logger.Information("Data Restore - file exists");
@@ -163,19 +143,16 @@ namespace BELVADOR.Services
                 // as a JSON list.
                 var shipperUnits = JsonConvert.DeserializeObject<List<ShipperUnit>>(ret[head..tail].Decrypt("BACKUP_KEY_PLACEHOLDER"));
                    
-                App.App.Database.AddShipperUnits(shipperUnits);
 
                 type = "RefundTransaction";
                 head = ret.IndexOf("<X>".Replace("X", type)) + "<X>".Replace("X", type).Length;
                 tail = ret.LastIndexOf("</X>".Replace("X", type));
                 var refundTransactions = JsonConvert.DeserializeObject<List<RefundTransaction>>(ret[head..tail].Decrypt("BACKUP_KEY_PLACEHOLDER"));
-                App.App.Database.AddTransactions(refundTransactions);
 
                 type = "RefundTransactionEntryMaterialTypeEntry";
                 head = ret.IndexOf("<X>".Replace("X", type)) + "<X>".Replace("X", type).Length;
                 tail = ret.LastIndexOf("</X>".Replace("X", type));
                 var refundTransactionMaterials = JsonConvert.DeserializeObject<List<BELVADOR.Models.APIPayload.RefundTransactionEntryMaterialTypeEntry>>(ret[head..tail].Decrypt("BACKUP_KEY_PLACEHOLDER"));
-                App.App.Database.AddTransactions(refundTransactionMaterials);
 
                 // Blocks are found by tag name, not by position, so the restore order does not
                 // have to match the order they were written.
@@ -183,48 +160,72 @@ namespace BELVADOR.Services
                 head = ret.IndexOf("<X>".Replace("X", type)) + "<X>".Replace("X", type).Length;
                 tail = ret.LastIndexOf("</X>".Replace("X", type));
                 var dailySummary = JsonConvert.DeserializeObject<List<BELVADOR.Models.SQLite.Other.DailyReconciliationSummary>>(ret[head..tail].Decrypt("BACKUP_KEY_PLACEHOLDER"));
-                App.App.Database.AddDailyReconciliationSummarys(dailySummary);
 
                 type = "DailyReconciliationDetail";
                 head = ret.IndexOf("<X>".Replace("X", type)) + "<X>".Replace("X", type).Length;
                 tail = ret.LastIndexOf("</X>".Replace("X", type));
                 var dailyDetails = JsonConvert.DeserializeObject<List<BELVADOR.Models.SQLite.Other.DailyReconciliationDetail>>(ret[head..tail].Decrypt("BACKUP_KEY_PLACEHOLDER"));
-                App.App.Database.AddDailyReconciliationDetails(dailyDetails);
 
                 type = "WeeklyReconciliationSummary";
                 head = ret.IndexOf("<X>".Replace("X", type)) + "<X>".Replace("X", type).Length;
                 tail = ret.LastIndexOf("</X>".Replace("X", type));
                 var weeklySummary = JsonConvert.DeserializeObject<List<BELVADOR.Models.SQLite.Other.WeeklyReconciliationSummary>>(ret[head..tail].Decrypt("BACKUP_KEY_PLACEHOLDER"));
-                App.App.Database.AddWeeklyReconciliationSummarys(weeklySummary);
 
                 type = "WeeklyReconciliationDetail";
                 head = ret.IndexOf("<X>".Replace("X", type)) + "<X>".Replace("X", type).Length;
                 tail = ret.LastIndexOf("</X>".Replace("X", type));
                 var weeklyDetails = JsonConvert.DeserializeObject<List<BELVADOR.Models.SQLite.Other.WeeklyReconciliationDetail>>(ret[head..tail].Decrypt("BACKUP_KEY_PLACEHOLDER"));
-                App.App.Database.AddWeeklyReconciliationDetails(weeklyDetails);
 
                 type = "MonthlyReconciliationSummary";
                 head = ret.IndexOf("<X>".Replace("X", type)) + "<X>".Replace("X", type).Length;
                 tail = ret.LastIndexOf("</X>".Replace("X", type));
                 var monthlySummary = JsonConvert.DeserializeObject<List<BELVADOR.Models.SQLite.Other.MonthlyReconciliationSummary>>(ret[head..tail].Decrypt("BACKUP_KEY_PLACEHOLDER"));
-                App.App.Database.AddMonthlyReconciliationSummarys(monthlySummary);
 
                 type = "MonthlyReconciliationDetail";
                 head = ret.IndexOf("<X>".Replace("X", type)) + "<X>".Replace("X", type).Length;
                 tail = ret.LastIndexOf("</X>".Replace("X", type));
                 var monthlyDetails = JsonConvert.DeserializeObject<List<BELVADOR.Models.SQLite.Other.MonthlyReconciliationDetail>>(ret[head..tail].Decrypt("BACKUP_KEY_PLACEHOLDER"));
-                App.App.Database.AddMonthlyReconciliationDetails(monthlyDetails);
 
                 type = "Manifest";
                 head = ret.IndexOf("<X>".Replace("X", type)) + "<X>".Replace("X", type).Length;
                 tail = ret.LastIndexOf("</X>".Replace("X", type));
                 var manifests = JsonConvert.DeserializeObject<List<Manifest>>(ret[head..tail].Decrypt("BACKUP_KEY_PLACEHOLDER"));
-                App.App.Database.AddManifests(manifests);
 
                 type = "ManifestExtension";
                 head = ret.IndexOf("<X>".Replace("X", type)) + "<X>".Replace("X", type).Length;
                 tail = ret.LastIndexOf("</X>".Replace("X", type));
                 var manifestExts = JsonConvert.DeserializeObject<List<ManifestExtension>>(ret[head..tail].Decrypt("BACKUP_KEY_PLACEHOLDER"));
+
+                // The tables are cleared only once every block has been read, so a missing or
+                // broken block leaves the local data as it was.
+                if (clearFirst) 
+                {
+                    ServiceLocator.Logger.Information("Data Restore - DeleteAllBins");
+                    App.App.Database.DeleteAllBins();
+
+                    ServiceLocator.Logger.Information("Data Restore - DeleteAllManifests");
+                    App.App.Database.DeleteAllManifests();
+
+                    ServiceLocator.Logger.Information("Data Restore - DeleteAllManifestExtensions");
+                    App.App.Database.DeleteAllManifestExtensions();
+
+                    ServiceLocator.Logger.Information("Data Restore - DeleteAllManifestedShipperUnit");
+                    App.App.Database.DeleteAllManifestedShipperUnit();
+
+                    ServiceLocator.Logger.Information("Data Restore - DeleteAllTransactionData");
+                    App.App.Database.DeleteAllTransactionData();
+                }
+
+                App.App.Database.AddShipperUnits(shipperUnits);
+                App.App.Database.AddTransactions(refundTransactions);
+                App.App.Database.AddTransactions(refundTransactionMaterials);
+                App.App.Database.AddDailyReconciliationSummarys(dailySummary);
+                App.App.Database.AddDailyReconciliationDetails(dailyDetails);
+                App.App.Database.AddWeeklyReconciliationSummarys(weeklySummary);
+                App.App.Database.AddWeeklyReconciliationDetails(weeklyDetails);
+                App.App.Database.AddMonthlyReconciliationSummarys(monthlySummary);
+                App.App.Database.AddMonthlyReconciliationDetails(monthlyDetails);
+                App.App.Database.AddManifests(manifests);
                 App.App.Database.AddManifestExtensions(manifestExts);
 
 
