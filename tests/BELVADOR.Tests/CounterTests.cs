@@ -284,6 +284,24 @@ public class CounterTests : IDisposable
     }
 
     [Fact]
+    public void CollectDonationWithoutAMemberIsRefusedAndPrintingCanStartAgain()
+    {
+        var view = Open(CounterMode.Collect);
+        var before = Transactions();
+        TypeQuantity(view, Pet, 3);
+        Run(view.ViewModel.DonationPaymentPressedCommand);
+        PlatformServices.Invoke(() => view.ViewModel.SchemeEntrytxt2 = Member);
+        Run(view.ViewModel.PrintPressedCommand);
+        YesNoPopupView noAgreement = null;
+        TestData.WaitFor(() => (noAgreement = PlatformServices.Invoke(() => TestData.Window.Navigation.ModalStack.OfType<YesNoPopupView>().LastOrDefault())) != null);
+        Run(((YesNoPopupViewModel)noAgreement.BindingContext).YesCommandPressed);
+
+        Assert.Equal("A valid Scheme ID must be entered", PopupMessage());
+        Assert.True(PlatformServices.Invoke(() => view.ViewModel.PrintButtonEnabled && !view.ViewModel.printingNow));
+        Assert.Equal(before, Transactions());
+    }
+
+    [Fact]
     public void MemberSearchOfANicknameFillsItsMemberAndLeavesTheNicknamesAsStored()
     {
         PlatformServices.Invoke(() => TestData.Db.AddCustomer(new CustomerV513 { memberId = "C10725551", memberSiteId = 7, name = "Pat Lee", friendlyName = "patch", abn = "", gstRegistered = "false", gstConcession = "false", paymentMethod = "EFT", groupType = "IND_CONSUMER", maskedMobileNumber = "" }));

@@ -29,8 +29,8 @@ namespace BELVADOR.ViewModels
         /// fails, a popup is displayed to prompt the user for the required information.</remarks>
         public async void Print()
         {
-            // Any exception is logged and rethrown after the button text is reset, so callers see
-            // the failure.
+            // Any exception is logged after the button text is reset, and the payment buttons are
+            // enabled again; nothing awaits this async void method, so a rethrow would end the app.
             try
             {
                 // Every entry point stamps the last active time in UTC, so the idle timer measures
@@ -212,11 +212,15 @@ namespace BELVADOR.ViewModels
                         // ID.
                         if (NoBagLabel) { SchemeEntrytxt = Settings.NoBagLabelSchemeId; }
                         // Reaching this point with an empty ID clears the member display and
-                        // stops. No popup is shown and the flags are not reset.
+                        // stops with the same message as the member check above.
                         if (String.IsNullOrEmpty(SchemeEntrytxt))
                         {
                             SchemeValid = false;
                             CustomerName = "";
+                            var popup = new Views.Popups.ConfirmationPopupView("Counter Entry Error", $"A valid {Settings.MemberIdText} must be entered", "", "OK");
+                            Enablepaymentsbtn();
+                            await ServiceLocator.PopupService.Display(popup);
+                            printingNow = false;
                             return;
                         }
 
@@ -234,6 +238,10 @@ namespace BELVADOR.ViewModels
                         {
                             SchemeValid = false;
                             CustomerName = "";
+                            var popup = new Views.Popups.ConfirmationPopupView("Counter Entry Error", $"A valid {Settings.MemberIdText} must be entered", "", "OK");
+                            Enablepaymentsbtn();
+                            await ServiceLocator.PopupService.Display(popup);
+                            printingNow = false;
                             return;
                         }
 
@@ -251,7 +259,8 @@ namespace BELVADOR.ViewModels
             {
                 PrintButtonText = "Confirm & pay";
                 ServiceLocator.Logger.Error(ex, "Print");
-                throw;
+                Enablepaymentsbtn();
+                printingNow = false;
             }
         }
         /// <summary>
