@@ -80,6 +80,9 @@ public class SyncTests : IClassFixture<SchemeServerFixture>
         Assert.True(TestData.Db.GetReferenceDataTable("Carrier").LastSynchronised > before);
         TestData.WaitFor(() => vm.ReferenceTables.First(r => r.TableName == "Carrier").LastSynchronised > before);
 
+        // Sync all downloads every relationship again, even after a delta has been taken.
+        SyncReferenceDataService.GetNewRelationshipsAsync().Wait();
+        TestData.Db.DeleteAllRelationships();
         Tap(Find<Button>(view, b => b.Text == "Sync all"));
         TestData.WaitFor(() => TestData.Page is SyncPopupView p && p.FindByName<Label>("lblProgressMessage2").Text == "Sync all completed ");
         Tap(TestData.Page.FindByName<Button>("btnClose"));
@@ -87,6 +90,8 @@ public class SyncTests : IClassFixture<SchemeServerFixture>
 
         Assert.NotNull(TestData.Db.GetCustomer("C10000001"));
         Assert.Contains(TestData.Db.GetEmployees(), e => e.posPin == "2222");
+        using var file = new SQLite.SQLiteConnection(BELVADOR.Database.Constants.Constants.DatabasePath);
+        Assert.Equal(2, file.ExecuteScalar<int>("SELECT COUNT(*) FROM Relationships"));
     }
 
     [Fact]

@@ -249,11 +249,15 @@ namespace BELVADOR.Services
         }
 
         /// <summary>
-        /// Relationships: all of them the first time, then the ones changed since the last download.
+        /// Relationships: all of them, or (delta) the ones changed since the last download; a first delta gets them all.
         /// </summary>
-        public static Task<bool> GetNewRelationshipsAsync()
+        public static Task<bool> GetRelationshipsAsync() => GetRelationshipsAsync(false);
+
+        public static Task<bool> GetNewRelationshipsAsync() => GetRelationshipsAsync(true);
+
+        private static Task<bool> GetRelationshipsAsync(bool delta)
         {
-            var since = LastSuccess("Relationships", "RelationshipsDelta");
+            var since = delta ? LastSuccess("Relationships", "RelationshipsDelta") : null;
             return Download<Relationships>(since == null ? "Relationships" : "RelationshipsDelta", "relationships", since, list =>
             {
                 if (since == null) Db.DeleteAllRelationships();
@@ -318,7 +322,8 @@ namespace BELVADOR.Services
             SyncTable.ContainerReturnPoint => GetSchemeParticipantsAsync(),
             SyncTable.MetaData or SyncTable.MetaDataNoRefresh => GetMetaDataAsync(table == SyncTable.MetaData),
             SyncTable.ShipperUnitType => GetBinTypesAsync(),
-            SyncTable.Relationships or SyncTable.RelationshipsDelta => GetNewRelationshipsAsync(),
+            SyncTable.Relationships => GetRelationshipsAsync(),
+            SyncTable.RelationshipsDelta => GetNewRelationshipsAsync(),
             SyncTable.ReferenceData => GetReferenceDataAsync(),
             SyncTable.POSConfig => GetPOSConfigAsync(),
             _ => Task.FromResult(false)
@@ -331,6 +336,7 @@ namespace BELVADOR.Services
         {
             SyncTable.Customer => GetNewCustomersAsync(),
             SyncTable.Product => GetNewProductsAsync(),
+            SyncTable.Relationships => GetNewRelationshipsAsync(),
             _ => ProcessDataDownload(table)
         };
 

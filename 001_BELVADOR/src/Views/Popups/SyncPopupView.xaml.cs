@@ -283,7 +283,7 @@ public partial class SyncPopupView : BasePopupPage
                             progressBar.Progress = 0;
                             progressBar.ProgressTo(0.99, ProgressDuration(max), Easing.Linear);
 
-                            success = await SyncReferenceDataService.GetNewRelationshipsAsync();
+                            success = await SyncReferenceDataService.GetRelationshipsAsync();
 
                             SyncReferenceDataService.UpdateProgress("Relationships");
                             break;
