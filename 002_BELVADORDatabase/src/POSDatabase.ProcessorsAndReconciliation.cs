@@ -638,26 +638,25 @@ namespace BELVADOR.Database
         {
             try
             {
-                // The window is exclusive at both ends: it starts one second after midnight of
-                // FromDate and stops before midnight after ToDate. A FromDate of 3 March 14:20
-                // with ToDate 5 March gives rows after 3 March 00:00:01 and before 6 March
-                // 00:00:00, so a row stamped exactly at midnight on FromDate is left out, while
-                // every time on ToDate is included.
-                var startDate = FromDate.Date.AddSeconds(1);
+                // The window covers whole days: it starts at midnight of FromDate and stops before
+                // midnight after ToDate. A FromDate of 3 March 14:20 with ToDate 5 March gives rows
+                // from 3 March 00:00:00 to before 6 March 00:00:00, so the rows stamped at midnight
+                // on FromDate are included, as is every time on ToDate.
+                var startDate = FromDate.Date;
                 var endDate = ToDate.Date.AddDays(1);
                 // Only the empty string selects the unfiltered branch; a null MaterialTypeName
                 // takes the filtered branch and matches on equality with null instead of returning
                 // every material type.
                 if (MaterialTypeName != string.Empty)
                 {
-                    return Task.Run(() => Database.Table<BELVADOR.Models.SQLite.Other.DailyReconciliationDetail>().Where(i => i.TransactionDate > startDate && i.TransactionDate < endDate && i.MaterialTypeName == MaterialTypeName).ToList()).Result;
+                    return Task.Run(() => Database.Table<BELVADOR.Models.SQLite.Other.DailyReconciliationDetail>().Where(i => i.TransactionDate >= startDate && i.TransactionDate < endDate && i.MaterialTypeName == MaterialTypeName).ToList()).Result;
                 }
                 else
                 {
                     // Without a material type filter, rows are ordered by MaterialTypeName so that
                     // rows of one type come back together; the filtered branch returns rows in
                     // table order.
-                    return Task.Run(() => Database.Table<BELVADOR.Models.SQLite.Other.DailyReconciliationDetail>().Where(i => i.TransactionDate > startDate && i.TransactionDate < endDate).OrderBy(o => o.MaterialTypeName).ToList()).Result;
+                    return Task.Run(() => Database.Table<BELVADOR.Models.SQLite.Other.DailyReconciliationDetail>().Where(i => i.TransactionDate >= startDate && i.TransactionDate < endDate).OrderBy(o => o.MaterialTypeName).ToList()).Result;
                 }
             }
             catch (Exception ex)

@@ -62,6 +62,7 @@ public class POSDatabaseTests
         detail.CRPPaidQuantity = 7;
         Assert.True(db.UpdateDailyReconciliationDetail(detail));
         Assert.Equal(7, db.GetDailyReconciliationDetail(day, "Glass").CRPPaidQuantity);
+        Assert.Single(db.GetDailyReconciliationDetail(day, day, "Glass"));
         Assert.False(db.UpdateDailyReconciliationSummary(new DailyReconciliationSummary { Id = 999999 }));
     }
 
