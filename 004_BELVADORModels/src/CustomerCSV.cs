@@ -24,12 +24,12 @@ namespace BELVADOR.Models
         }
  
         /// <summary>
-        /// Returns this same instance, so changes made through the result also change the source
-        /// object.
+        /// Returns a shallow copy, so changes made through the result leave the source object as
+        /// it was.
         /// </summary>
         public object Clone()
         {
-            return this;
+            return MemberwiseClone();
         }
     }
 }
