@@ -59,9 +59,9 @@ public partial class App : Microsoft.Maui.Controls.Application
 
         myBlazorInjector = BlazorInjector;
 
-        // The returned task is not observed; AppStartupAsync logs and rethrows, but nothing awaits
-        // it, so a startup failure leaves the loading page showing.
-        Task.Run(AppStartupAsync);
+        // AppStartupAsync logs and rethrows; a startup failure is shown to the user over the
+        // loading page.
+        Task.Run(AppStartupAsync).ContinueWith(t => ServiceLocator.GetService<IDialogService>().DisplayError(t.Exception.InnerException), TaskContinuationOptions.OnlyOnFaulted);
     }
 
     protected override Microsoft.Maui.Controls.Window CreateWindow(IActivationState? activationState)
@@ -560,9 +560,8 @@ public partial class App : Microsoft.Maui.Controls.Application
                         ServiceLocator.Logger.Information(
                             "Background task to download RelationshipsDelta");
                         SyncReferenceDataService.ProcessDataDownload(SyncTable.RelationshipsDelta);
-                        // Mixed clocks: this stores local time, but the check above subtracts it
-                        // from UTC.
-                        Settings.LastDeltaSyncTime = DateTime.Now;
+                        // Stored in UTC, as the check above reads it.
+                        Settings.LastDeltaSyncTime = DateTime.Now.ToUniversalTime();
                     }
                     catch (Exception e)
                     {
