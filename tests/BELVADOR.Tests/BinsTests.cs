@@ -184,6 +184,13 @@ public class BinsTests
         Assert.Equal((int)ShipperUnitState.Active, TestData.Db.GetShipperUnitByAssetId("BT-RULE-NEW").State);
         Assert.Equal((int)ShipperUnitState.Full, TestData.Db.GetShipperUnitByAssetId("BT-RULE-OLD").State);
         Assert.Equal((int)ShipperUnitState.Active, TestData.Db.GetShipperUnitByAssetId("BT-RULE-OTHERBAY").State);
+
+        // Bays 2,3 share bay 3 with the bin on bays 3,4, though neither list holds the other.
+        AddBin("BT-RULE-PAIR", ShipperUnitState.Active, bay: "3,4");
+        AddBin("BT-RULE-SHARED", ShipperUnitState.Ready, bay: "2,3");
+        PlatformServices.InvokeAsync(() => ShipperUnitService.ActivateShipperUnit("BT-RULE-SHARED", Material, "2,3", ShipperUnitState.Active));
+        Assert.Equal((int)ShipperUnitState.Full, TestData.Db.GetShipperUnitByAssetId("BT-RULE-PAIR").State);
+        Assert.Equal((int)ShipperUnitState.Active, TestData.Db.GetShipperUnitByAssetId("BT-RULE-NEW").State);
     }
 
     [Fact]

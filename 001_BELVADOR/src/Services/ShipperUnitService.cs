@@ -249,10 +249,9 @@ namespace BELVADOR.Services
                                     if (activateBin.BayDescription == null)
                                         activateBin.BayDescription = "1";
 
-                                    // Bays overlap when either comma list contains the other's
-                                    // text, or when the texts are equal. "1,2" against "2"
-                                    // matches, but "1,2" against "2,3" does not.
-                                    if (existingBin.BayDescription.Split(',').Contains(activateBin.BayDescription) || activateBin.BayDescription.Split(',').Contains(existingBin.BayDescription) || existingBin.BayDescription == activateBin.BayDescription)
+                                    // Bays overlap when the two comma lists share a bay: "1,2"
+                                    // against "2" matches, and so does "1,2" against "2,3".
+                                    if (existingBin.BayDescription.Split(',').Intersect(activateBin.BayDescription.Split(',')).Any())
                                     {
                                         // push existing bin to full automatically
                                         ServiceLocator.Logger.Information("Pushing Shipper Unit " + existingBin.AssetId + " to full automatically");
