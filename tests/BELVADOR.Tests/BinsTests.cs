@@ -114,6 +114,14 @@ public class BinsTests
     {
         AddBin("BT-FULL", ShipperUnitState.Active, quantity: 120);
         var view = NewView();
+        // A popup closed by anything but its Replace button leaves the bin active.
+        PickAndTap(view, "listActive", "BT-FULL", "btnReplace");
+        Popup<ReplaceBinPopupView>();
+        PlatformServices.InvokeAsync(() => ServiceLocator.PopupService.Close());
+        Thread.Sleep(500);
+        PlatformServices.Settle();
+        Assert.NotNull(TestData.Db.GetActiveShipperUnitByAssetId("BT-FULL"));
+
         PickAndTap(view, "listActive", "BT-FULL", "btnReplace");
         var vm = (ReplaceBinPopupViewModel)Popup<ReplaceBinPopupView>().BindingContext;
         Run(() => vm.ReplacePressedCommand.Execute(null));

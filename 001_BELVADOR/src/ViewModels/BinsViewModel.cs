@@ -863,9 +863,9 @@ namespace BELVADOR.ViewModels
                 vm = (ReplaceBinPopupViewModel)((ReplaceBinPopupView)sender).BindingContext;
                 ((ReplaceBinPopupView)sender).Disappearing -= Replace_Disappearing;
 
-                // Unlike activation, the replace handler detaches and acts on the first
-                // disappearance whether or not a button was pressed.
-                if (!vm.CancelPressed)
+                // Unlike activation, the replace handler detaches on the first disappearance; it
+                // replaces the bin only when the replace button was pressed.
+                if (vm.ReplacePress)
                 {
                     Task.Run(async () =>
                     {

@@ -12,7 +12,7 @@ namespace BELVADOR.ViewModels
 {
     /// <summary>
     /// Popup view model for replacing one collection bin. It closes through the shared popup
-    /// service, and callers read CancelPressed afterwards to tell a cancel from a replace.
+    /// service, and callers read ReplacePress afterwards to tell a replace from a cancel or a close.
     /// </summary>
     public class ReplaceBinPopupViewModel : BaseViewModel
     {
@@ -22,6 +22,7 @@ namespace BELVADOR.ViewModels
         private BinEditMode _Mode;
         private string _ErrorMessage;
         private bool _CancelPressed;
+        private bool _ReplacePress;
         private ShipperUnit _EditBin;
 
         #endregion
@@ -91,6 +92,10 @@ namespace BELVADOR.ViewModels
                 PropertyChanged("CancelPressed");
             }
         }
+        public bool ReplacePress
+        {
+            get { return _ReplacePress; }
+        }
         public ShipperUnit EditBin
         {
             get { return _EditBin; }
@@ -138,6 +143,7 @@ namespace BELVADOR.ViewModels
             Settings.LastActiveTime = DateTime.Now.ToUniversalTime();
             // Writing the field directly clears the message without raising a change notification.
             _ErrorMessage = string.Empty;
+            _ReplacePress = true;
             ServiceLocator.PopupService.Close(default);
         }
 
